@@ -1,0 +1,9 @@
+/// <summary>
+/// Ninguno is last, so the default value is Concurso.
+/// </summary>
+public enum GameType {
+	Concurso,
+	Torneo,
+	Entrenamiento,
+	Ninguno
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Request calls take the URL; failures also pass an error text.
+/// </summary>
+interface IGALogger 
+{
+	void log(string data);
+	
+	void logStartRequest(string url);
+	void logSuccessfulRequest(string url);
+	void logFailedRequest(string url, string error);
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Fuego is 0, the default value.
+/// </summary>
+public enum PowerType
+{
+	Fuego,
+	Hielo,
+	Tiempo
+}

@@ -1,0 +1,10 @@
+/// <summary>
+/// EndLoading is last; the default is LoadWords.
+/// </summary>
+public enum SLoadingStates
+{
+	LoadWords,
+	LoadLevels,
+	LoadTextures,
+	EndLoading
+}

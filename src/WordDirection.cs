@@ -1,0 +1,11 @@
+/// <summary>
+/// The Wrong variants are distinct values, not flags combined with the others.
+/// </summary>
+public enum WordDirection
+{
+	Horizontal,
+	Vertical,
+	WrongHorizontal,
+	WrongVertical
+
+}
