@@ -399,7 +399,7 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 					showMisionActual(false, false);
 					return;
 				}
-				if (GlobalData.Instance.gameType == GameType.Perseguir)
+				if (GlobalData.Instance.gameType == GameType.Concurso)
 				{
 					PlayerPrefs.SetInt("puntosTemp", timerConcursante.seconds + totalLetras);
 					DailyInfo.Instance.infoConcurso.puntuacionWordWipe += timerConcursante.seconds + totalLetras;
@@ -431,11 +431,11 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 				levelClearedScreen.gameObject.SetActive(value: true);
 				if (estamosEnComprobacion)
 				{
-					levelClearedScreen.Initialize(won: false, estamosEnComprobacion);
+					levelClearedScreen.Initialize(win: false, estamosEnComprobacion);
 				}
 				else
 				{
-					levelClearedScreen.Initialize(won: true, estamosEnComprobacion);
+					levelClearedScreen.Initialize(win: true, estamosEnComprobacion);
 				}
 			}
 			barButton.setRojo();
@@ -445,7 +445,7 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 		{
 			if (GlobalData.Instance.IS_PUBLIC_GAME && wordFromSelectedLetters().Length > 2)
 			{
-				pulling.SendPublicInput(wordFromSelectedLetters(), addLetter: false);
+				pulling.SendPublicInput(wordFromSelectedLetters(), win: false);
 			}
 			if (!GlobalData.Instance.IS_SINGLE_PLAYER)
 			{
@@ -664,7 +664,7 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 	{
 		yield return new WaitForSeconds(1f);
 		levelClearedScreen.gameObject.SetActive(value: true);
-		levelClearedScreen.Initialize(won: false, estamosEnComprobacion);
+		levelClearedScreen.Initialize(win: false, estamosEnComprobacion);
 		ingameUI.Destroy();
 		ingameUI.exitWindow.Destroy();
 		ingameUI.gameObject.SetActive(value: false);
@@ -700,7 +700,7 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 				ingameUI.Destroy();
 				return;
 			}
-			if (GlobalData.Instance.gameType == GameType.Perseguir)
+			if (GlobalData.Instance.gameType == GameType.Concurso)
 			{
 				PlayerPrefs.SetInt("puntosTemp", totalLetras);
 				DailyInfo.Instance.infoConcurso.puntuacionWordWipe += totalLetras;
@@ -724,9 +724,9 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 			ingameUI.gameObject.SetActive(value: false);
 			ingameUI.Destroy();
 			levelClearedScreen.gameObject.SetActive(value: true);
-			levelClearedScreen.Initialize(won: false, estamosEnComprobacion);
+			levelClearedScreen.Initialize(win: false, estamosEnComprobacion);
 		}
-		else if (!GlobalData.Instance.IS_DEMO && GlobalData.Instance.gameType == GameType.Perseguir && timerConcursante.isTimerActive && timerConcursante.ended && !countDownStarted)
+		else if (!GlobalData.Instance.IS_DEMO && GlobalData.Instance.gameType == GameType.Concurso && timerConcursante.isTimerActive && timerConcursante.ended && !countDownStarted)
 		{
 			countDownStarted = true;
 			StartCoroutine("StartCountDown");
@@ -802,7 +802,7 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 				timer.Initialize(totalTime);
 				timer.StartCountDown();
 			}
-			if (!GlobalData.Instance.IS_SINGLE_PLAYER && !GlobalData.Instance.IS_DEMO && GlobalData.Instance.gameType == GameType.Perseguir)
+			if (!GlobalData.Instance.IS_SINGLE_PLAYER && !GlobalData.Instance.IS_DEMO && GlobalData.Instance.gameType == GameType.Concurso)
 			{
 				timerConcursante.StopCountDown();
 				timerConcursante.Initialize(float.Parse(DailyInfo.Instance.infoConcursante));
@@ -966,7 +966,7 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 			}
 			finalWord = stringBuilder.ToString();
 		}
-		else if (GlobalData.Instance.gameType == GameType.Perseguir && !restart)
+		else if (GlobalData.Instance.gameType == GameType.Concurso && !restart)
 		{
 			string[] array5 = DailyInfo.Instance.tableInfo.Split("#"[0]);
 			stringBuilder.Append(array5[0]);

@@ -38,7 +38,7 @@ public class CFinalSolutionLetter : MonoBehaviour {
         }
         else
         {
-            if (GlobalData.Instance.gameType == GameType.Parche)
+            if (GlobalData.Instance.gameType == GameType.Concurso)
             {
                 // In the daily game the round id counts from 1, so one is subtracted to compare
                 // against zero-based tile indexes.

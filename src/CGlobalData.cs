@@ -133,9 +133,9 @@ public class CGlobalData : MonoBehaviour
 		GlobalData.Instance.bigNickName = bigNickName;
 		
 		#region Inicialización preloading level
-		// Starts the chain only from StartLoading. Each loader calls NextLoadingStep when it
+		// Starts the chain only from LoadWords. Each loader calls NextLoadingStep when it
 		// finishes.
-		if(loadingState == SLoadingStates.StartLoading)
+		if(loadingState == SLoadingStates.LoadWords)
 		{
 			wordsLoader.Initialize();
 		}

@@ -787,7 +787,7 @@ public class CPowerSelection : MonoBehaviour
     {
         if (infoRetriever != null)
         {
-            if (infoRetriever.connectionError == ConnectionError.ErrorMessage)
+            if (infoRetriever.connectionError == ConnectionError.NoConnection)
             {
                 GUI.Label(new Rect(Screen.width * 0.3f, Screen.height * 0.8f, Screen.width * 0.4f, Screen.height * 0.05f), "Error. Comprueba tu conexion a internet.", ttf);
             }

@@ -73,14 +73,14 @@ public class CTrainsLevelCleared : MonoBehaviour
 			if (GlobalData.Instance.gameType == GameType.Torneo)
 			{
 				DailyInfo.Instance.infoTorneo.powersInWordTrains++;
-				DailyInfo.Instance.infoTorneo.ComputeScore();
+				DailyInfo.Instance.infoTorneo.ComputeScore(false);
 				DailyInfo.Instance.SaveInfoTorneo();
 				StartCoroutine(DailyInfo.Instance.SendResultsTorneo());
 			}
 			else if (GlobalData.Instance.gameType == GameType.Concurso)
 			{
 				DailyInfo.Instance.infoConcurso.powersInWordTrains++;
-				DailyInfo.Instance.infoConcurso.ComputeScore();
+				DailyInfo.Instance.infoConcurso.ComputeScore(false);
 				DailyInfo.Instance.SaveInfoConcurso();
 				StartCoroutine(DailyInfo.Instance.SendResultsConcurso());
 			}

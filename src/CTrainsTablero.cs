@@ -1,12 +1,8 @@
 using UnityEngine;
 using System.Collections;
-using com.elrolia.dtmtvevent.stutypes;
-using com.elrolia.dtmtvevent.ststructures;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using BestHTTP.JSON;
-using services.torneo;
 using TrainsTableEditor;
 /// <summary>
 /// Board controller for one race round: picks the level for the current mode, fills the rack,
@@ -69,7 +65,7 @@ public class CTrainsTablero : MonoBehaviour {
 		} else if (GlobalData.Instance.gameType == GameType.Torneo) {
 			info.Initialize (GetAleatoryLevel ());
 			
-		} else if (GlobalData.Instance.gameType == GameType.TVEvent) {
+		} else if (GlobalData.Instance.gameType == GameType.Concurso) {
 			info.Initialize (GetTrainFENLAVIALevel ());
 		
 		} else if (GlobalData.Instance.gameType == GameType.Entrenamiento) {
@@ -116,7 +112,7 @@ public class CTrainsTablero : MonoBehaviour {
 			enemyTimer.Initialize (PlayerPrefs.GetInt("trainstime", 100));
 			enemyTimer.StartCountDown ();
 			enemyHorse.Initialize ();
-		} else if (GlobalData.Instance.gameType == GameType.TVEvent) {
+		} else if (GlobalData.Instance.gameType == GameType.Concurso) {
 			movementGestor.Initialize();
 			for (int i=enemyHorses.Length-1;i>=0;i--){
 				enemyHorses[i].Initialize();
@@ -150,9 +146,9 @@ public class CTrainsTablero : MonoBehaviour {
 	void Update () {
 		
 		// Running out of time ends the round as a loss in every mode except a live TV contest; a
-		// demo ends even if its game type is TVEvent.
+		// demo ends even if its game type is Concurso.
 		if(enemyTimer.isTimerActive && enemyTimer.ended){
-			if (GlobalData.Instance.gameType!=GameType.TVEvent || GlobalData.Instance.IS_DEMO) {
+			if (GlobalData.Instance.gameType!=GameType.Concurso || GlobalData.Instance.IS_DEMO) {
 				TrainsTablero.Instance.playing = false;
 				win = false;
 				info.ShowAllWords();
@@ -163,7 +159,7 @@ public class CTrainsTablero : MonoBehaviour {
 		// TV contest rounds show the result screen only after every word is shown and the exit
 		// window is gone; this runs every frame until ShowLevelClearedScreen deactivates the
 		// object.
-		if (!TrainsTablero.Instance.playing && allShowed && GlobalData.Instance.gameType == GameType.TVEvent &&ingameUI.exitWindow.ventana==null && !GlobalData.Instance.IS_SINGLE_PLAYER) {
+		if (!TrainsTablero.Instance.playing && allShowed && GlobalData.Instance.gameType == GameType.Concurso &&ingameUI.exitWindow.ventana==null && !GlobalData.Instance.IS_SINGLE_PLAYER) {
 			ShowLevelClearedScreen (win);
 		}
 		
@@ -381,7 +377,7 @@ public class CTrainsTablero : MonoBehaviour {
 			info.Initialize (GetAleatoryLevel ());
 		} else if (GlobalData.Instance.gameType == GameType.Torneo) {
 			info.Initialize (GetAleatoryLevel ());
-		} else if (GlobalData.Instance.gameType == GameType.TVEvent) {
+		} else if (GlobalData.Instance.gameType == GameType.Concurso) {
 			info.Initialize (GetTrainFENLAVIALevel ());
 		} else if (GlobalData.Instance.gameType == GameType.Entrenamiento) {
 			info.Initialize (GetAleatoryLevel ());
@@ -422,7 +418,7 @@ public class CTrainsTablero : MonoBehaviour {
 			if (GlobalData.Instance.IS_DEMO) {
 			} else {
 				switch (GlobalData.Instance.gameType) {
-				case GameType.TVEvent:
+				case GameType.Concurso:
 					// Round score is whole seconds left plus letters used, e.g. 42.7 s left and 18
 					// letters give 42 + 18 = 60.
 					PlayerPrefs.SetInt("puntosTemp", (int)enemyTimer.timeLeft + totalLetras);
@@ -450,7 +446,7 @@ public class CTrainsTablero : MonoBehaviour {
 		playerHorse.Destroy ();
 		levelClearedScreen.gameObject.SetActive (true);
 		levelClearedScreen.Initialize (win);
-		if (GlobalData.Instance.gameType == GameType.TVEvent){
+		if (GlobalData.Instance.gameType == GameType.Concurso){
 			foreach (CEnemyHorse h in enemyHorses){
 				h.Destroy();
 			}

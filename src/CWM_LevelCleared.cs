@@ -48,13 +48,13 @@ public class CWM_LevelCleared : MonoBehaviour {
 				// A win adds to powersInWordMatrix and recomputes the score. It is saved locally
 				// before the send starts as a coroutine.
 				DailyInfo.Instance.infoTorneo.powersInWordMatrix++;
-				DailyInfo.Instance.infoTorneo.ComputeScore();
+				DailyInfo.Instance.infoTorneo.ComputeScore(false);
 				DailyInfo.Instance.SaveInfoTorneo();
 				StartCoroutine(DailyInfo.Instance.SendResultsTorneo());
 			}
 			else if (GlobalData.Instance.gameType == GameType.Concurso) {
 				DailyInfo.Instance.infoConcurso.powersInWordMatrix++;
-				DailyInfo.Instance.infoConcurso.ComputeScore();
+				DailyInfo.Instance.infoConcurso.ComputeScore(false);
 				DailyInfo.Instance.SaveInfoConcurso();
 				StartCoroutine(DailyInfo.Instance.SendResultsConcurso());
 			}

@@ -282,7 +282,7 @@ public class CWaitToPlayConcurso : MonoBehaviour {
 
 		Debug.Log("** GoToCurrentGame");
 		
-		if (DailyInfo.Instance.idJuego==Games.Dictado) {
+		if (DailyInfo.Instance.idJuego==Games.WordWipe) {
 			MyScreenOrientation.Instance.Orientation.ChangeToPortrait("WordWipe_Game");
 		} else if (DailyInfo.Instance.idJuego==Games.WordCubes) {
 			MyScreenOrientation.Instance.Orientation.ChangeToLandscape("Pelvilin_Game");
@@ -323,7 +323,7 @@ public class CWaitToPlayConcurso : MonoBehaviour {
 
 		Games juego = DailyInfo.Instance.idJuego;
 
-		if (juego == Games.Dictado) {
+		if (juego == Games.WordWipe) {
 			nombreJuego = "ENTRENO";
 		} else if (juego == Games.WordCubes) {
 			nombreJuego = "LABERINTO";

@@ -5,5 +5,6 @@ public enum GameType {
 	Concurso,
 	Torneo,
 	Entrenamiento,
+	GAMETYPE_TIME,
 	Ninguno
 }

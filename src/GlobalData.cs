@@ -42,7 +42,8 @@ public class GlobalData : object {
 	
 	public LevelsInfo AleatoryLevelInfo;
 	
-	public GameType gameType;
+	public enum GameType { WordWipe = 1, Pelvilin = 2, WM = 3, Trains = 4, Letris = 5 }
+	public global::GameType gameType;
 	
 	public bool idleByPrompt;
 	

@@ -1,4 +1,3 @@
-using com.CYNORIX;
 using UnityEngine;
 
 public class MyScreenOrientation

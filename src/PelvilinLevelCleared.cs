@@ -713,7 +713,7 @@ public class PelvilinLevelCleared : MonoBehaviour {
 		if (loading)
 			return;
 
-		if (DailyInfo.Instance.idJuego == Games.WordSearch)
+		if (DailyInfo.Instance.idJuego == Games.WordWipe)
 		{
 			
 			MyScreenOrientation.Instance.Orientation.ChangeToPortrait ("WordWipe_Game");
@@ -765,7 +765,7 @@ public class PelvilinLevelCleared : MonoBehaviour {
 	{
 		switch (Games.WordCubes)
 		{
-		case Games.WordSearch:
+		case Games.WordWipe:
 			nombreJuego = "ENTRENO";
 			break;
 		case Games.WordCubes:

@@ -229,7 +229,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 			DailyInfo.Instance.SaveInfoTorneo();
 			tablero = DailyInfo.Instance.infoTorneo.letrasUltimoLetris;
 			
-		}else if(GlobalData.Instance.gameType== GameType.Concursante){
+		}else if(GlobalData.Instance.gameType== GameType.Concurso){
 			
 			string[] info = DailyInfo.Instance.tableInfo.Split("#"[0]);
 			Debug.Log ("tale: " + DailyInfo.Instance.tableInfo);
@@ -266,7 +266,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 		barText.text = string.Empty;
 		
 		if(GlobalData.Instance.IS_DEMO){ }
-		else if(GlobalData.Instance.gameType==GameType.Concursante){
+		else if(GlobalData.Instance.gameType==GameType.Concurso){
 			timerConcursante.StopCountDown();
 			timerConcursante.Initialize(tiempoConcursante);
 			timerConcursante.StartCountDown();
@@ -336,12 +336,12 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 	
 	private void calcularVelocidad(){
 		
-		if(GlobalData.Instance.gameType == GameType.Concursante)
+		if(GlobalData.Instance.gameType == GameType.Concurso)
 			speed =  PlayerPrefs.GetInt("speed"+missionIndex.ToString(), 9+missionIndex)/7f*ratioSpeed;
 		else
 			speed =  PlayerPrefs.GetInt("speed"+missionIndex.ToString(), 9+missionIndex)/7f*ratioSpeed;
 		
-		if(GlobalData.Instance.gameType == GameType.Concursante)
+		if(GlobalData.Instance.gameType == GameType.Concurso)
 			speed *=1.4f;
 	}
 	
@@ -877,7 +877,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 			DailyInfo.Instance.infoTorneo.letrisRounds++;
 			DailyInfo.Instance.SaveInfoTorneo();
 			
-		}else if(GlobalData.Instance.gameType== GameType.Concursante){
+		}else if(GlobalData.Instance.gameType== GameType.Concurso){
 			
 			timerConcursante.StopCountDown();
 			timerConcursante.Initialize(tiempoConcursante);
@@ -954,7 +954,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 			timerTiempo.StopCountDown();
 			resetSpeed();
 		}
-		if(!GlobalData.Instance.IS_DEMO && GlobalData.Instance.gameType == GameType.Concursante && timerConcursante.isTimerActive && timerConcursante.ended && !countDownStarted){
+		if(!GlobalData.Instance.IS_DEMO && GlobalData.Instance.gameType == GameType.Concurso && timerConcursante.isTimerActive && timerConcursante.ended && !countDownStarted){
 			countDownStarted = true;
 			StartCoroutine("StartCountDown");
 		}else if(outOfTimeByPlayer){
@@ -1061,7 +1061,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 					Application.LoadLevel("Final_Game");
 					return;
 				}
-			}else if(GlobalData.Instance.gameType == GameType.Concursante){
+			}else if(GlobalData.Instance.gameType == GameType.Concurso){
 				timerConcursante.StopCountDown();
 				StopCoroutine("StartCountDown");
 				DailyInfo.Instance.infoConcurso.AddSecretLetter(DailyInfo.Instance.idRonda-2);
@@ -1138,7 +1138,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 				levelClearedDemo.Initialize(true);
 				this.gameObject.SetActive(false);
 			}else{
-				if(GlobalData.Instance.gameType == GameType.Concursante && DailyInfo.Instance.idRonda>6){
+				if(GlobalData.Instance.gameType == GameType.Concurso && DailyInfo.Instance.idRonda>6){
 						MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Final_Game");
 				}
 				else{
@@ -1177,7 +1177,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 	
 	private void gameOver(){
 		
-		if(GlobalData.Instance.gameType == GameType.Concursante){
+		if(GlobalData.Instance.gameType == GameType.Concurso){
 			if(GlobalData.Instance.CAMBIOS_APROBADOS){
 				
 				DailyInfo.Instance.addPuntosConcurso(totalLetras+contadorFuego+contadorHielo+contadorTiempo+contadorPerfects);
@@ -1232,7 +1232,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 				Application.LoadLevel("Final_Game");
 				return;
 			}
-		}else if(GlobalData.Instance.gameType == GameType.Concursante){
+		}else if(GlobalData.Instance.gameType == GameType.Concurso){
 			DailyInfo.Instance.infoConcurso.puntuacionLetris += letrasPerdidas*longitudPalabras;
 			DailyInfo.Instance.infoConcurso.ComputeScore(false);
 			StartCoroutine(DailyInfo.Instance.SendResultsConcurso());
@@ -1306,7 +1306,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 	IEnumerator salirConEspera(){
 		yield return new WaitForSeconds(1f);
 		vaciarTablero();
-		if(GlobalData.Instance.gameType == GameType.Concursante && DailyInfo.Instance.idRonda>6){
+		if(GlobalData.Instance.gameType == GameType.Concurso && DailyInfo.Instance.idRonda>6){
 				MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Final_Game");
 		}
 		else{
@@ -1381,7 +1381,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 		}
 		if(GlobalData.Instance.IS_DEMO){
 			actualLetter = createCubeWithLetter(getRandomLetter());
-		}else if(GlobalData.Instance.gameType == GameType.Concursante){
+		}else if(GlobalData.Instance.gameType == GameType.Concurso){
 			if(letrasAMostrar[indexLetras]>200){
 				
 				actualLetter = createCubeWithLetter("ñ");
@@ -1413,7 +1413,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 		}
 		if(GlobalData.Instance.IS_DEMO)
 			return 0;
-		else if(GlobalData.Instance.gameType == GameType.Concursante){
+		else if(GlobalData.Instance.gameType == GameType.Concurso){
 			if(cont - fichasLeftConcursante >0)
 				return cont- fichasLeftConcursante;
 			else

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using P31.rest;
 
 /// <summary>
 /// Overlay for one word mode: draws the top and bottom bars, the built word and the clock, and

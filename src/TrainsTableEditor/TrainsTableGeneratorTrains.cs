@@ -1,8 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using com.elrolia.dtmtvevent.ststructures;
-using com.elrolia.dtmtvevent.stutypes;
-using BestHTTP.JSON;
 using System;
 
 namespace TrainsTableEditor{
