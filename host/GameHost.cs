@@ -139,6 +139,7 @@ namespace Host
 					if (t.enabled && !string.IsNullOrEmpty(t.text)) b.AppendLine("  GUIText \"" + t.text.Replace("\n", "\\n") + "\"");
 			}
 			foreach (string s in UIShown.Sprites()) b.AppendLine("  " + s);
+			if (AdBanner.shown) b.AppendLine("  ad banner");
 			string alert = UIShown.Alert();
 			if (alert != null) b.AppendLine(alert);
 			return b.ToString().TrimEnd('\n');
@@ -181,6 +182,12 @@ namespace Host
 			if (hash > 0) { name = arg.Substring(0, hash); n = int.Parse(arg.Substring(hash + 1)); }
 			Action tap = UIShown.Button(name, n);
 			if (tap == null) return "no button " + arg + " is shown";
+			// A touch: the finger goes down on the button and lifts a frame later, when UIToolkit
+			// reports the touch; the mouse reads the lift in that frame too, as in Unity.
+			Input.SetMouse(UIShown.Centre(name, n));
+			Input.SetMouseButton(true);
+			Player.Step();
+			Input.SetMouseButton(false);
 			Player.Post(tap);
 			Player.Step();
 			return "tapped " + arg;

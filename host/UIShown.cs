@@ -23,6 +23,13 @@ namespace Host
 			return () => b.Tap();
 		}
 
+		/// <summary>The screen point (y up) at the middle of that button.</summary>
+		public static UnityEngine.Vector3 Centre(string file, int n)
+		{
+			UnityEngine.Rect r = UISprite.All.OfType<UIButton>().Where(s => !s.hidden && s.fileName == file).Skip(n - 1).First().screenRect;
+			return new UnityEngine.Vector3(r.x + r.width / 2, UnityEngine.Screen.height - r.y - r.height / 2, 0);
+		}
+
 		public static string Alert()
 		{
 			EtceteraAndroid.Alert a = EtceteraAndroid.Pending;

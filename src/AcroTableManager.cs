@@ -757,7 +757,7 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 	{
 		status = 1;
 		vaciarTablero();
-		showMisionActual(true, false);
+		showMisionActual(true, estamosEnComprobacion);
 	}
 
 	public void startGame()

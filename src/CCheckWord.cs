@@ -300,7 +300,7 @@ public class CCheckWord : MonoBehaviour {
 	}
 	
 	private void EraseOutLetters(CLetter reff) {
-		ArrayList toDelete = currentWord.letters;
+		ArrayList toDelete = new ArrayList(currentWord.letters);
 		
 		if (direction == WordDirection.Horizontal) {
 			foreach (GameObject s in toDelete) {

@@ -55,6 +55,7 @@ public class CDailyInfo : MonoBehaviour
     {
         if (!processingCall)
         {
+            btnReintentar.hidden = true;
             StartCoroutine(RetrieveNextGame());
         }
     }
@@ -177,7 +178,7 @@ public class CDailyInfo : MonoBehaviour
 
         string titulo = "Información";
 
-        EtceteraAndroid.showAlert(titulo, mensaje, GlobalData.Instance.GetInterfaceValue("yes"), GlobalData.Instance.GetInterfaceValue("no"));
+        EtceteraAndroid.showAlert(titulo, mensaje, botontext, GlobalData.Instance.GetInterfaceValue("no"));
         EtceteraAndroidManager.alertButtonClickedEvent += GoToShop;
     }
 

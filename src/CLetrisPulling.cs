@@ -17,7 +17,10 @@ public class CLetrisPulling : MonoBehaviour {
         if (GlobalData.Instance.IS_SINGLE_PLAYER)
             Initialize();
         else
+        {
+            enabled = false;
             Destroy(gameObject);
+        }
     }
 
     void Update()

@@ -21,6 +21,7 @@ public class CTrainsPulling : MonoBehaviour
 		}
 		else
 		{
+			base.enabled = false;
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 	}

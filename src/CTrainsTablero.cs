@@ -145,9 +145,9 @@ public class CTrainsTablero : MonoBehaviour {
 		
 	void Update () {
 		
-		// Running out of time ends the round as a loss in every mode except a live TV contest; a
-		// demo ends even if its game type is Concurso.
-		if(enemyTimer.isTimerActive && enemyTimer.ended){
+		// Running out of time ends a round still running as a loss in every mode except a live TV
+		// contest; a demo ends even if its game type is Concurso.
+		if(enemyTimer.isTimerActive && enemyTimer.ended && TrainsTablero.Instance.playing){
 			if (GlobalData.Instance.gameType!=GameType.Concurso || GlobalData.Instance.IS_DEMO) {
 				TrainsTablero.Instance.playing = false;
 				win = false;

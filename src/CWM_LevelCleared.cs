@@ -479,7 +479,7 @@ public class CWM_LevelCleared : MonoBehaviour {
 						
 						if (win) {
 							GUI.Label(new Rect (contenedor.position.x,-contenedor.position.y+contenedor.height*0.48f, contenedor.width, contenedor.height*0.15f), "PUNTOS GANADOS: " + puntosConvertidos, ttf);
-							GUI.Label(new Rect (contenedor.position.x,-contenedor.position.y+contenedor.height*0.57f, contenedor.width, contenedor.height*0.15f), "TOTAL ENTRENO: " + DailyInfo.Instance.getPuntosMosaicoTorneoTotalUltimo(), ttf);
+							GUI.Label(new Rect (contenedor.position.x,-contenedor.position.y+contenedor.height*0.57f, contenedor.width, contenedor.height*0.15f), "TOTAL MOSAICO: " + DailyInfo.Instance.getPuntosMosaicoTorneoTotalUltimo(), ttf);
 						}
 					}
 					//Torneo caso rondas no terminadas
@@ -525,7 +525,7 @@ public class CWM_LevelCleared : MonoBehaviour {
 						
 							if (win) {
 								GUI.Label(new Rect (contenedor.position.x,-contenedor.position.y+contenedor.height*0.48f, contenedor.width, contenedor.height*0.15f), "PUNTOS GANADOS: " + puntosConvertidos, ttf);
-								GUI.Label(new Rect (contenedor.position.x,-contenedor.position.y+contenedor.height*0.57f, contenedor.width, contenedor.height*0.15f), "TOTAL ENTRENO: " + DailyInfo.Instance.getPuntosMosaicoTorneoTotalUltimo(), ttf);
+								GUI.Label(new Rect (contenedor.position.x,-contenedor.position.y+contenedor.height*0.57f, contenedor.width, contenedor.height*0.15f), "TOTAL MOSAICO: " + DailyInfo.Instance.getPuntosMosaicoTorneoTotalUltimo(), ttf);
 							}
 						} else if (GlobalData.Instance.gameType == GameType.Entrenamiento) {
 							string numPartidasMosaico = string.Empty;

@@ -24,6 +24,7 @@ public class CWM_Pulling : MonoBehaviour
         }
         else
         {
+            enabled = false;
             Destroy(this.gameObject);
         }
 	}

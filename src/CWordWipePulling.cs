@@ -17,7 +17,10 @@ public class CWordWipePulling : MonoBehaviour {
         if (GlobalData.Instance.IS_SINGLE_PLAYER)
             Initialize();
         else
+        {
+            enabled = false;
             Destroy(gameObject);
+        }
     }
 
     // Update is called once per frame

@@ -675,7 +675,7 @@ public class PelvilinLevelCleared : MonoBehaviour {
 				if (win)
 				{
 					GUI.Label(new Rect(sprPoderes.position.x, -sprPoderes.position.y, sprPoderes.width * 0.85f, sprPoderes.height), "PUNTOS GANADOS: "+ DailyInfo.Instance.getPuntosLaberintoTorneo((currentRound-1)), ttf);
-					GUI.Label(new Rect(sprPoderes.position.x, -sprPoderes.position.y + sprPoderes.height * 0.35f, sprPoderes.width  * 0.85f, sprPoderes.height), "TOTAL LABERTINO: " + DailyInfo.Instance.getPuntosLaberintoTorneoTotalUltimo(), ttf);
+					GUI.Label(new Rect(sprPoderes.position.x, -sprPoderes.position.y + sprPoderes.height * 0.35f, sprPoderes.width  * 0.85f, sprPoderes.height), "TOTAL LABERINTO: " + DailyInfo.Instance.getPuntosLaberintoTorneoTotalUltimo(), ttf);
 				}
 			}else if(GlobalData.Instance.gameType == GameType.Entrenamiento)
 			{	

@@ -205,8 +205,15 @@ namespace UnityEngine
 		{
 			Component c = (Component)Activator.CreateInstance(t, true);
 			Attach(go, c);
-			if (c is MonoBehaviour) { if (suspended > 0) toAwake.Add((MonoBehaviour)c); else if (go.activeInHierarchy) Awake((MonoBehaviour)c); }
+			if (c is MonoBehaviour) { if (suspended > 0) { SceneStrings(c); toAwake.Add((MonoBehaviour)c); } else if (go.activeInHierarchy) Awake((MonoBehaviour)c); }
 			return c;
+		}
+		/// <summary>A scene's components come from the scene file, where a serialized string is "", never null.</summary>
+		static void SceneStrings(Component c)
+		{
+			for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (f.FieldType == typeof(string) && Serialized(f) && f.GetValue(c) == null) f.SetValue(c, "");
 		}
 		static void Attach(GameObject go, Component c)
 		{

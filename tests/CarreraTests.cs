@@ -1,0 +1,296 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class CarreraTests
+	{
+		/// <summary>One stride of the player's horse on the 960 px wide landscape screen.</summary>
+		const float Stride = 960 * 0.772f / 30.8f;
+
+		/// <summary>Boots with that many Carrera training runs saved, then enters Carrera as the
+		/// training menu's button does (UIEntrenamiento.GoToEntrenamientoGame).</summary>
+		static GameHost Training(int runs = 10)
+		{
+			GameHost host = Play.Start();
+			PlayerPrefs.SetInt("caballosEntrenamiento", runs);
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 10f));
+			Player.Post(() =>
+			{
+				GlobalData.Instance.gameType = GameType.Entrenamiento;
+				GlobalData.Instance.setCantidadDeEntrenamientosCarrera(GlobalData.Instance.getCantidadDeEntrenamientosDeCarrera() - 1);
+				MyScreenOrientation.Instance.Orientation.ChangeToLandscape("Trains_Game");
+			});
+			return Enter(host);
+		}
+
+		/// <summary>Boots against the server stand-in, waits for the launcher to read today's
+		/// tournament (CDailyInfo), then enters Carrera as UITorneo and CWaitToPlayTorneo do, with a
+		/// saved user.</summary>
+		static GameHost Torneo()
+		{
+			GameServer.Server server = new GameServer.Server { Log = TextWriter.Null, NoContest = true };
+			server.Start(0);
+			GameHost host = Play.Start(new Options { Server = "http://127.0.0.1:" + server.Port + "/" });
+			Assert.True(Play.Until(() => DailyInfo.Instance.infoTorneo != null, 15f));
+			Player.Post(() =>
+			{
+				UserInfo.Instance.nickName = "ana";
+				UserInfo.Instance.idUser = "1";
+				UserInfo.Instance.Save();
+				GlobalData.Instance.gameType = GameType.Torneo;
+				MyScreenOrientation.Instance.Orientation.ChangeToLandscape("Trains_Game");
+			});
+			return Enter(host);
+		}
+
+		static GameHost Enter(GameHost host)
+		{
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Trains_Game", 3f));
+			host.Execute("wait 2");
+			return host;
+		}
+
+		static string[] Words() { return TrainsTablero.Instance.Tablero.info.possibleWords; }
+
+		/// <summary>The rack's tiles ("id RackLetter(Clone) … letter x") resting in the rack row.</summary>
+		static List<string> Rack(GameHost host, string row = ", -3.2,")
+		{
+			return host.Execute("objects RackLetter").Split('\n').Where(l => l.Contains(row)).ToList();
+		}
+
+		static string Id(string tile) { return tile.Split(' ')[0]; }
+
+		/// <summary>The ids of rack tiles that spell the word, each tile once.</summary>
+		static List<string> Tiles(GameHost host, string word)
+		{
+			List<string> rack = Rack(host), tiles = new List<string>();
+			foreach (char c in word)
+			{
+				string tile = rack.First(l => l.EndsWith(" letter " + c));
+				rack.Remove(tile);
+				tiles.Add(Id(tile));
+			}
+			return tiles;
+		}
+
+		static void Spell(GameHost host, string word)
+		{
+			foreach (string t in Tiles(host, word)) host.Execute("click " + t);
+		}
+
+		static void Submit(GameHost host, string word)
+		{
+			Spell(host, word);
+			host.Execute("tap btn_undo.jpg");
+			host.Execute("wait 1");
+		}
+
+		/// <summary>Submits the level's words until their strides reach the finish (77% of the
+		/// screen in strides of 0.772/30.8 of it: 31 letters), then lets the horse run there;
+		/// returns the letters scored.</summary>
+		static int Win(GameHost host)
+		{
+			int letters = 0;
+			foreach (string w in Words().TakeWhile(w => letters < 31))
+			{
+				Submit(host, w);
+				letters += w.Length;
+			}
+			Assert.True(Play.Until(() => host.Execute("screen").Contains("Toca aquí para continuar"), 30f));
+			return letters;
+		}
+
+		/// <summary>The player's horse's x on the track (its pole, on the lowest lane).</summary>
+		static float Horse(GameHost host)
+		{
+			return float.Parse(Regex.Match(host.Execute("screen"), @"palo_caballo\.png at \((-?\d+), -148\)").Groups[1].Value);
+		}
+
+		[Fact]
+		public void TrainingRaceMovesTilesToTheWordRowAndAValidWordStridesTheHorse()
+		{
+			GameHost host = Training();
+			string screen = host.Execute("screen");
+			Assert.StartsWith("scene: Trains_Game (960x640)", screen);
+			Assert.Contains("Label \"VALE\"", screen);
+			Assert.Matches("GUIText \"1m 3[89]s\"", screen);
+			Assert.Equal("9", host.Execute("prefs caballos").Split(' ').Last());
+			List<string> rack = Rack(host);
+			Assert.Equal(TrainsTablero.Instance.Tablero.info.letters.OrderBy(l => l), rack.Select(l => l.Split(' ').Last()).OrderBy(l => l));
+
+			host.Execute("click " + Id(rack[0]));
+			host.Execute("wait 1");
+			Assert.Single(Rack(host, ", -1.6,"));
+			host.Execute("click " + Id(rack[0]));
+			host.Execute("wait 1");
+			Assert.Equal(6, Rack(host).Count);
+
+			string word = Words()[0];
+			float x = Horse(host);
+			Submit(host, word);
+			host.Execute("wait 2");
+			Assert.Contains("Label \"" + word + "\"", host.Execute("screen"));
+			Assert.InRange(Horse(host), x - word.Length * Stride - 1, x - word.Length * Stride + 1);
+			Assert.Equal(6, Rack(host).Count);
+			Play.NoErrors();
+		}
+
+		[Theory]
+		[InlineData(10, "8")]
+		[InlineData(1, "0")]
+		public void ReachingTheFinishWinsAndNuevaCarreraUsesOneTrainingRun(int runs, string left)
+		{
+			GameHost host = Training(runs);
+			int letters = Win(host);
+			string screen = host.Execute("screen");
+			Assert.All(Words(), w => Assert.Contains("Label \"" + w + "\"", screen));
+			int seconds = int.Parse(Regex.Match(screen, "GUIText \"1m (\\d+)s\"").Groups[1].Value) + 60;
+
+			host.Execute("tap btn_undo.jpg");
+			screen = host.Execute("screen");
+			Assert.Contains("Label \"FELICIDADES\"", screen);
+			Assert.Contains("Label \"RONDA SUPERADA\"", screen);
+			Assert.Contains("Label \"NUEVA CARRERA\"", screen);
+			int points = int.Parse(Regex.Match(screen, "PUNTOS: (\\d+)").Groups[1].Value);
+			Assert.InRange(points, letters + seconds - 1, letters + seconds);
+
+			string tapped = host.Execute("tap btnPlay.png");
+			host.Execute("wait 2");
+			screen = host.Execute("screen");
+			Assert.Equal(left, host.Execute("prefs caballos").Split(' ').Last());
+			if (runs > 1)
+			{
+				Assert.Contains("Label \"VALE\"", screen);
+				Assert.Equal(804, Horse(host));
+			}
+			else
+			{
+				Assert.Contains("No tienes más entrenamientos del modo Carrera", tapped);
+				Assert.Contains("Label \"NUEVA CARRERA\"", screen);
+			}
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void TournamentRacesScoreEachRoundAndTheRaceTotal()
+		{
+			GameHost host = Torneo();
+			string id = DailyInfo.Instance.idTorneo;
+			string first = Words()[0];
+			Submit(host, first);
+			host.Execute("wait 100");
+			host.Execute("tap btn_undo.jpg");
+			string screen = host.Execute("screen");
+			Assert.Contains("Label \"HAS PERDIDO LA CARRERA\"", screen);
+			Assert.Contains("Label \"RONDA 2\"", screen);
+			Assert.Contains("Label \"JUGAR RONDA\"", screen);
+			Assert.Contains("Label \"TOTAL CARRERA: " + first.Length + "\"", screen);
+
+			host.Execute("tap btnPlay.png");
+			host.Execute("wait 2");
+			string[] second = Words().Take(2).ToArray();
+			foreach (string w in second) Submit(host, w);
+			host.Execute("wait 100");
+			host.Execute("tap btn_undo.jpg");
+			screen = host.Execute("screen");
+			int points = second.Sum(w => w.Length);
+			Assert.Contains("Label \"PUNTOS GANADOS: " + points + "\"", screen);
+			Assert.Contains("Label \"TOTAL CARRERA: " + (first.Length + points) + "\"", screen);
+			Assert.DoesNotContain("JUGAR RONDA", screen);
+			Assert.DoesNotContain("btnPlay.png", screen);
+			string prefs = host.Execute("prefs torneoCarrera");
+			Assert.Contains("1torneoCarrera" + id + " = " + first.Length, prefs);
+			Assert.Contains("2torneoCarrera" + id + " = " + points, prefs);
+			Assert.Equal(2, DailyInfo.Instance.infoTorneo.wordTrainsRounds);
+
+			host.Execute("tap boton_cerrar.png");
+			host.Execute("wait 2");
+			Assert.StartsWith("scene: Launcher_Main (640x960)", host.Execute("screen"));
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void DraggingScrollsTheWordListAndTheExitWindowAndHelpWorkAsInTheOtherGames()
+		{
+			GameHost host = Training();
+			string column = "Label \"\\*+\" \\(x:(-?\\d+), y:254";
+			int x = int.Parse(Regex.Match(host.Execute("screen"), column).Groups[1].Value);
+			host.Execute("drag " + Id(host.Execute("objects TrainsDragger")) + " " + Id(Rack(host)[0]));
+			Assert.True(int.Parse(Regex.Match(host.Execute("screen"), column).Groups[1].Value) < x - 100);
+
+			Assert.Contains("opened URL: http://wordgame.example/help/juego_Carrera.html", host.Execute("tap btnHelp.png"));
+			host.Execute("key Escape");
+			Assert.Contains("¿SEGURO QUE QUIERES SALIR?", host.Execute("screen"));
+			host.Execute("tap btnSmallRosa.png");
+			Assert.DoesNotContain("SALIR", host.Execute("screen"));
+			host.Execute("tap boton_cerrar.png");
+			host.Execute("tap btnSmallVerde.png");
+			Assert.Contains("Cargando...", host.Execute("screen"));
+			host.Execute("wait 2");
+			Assert.Equal("Launcher_Main", Application.loadedLevelName);
+			Play.NoErrors();
+		}
+
+		// ---- the rules the race rests on ----
+
+		[Theory]
+		[InlineData("again", 1)]
+		[InlineData("nonsense", 0)]
+		[InlineData("tile taken back", 1)]
+		public void ValeAcceptsEachWordOfTheLevelOnceAsTheWordRowReadsIt(string play, int accepted)
+		{
+			GameHost host = Training();
+			string word = Words()[0];
+			float x = Horse(host);
+			if (play == "again")
+			{
+				Submit(host, word);
+				Submit(host, word);
+			}
+			else if (play == "nonsense")
+			{
+				word = new string(TrainsTablero.Instance.Tablero.info.letters.Select(l => l[0]).ToArray());
+				Assert.DoesNotContain(word, Words());
+				Submit(host, word);
+			}
+			else
+			{
+				List<string> tiles = Tiles(host, word);
+				string spare = Rack(host).Select(Id).First(t => !tiles.Contains(t));
+				tiles.Insert(1, spare);
+				tiles.Add(spare);
+				foreach (string t in tiles) host.Execute("click " + t);
+				host.Execute("tap btn_undo.jpg");
+			}
+			host.Execute("wait 4");
+			Assert.InRange(Horse(host), x - accepted * word.Length * Stride - 1, x - accepted * word.Length * Stride + 1);
+			Assert.Equal(accepted == 1, host.Execute("screen").Contains("Label \"" + word + "\""));
+			Assert.Equal(6, Rack(host).Count);
+		}
+
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void TimeOutLosesAndRevealsTheWordsButAFinishedRaceStaysWon(bool finish)
+		{
+			GameHost host = Training();
+			int letters = finish ? Win(host) : Words()[0].Length;
+			if (!finish) Submit(host, Words()[0]);
+			host.Execute("wait 100");
+			string screen = host.Execute("screen");
+			Assert.Contains("Toca aquí para continuar", screen);
+			Assert.All(Words(), w => Assert.Contains("Label \"" + w + "\"", screen));
+			host.Execute("tap btn_undo.jpg");
+			screen = host.Execute("screen");
+			Assert.Contains(finish ? "Label \"FELICIDADES\"" : "Label \"HAS PERDIDO LA CARRERA\"", screen);
+			Assert.Contains("Label \"PUNTOS: " + letters + "\"", screen);
+			Play.NoErrors();
+		}
+	}
+}

@@ -1,0 +1,269 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class LetrisTests
+	{
+		static readonly string[] Words = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "dictionary_es.txt"));
+
+		static GameHost Boot(Options o = null)
+		{
+			GameHost host = Play.Start(o);
+			UnityEngine.Random.seed = 11;
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 8f));
+			return host;
+		}
+
+		/// <summary>The training menu's LETRIS button (UIEntrenamiento.GoToEntrenamientoGame);
+		/// board and round stand for a run already under way.</summary>
+		static GameHost Training(int round = 0, string board = "")
+		{
+			GameHost host = Boot();
+			GlobalData g = GlobalData.Instance;
+			g.setCantidadDeEntrenamientosLetris(g.getCantidadDeEntrenamientosDeLetris() - 1);
+			g.gameType = GameType.Entrenamiento;
+			PlayerPrefs.SetInt("tRound", round);
+			PlayerPrefs.SetInt("tFuego", 1);
+			PlayerPrefs.SetInt("tHielo", 1);
+			PlayerPrefs.SetInt("tTiempo", 1);
+			PlayerPrefs.SetString("tUltimasLetras", board);
+			MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Letris_Game");
+			host.Execute("wait 1.1");
+			Assert.Equal("Letris_Game", Application.loadedLevelName);
+			return host;
+		}
+
+		/// <summary>The letters shown (falling one included): object id and letter.</summary>
+		static List<string[]> Letters(GameHost host)
+		{
+			return host.Execute("objects Letra(Clone)").Split('\n').Where(l => l.Contains(" letter "))
+				.Select(l => new[] { l.Split(' ')[0], l.Substring(l.LastIndexOf(' ') + 1) }).ToList();
+		}
+
+		/// <summary>Clicks the word's letters, if the board holds them all.</summary>
+		static bool Spell(GameHost host, string word)
+		{
+			List<string[]> free = Letters(host);
+			List<string> ids = new List<string>();
+			foreach (char c in word)
+			{
+				string[] l = free.FirstOrDefault(x => x[1] == c.ToString());
+				if (l == null) return false;
+				free.Remove(l);
+				ids.Add(l[0]);
+			}
+			foreach (string id in ids) host.Execute("click " + id);
+			return true;
+		}
+
+		/// <summary>Spells dictionary words of that length found on the board, dropping letters while none is.</summary>
+		static void PlayRound(GameHost host, int words, int length)
+		{
+			for (int drops = 0; words > 0;)
+			{
+				if (Words.Any(w => w.Length == length && Spell(host, w))) { words--; host.Execute("wait 0.5"); }
+				else { Assert.True(++drops < 30, "no word on the board"); host.Execute("tap down_arrow.png"); }
+			}
+		}
+
+		static void LoseWithTheBar(GameHost host)
+		{
+			host.Execute("click " + Letters(host)[0][0]);
+			host.Execute("tap contenedor_palabras.jpg");
+		}
+
+		static Letra[] Board() { return Player.Objects().Select(g => g.GetComponent<Letra>()).Where(l => l != null).ToArray(); }
+		static string Row(int fila) { return string.Concat(Board().Where(l => l.fila == fila).OrderBy(l => l.columna).Select(l => l.letra)); }
+
+		/// <summary>How fast a freshly dropped-in letter falls, in units a second.</summary>
+		static float Fall(GameHost host)
+		{
+			host.Execute("tap down_arrow.png");
+			Letra l = Board().Single(x => x.fila == -1);
+			float y = l.transform.position.y;
+			host.Execute("wait 0.5");
+			return (y - l.transform.position.y) / 0.5f;
+		}
+
+		[Fact]
+		public void TrainingRoundWonShowsRondaSuperadaAndPlaysTheNextRound()
+		{
+			GameHost host = Training();
+			Assert.Contains("FORMA 6 PALABRAS DE 3 LETRAS", host.Execute("screen"));
+			PlayRound(host, 6, 3);
+			host.Execute("wait 2.5");
+			string screen = host.Execute("screen");
+			Assert.StartsWith("scene: Power_Selector", screen);
+			foreach (string s in new[] { "RONDA SUPERADA", "PUNTOS: " + PlayerPrefs.GetInt("puntosTemp"), "Forma 5 palabras de 4 letras", "JUGAR RONDA" })
+				Assert.Contains(s, screen);
+			Assert.True(PlayerPrefs.GetInt("puntosTemp") >= 10 + 18 + 3);
+
+			host.Execute("tap btnPlay.png");
+			host.Execute("wait 1.1");
+			Assert.Contains("FORMA 5 PALABRAS DE 4 LETRAS", host.Execute("screen"));
+			Assert.Equal(2, PlayerPrefs.GetInt("tRound"));
+			Play.NoErrors();
+		}
+
+		[Theory]
+		[InlineData(true)]
+		[InlineData(false)]
+		public void AFullBoardOrAWrongWordOnTheBarLosesTheRound(bool fullBoard)
+		{
+			GameHost host = Training();
+			if (fullBoard)
+			{
+				for (int i = 0; i < 36; i++) host.Execute("tap down_arrow.png");
+				Assert.Equal(36, TableSingleton.Instance.tablero.getCantidadDeCeldasOcupadas());
+			}
+			else LoseWithTheBar(host);
+			host.Execute("wait 2.5");
+			string screen = host.Execute("screen");
+			Assert.StartsWith("scene: Power_Selector", screen);
+			Assert.Contains("RONDA NO SUPERADA", screen);
+			Assert.Equal(0, PlayerPrefs.GetInt("tWin"));
+			Assert.Equal("", PlayerPrefs.GetString("tUltimasLetras"));
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void EachPowerUseSpendsOneAndNoneLeftDoesNothing()
+		{
+			GameHost host = Training(0, "solmar" + new string('0', 30));
+			host.Execute("tap spr_fuego.png");
+			host.Execute("tap spr_hielo.png");
+			host.Execute("tap spr_tiempo.png");
+			Assert.Equal(3, host.Execute("screen").Split('\n').Count(l => l.Contains("Box \"0\"")));
+			Assert.Equal(0, TableSingleton.Instance.tablero.getCantidadDeCeldasOcupadas());
+
+			host.Execute("wait 10");
+			for (int i = 0; i < 4; i++) host.Execute("tap down_arrow.png");
+			int before = Board().Length;
+			host.Execute("tap spr_fuego.png");
+			Assert.True(Board().Length >= before);
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void TournamentScoresEachRoundAndTheSixthLeadsToTheFinal()
+		{
+			GameServer.Server server = new GameServer.Server { Log = TextWriter.Null };
+			server.Start(0);
+			try
+			{
+				GameHost host = Boot(new Options { Server = "http://127.0.0.1:" + server.Port + "/" });
+				// UITorneo's JUGAR LETRIS, the tournament not yet played.
+				GlobalData.Instance.gameType = GameType.Torneo;
+				MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Power_Selector");
+				host.Execute("wait 4");
+				string screen = host.Execute("screen");
+				Assert.Contains("TUS PODERES", screen);
+				Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("Label \"1\"")));
+				host.Execute("tap btnPlay.png");
+				host.Execute("tap btnPlay.png");
+				host.Execute("wait 1.1");
+				Assert.Contains("FORMA 6 PALABRAS DE 3 LETRAS", host.Execute("screen"));
+				Assert.Equal("1", host.Execute("prefs tFuegot").Split(' ').Last());
+
+				string id = DailyInfo.Instance.idTorneo;
+				for (int round = 1; round <= 6; round++)
+				{
+					if (round == 1) PlayRound(host, 6, 3);
+					else LoseWithTheBar(host);
+					host.Execute("wait 5");
+					Assert.Equal(round, DailyInfo.Instance.infoTorneo.letrisRounds);
+					Assert.True(PlayerPrefs.GetInt(round + "torneoLetris" + id) > (round == 1 ? 30 : 0));
+					if (round == 1)
+						Assert.Contains("letter " + DailyInfo.Instance.infoTorneo.secretWord[0], host.Execute("objects FinalLetter"));
+					screen = host.Execute("screen");
+					Assert.Contains(round < 6 ? "RONDA " + (round + 1) : "ADIVINAR PALABRA", screen);
+					host.Execute("tap btnPlay.png");
+					host.Execute("wait 1.1");
+				}
+				Assert.Equal("Final_Game", Application.loadedLevelName);
+				Assert.Equal(Enumerable.Range(1, 6).Sum(r => PlayerPrefs.GetInt(r + "torneoLetris" + id)), DailyInfo.Instance.getPuntosLetrisTorneoTotal());
+				Play.NoErrors();
+			}
+			finally { server.Stop(); }
+		}
+
+		[Fact]
+		public void ExitWindowLeavesForTheLauncherAndHelpOpensTheLetrisPage()
+		{
+			GameHost host = Training();
+			Assert.Contains("opened URL: " + GlobalData.Instance.letrisHelpURL, host.Execute("tap btnHelp.png"));
+			host.Execute("key Escape");
+			Assert.Contains("¿SEGURO QUE QUIERES SALIR?", host.Execute("screen"));
+			host.Execute("tap btnSmallVerde.png");
+			host.Execute("wait 1.1");
+			Assert.Equal("Launcher_Main", Application.loadedLevelName);
+		}
+
+		[Theory]
+		[InlineData(0, 6, 3)]
+		[InlineData(2, 4, 5)]
+		[InlineData(5, 1, 8)]
+		public void EachRoundAsksForItsMission(int round, int words, int letters)
+		{
+			GameHost host = Training(round);
+			Assert.Contains("FORMA " + words + " PALABRAS DE " + letters + " LETRAS", host.Execute("screen"));
+			Assert.Equal(round + 1, PlayerPrefs.GetInt("tRound"));
+		}
+
+		[Theory]
+		[InlineData("sol", true)]
+		[InlineData("ramo", false)]	// a word, but not of the mission's length
+		[InlineData("slo", false)]	// not a word
+		public void OnlyAWordOfTheMissionsLengthIsTaken(string word, bool taken)
+		{
+			GameHost host = Training(0, "solmar" + new string('0', 30));
+			Assert.True(Spell(host, word));
+			host.Execute("wait 0.5");
+			Assert.Equal(taken ? "mar" : "solmar", Row(0));
+			Assert.Contains("FORMA " + (taken ? 5 : 6) + " PALABRAS", host.Execute("screen"));
+			Assert.Equal(taken ? "" : word, TableSingleton.Instance.tablero.wordFromSelectedLetters());
+		}
+
+		[Fact]
+		public void LeftArrowRemovesTheLastLetter()
+		{
+			GameHost host = Training(0, "solmar" + new string('0', 30));
+			Spell(host, "som");
+			host.Execute("tap left_arrow.png");
+			Assert.Contains("GUIText \"so\"", host.Execute("screen"));
+			Spell(host, "l");
+			host.Execute("wait 0.5");
+			Assert.Equal("mar", Row(0));
+		}
+
+		[Fact]
+		public void FireClearsTheBottomRowAndTheRestFalls()
+		{
+			GameHost host = Training(0, "solmar" + "ajo000" + new string('0', 24));
+			host.Execute("tap spr_fuego.png");
+			host.Execute("wait 0.5");
+			Assert.Equal("ajo", Row(0));
+			Assert.Equal("", Row(1));
+		}
+
+		[Theory]
+		[InlineData("spr_hielo.png", 8, 0f)]
+		[InlineData("spr_tiempo.png", 11, 0.5f)]
+		public void IceStopsAndTimeSlowsTheFallForAWhile(string power, int seconds, float speed)
+		{
+			GameHost host = Training();
+			float normal = Fall(host);
+			host.Execute("tap " + power);
+			Assert.Equal(speed, Fall(host), 2);
+			host.Execute("wait " + (seconds - 1.5f));
+			Assert.Equal(speed, Fall(host), 2);
+			host.Execute("wait 1.5");
+			Assert.Equal(normal, Fall(host), 2);
+		}
+	}
+}

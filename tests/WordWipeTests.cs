@@ -1,0 +1,314 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class WordWipeTests
+	{
+		/// <summary>Boot, then into WordWipe_Game the way the launcher's screens go there.</summary>
+		static GameHost Enter(Action setup)
+		{
+			GameHost host = Play.Start();
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 10f));
+			Player.Post(() =>
+			{
+				setup();
+				MyScreenOrientation.Instance.Orientation.ChangeToPortrait("WordWipe_Game");
+			});
+			Assert.True(Play.Until(() => Application.loadedLevelName == "WordWipe_Game", 5f));
+			host.Execute("wait 1");
+			return host;
+		}
+
+		/// <summary>The training menu's ENTRENO button (UIEntrenamiento.GoToEntrenamientoGame).</summary>
+		static GameHost Training()
+		{
+			return Enter(() =>
+			{
+				GlobalData.Instance.gameType = GameType.Entrenamiento;
+				PlayerPrefs.SetInt("wwRound", 1);
+			});
+		}
+
+		/// <summary>The tournament as CDailyInfo reads it (idTorneo 42), then UITorneo's and CWaitToPlayTorneo's ENTRENO.</summary>
+		static GameHost Tournament()
+		{
+			return Enter(() =>
+			{
+				DailyInfo.Instance.idTorneo = "42";
+				DailyInfo.Instance.CreateInfoTorneo();
+				GlobalData.Instance.gameType = GameType.Torneo;
+			});
+		}
+
+		static AcroTableManager Table { get { return AcroTableSingleton.Instance.tablero; } }
+
+		/// <summary>The tiles shown: id, letter, height.</summary>
+		static (string id, string letter, float y)[] Board(GameHost host)
+		{
+			return host.Execute("objects Letra(Clone)").Split('\n').Select(l => l.Split(' ')).Where(p => p.Length > 7 && p[6] == "letter")
+				.Select(p => (p[0], p[7], float.Parse(p[4].TrimEnd(','), System.Globalization.CultureInfo.InvariantCulture))).ToArray();
+		}
+
+		static string Sorted(string s) { return new string(s.Where(char.IsLetter).OrderBy(c => c).ToArray()); }
+
+		static string Letters(GameHost host) { return Sorted(string.Concat(Board(host).Select(t => t.letter))); }
+
+		/// <summary>One tile a letter of the word.</summary>
+		static string[] Ids(GameHost host, string word)
+		{
+			var tiles = Board(host).ToList();
+			return word.Select(c => { var t = tiles.First(x => x.letter == c.ToString()); tiles.Remove(t); return t.id; }).ToArray();
+		}
+
+		static void Click(GameHost host, params string[] ids) { foreach (string id in ids) host.Execute("click " + id); }
+
+		static void Spell(GameHost host, string word) { Click(host, Ids(host, word)); }
+
+		/// <summary>The screen, checked to show each text.</summary>
+		static string Shows(GameHost host, params string[] texts)
+		{
+			string screen = host.Execute("screen");
+			foreach (string t in texts) Assert.True(screen.Contains(t), "no " + t + " in\n" + screen);
+			return screen;
+		}
+
+		static int Seconds(GameHost host) { return int.Parse(Regex.Match(host.Execute("screen"), "Label \"00:(\\d\\d)\"").Groups[1].Value); }
+
+		/// <summary>Spells the word and taps the answer bar.</summary>
+		static void Clear(GameHost host, string word)
+		{
+			Spell(host, word.Trim());
+			host.Execute("tap contenedor_palabras.jpg");
+			host.Execute("wait 0.5");
+		}
+
+		static void Solve(GameHost host)
+		{
+			foreach (string w in Table.currentWords.Split(',')) Clear(host, w);
+		}
+
+		/// <summary>A won round's points as the clock stopped on them: seconds left plus letters.</summary>
+		static int Points(int letters) { return Table.timer.seconds + letters; }
+
+		/// <summary>Wins round 1, then plays round 2 (6–7 letters) on a known draw: "taza, nos" on a t-z-n-a-o row with the s above the a.</summary>
+		static void TwoWordRound(GameHost host)
+		{
+			Solve(host);
+			Player.Post(() => UnityEngine.Random.seed = 13);
+			host.Execute("tap btnPlay.png");
+			host.Execute("wait 1");
+			Assert.Equal("taza, nos", Table.currentWords);
+			Assert.Equal("aanostz", Letters(host));
+		}
+
+		[Fact]
+		public void TrainingRoundBuildsWordsInTheBarClearsTheBoardAndScoresTimeLeftPlusLetters()
+		{
+			GameHost host = Training();
+			string word = Table.currentWords;
+			Assert.InRange(word.Length, 4, 5);
+			Assert.Equal(Sorted(word), Letters(host));
+			Shows(host, "Label \"00:30\"");
+
+			string[] ids = Ids(host, word);
+			int n = ids.Length;
+			Click(host, ids[0], ids[1]);
+			Shows(host, "Label \"" + word.Substring(0, 2).ToUpper() + "\"");
+			Assert.False(Table.isCorrect);
+			Assert.False(Table.barButton.esVerde);
+			Click(host, ids.Skip(2).ToArray());
+			Shows(host, "Label \"" + word.ToUpper() + "\"");
+			Assert.True(Table.isCorrect);
+			Assert.True(Table.barButton.esVerde);
+
+			Click(host, ids[n - 1]);
+			Shows(host, "Label \"" + word.Substring(0, n - 1).ToUpper() + "\"");
+			host.Execute("tap left_arrow.png");
+			Shows(host, "Label \"" + word.Substring(0, n - 2).ToUpper() + "\"");
+			Click(host, ids[n - 2], ids[n - 1]);
+			Assert.True(Table.isCorrect);
+			host.Execute("tap down_arrow.png");
+			Shows(host, "Label \"\"");
+
+			int s = Seconds(host);
+			Clear(host, word);
+			Assert.Empty(Board(host));
+			Assert.InRange(Table.timer.seconds, s - 1, s);
+			Shows(host, "\"FELICIDADES\"", "\"RONDA SUPERADA\"", "\"PUNTOS: " + Points(word.Length) + "\"", "\"JUGAR RONDA\"");
+
+			host.Execute("tap btnPlay.png");
+			host.Execute("wait 1");
+			Assert.InRange(Letters(host).Length, 6, 7);
+			Assert.Equal(Sorted(Table.currentWords), Letters(host));
+			Shows(host, "Label \"00:30\"");
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void LostRoundShowsTheSolutionAndComprobarReplaysTheSameLettersWithoutScoring()
+		{
+			GameHost host = Training();
+			TwoWordRound(host);
+			host.Execute("wait 31");
+			Shows(host, "\"LO SENTIMOS\"", "\"LAS PALABRAS ERAN\"", "\"TAZA, NOS\"", "\"COMPROBAR\"", "\"PARTIDA NUEVA\"");
+			Assert.Equal(1, PlayerPrefs.GetInt("wwRound"));
+			int points = PlayerPrefs.GetInt("puntosTemp");
+
+			host.Execute("tap btnSmallVerde.png");
+			host.Execute("wait 1");
+			Assert.Equal("aanostz", Letters(host));
+			Shows(host, "Label \"00:30\"");
+			Clear(host, "taza");
+			Assert.Equal("nos", Letters(host));
+			host.Execute("tap down_arrow.png");
+			host.Execute("wait 1");
+			Assert.Equal("aanostz", Letters(host));
+
+			Solve(host);
+			Assert.DoesNotContain("FELICIDADES", Shows(host, "\"LO SENTIMOS\""));
+			Assert.Equal(points, PlayerPrefs.GetInt("puntosTemp"));
+			Assert.Equal(1, PlayerPrefs.GetInt("wwRound"));
+
+			host.Execute("tap btnPlay.png");
+			host.Execute("wait 1");
+			Assert.InRange(Letters(host).Length, 4, 5);
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void TournamentScoresThreeRoundsIntoTheTournamentThenOnlyCloseRemains()
+		{
+			GameHost host = Tournament();
+			int total = 0;
+			for (int round = 1; round <= 3; round++)
+			{
+				int letters = Letters(host).Length;
+				Assert.InRange(letters, round * 2 + 2, round * 2 + 3);
+				Solve(host);
+				int points = Points(letters);
+				total += points;
+				string screen = Shows(host, "\"FELICIDADES\"", "\"PUNTOS GANADOS: " + points + "\"", "\"TOTAL ENTRENO: " + total + "\"");
+				Assert.Equal(points, PlayerPrefs.GetInt(round + "torneoEntreno42"));
+				Assert.Equal(total, DailyInfo.Instance.infoTorneo.puntuacionWordWipe);
+				Assert.Equal(round, DailyInfo.Instance.infoTorneo.wordWipeRounds);
+				if (round < 3)
+				{
+					Shows(host, "\"RONDA " + (round + 1) + " de 3\"", "\"JUGAR RONDA\"");
+					host.Execute("tap btnPlay.png");
+					host.Execute("wait 1");
+				}
+				else
+				{
+					Assert.DoesNotContain("RONDA ", screen.Replace("RONDA SUPERADA", ""));
+					Assert.StartsWith("no button", host.Execute("tap btnPlay.png"));
+				}
+			}
+			Assert.Equal(total, PlayerPrefs.GetInt("torneoEntrenoTotal42"));
+			host.Execute("tap boton_cerrar.png");
+			host.Execute("wait 2");
+			Assert.Equal("Launcher_Main", Application.loadedLevelName);
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void CloseAsksToLeaveCancelPlaysOnAcceptGoesToTheLauncherAndHelpOpensItsPage()
+		{
+			GameHost host = Training();
+			Assert.Contains("opened URL: " + GlobalData.Instance.acronymusHelpURL, host.Execute("tap btnHelp.png"));
+
+			host.Execute("tap boton_cerrar.png");
+			Shows(host, "\"¿SEGURO QUE QUIERES SALIR?\"", "\"ACEPTAR\"", "\"CANCELAR\"");
+			int s = Seconds(host);
+			host.Execute("tap btnSmallRosa.png");
+			host.Execute("wait 2");
+			Assert.DoesNotContain("SALIR", host.Execute("screen"));
+			Assert.True(Seconds(host) < s);
+			Spell(host, Table.currentWords);
+			Assert.True(Table.isCorrect);
+
+			host.Execute("key Escape");
+			Shows(host, "\"¿SEGURO QUE QUIERES SALIR?\"");
+			host.Execute("tap btnSmallVerde.png");
+			Shows(host, "\"Cargando...\"");
+			host.Execute("wait 2");
+			Assert.Equal("Launcher_Main", Application.loadedLevelName);
+			Play.NoErrors();
+		}
+
+		[Fact]
+		public void DictionaryKnowsEveryWordOfItsListAndNoOther()
+		{
+			Training();
+			DBManager db = Table.dbManager;
+			string[] words = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "dictionary_es.txt")).Split('\n');
+			foreach (string w in words)
+			{
+				Assert.True(db.existsWord(w), w);
+				Assert.True(db.existsWord(w.ToUpper()), w);
+				foreach (string miss in new[] { w + "s", w.Substring(1), w.Substring(0, w.Length - 1), w + "ñ" })
+					Assert.True(db.existsWord(miss) == words.Contains(miss), miss);
+			}
+			Assert.False(db.existsWord("zzzzzz"));
+		}
+
+		[Theory]
+		[InlineData(0, "taza", true)]
+		[InlineData(0, "zat", false)]
+		[InlineData(1, "taza", false)]
+		[InlineData(1, "taza,nos", true)]
+		public void WordIsGreenWhenTheDictionaryKnowsItAndInUniqueModeTakesEveryTileLeft(int unique, string words, bool green)
+		{
+			GameHost host = Training();
+			TwoWordRound(host);
+			string[] w = words.Split(',');
+			foreach (string first in w.Take(w.Length - 1)) Clear(host, first);
+			Table.unique = unique;
+			int before = Board(host).Length;
+			Spell(host, w.Last());
+			Assert.Equal(green, Table.isCorrect);
+			Assert.Equal(green, Table.barButton.esVerde);
+
+			host.Execute("tap contenedor_palabras.jpg");
+			host.Execute("wait 0.5");
+			var board = Board(host);
+			Assert.Equal(green ? before - w.Last().Length : before, board.Length);
+			// What is left stands on the bottom row: the s fell into the a's place.
+			if (green && w.Length == 1) Assert.Single(board.Select(t => t.y).Distinct());
+			Assert.False(Table.isCorrect);
+		}
+
+		[Theory]
+		[InlineData(GameType.Entrenamiento, true)]
+		[InlineData(GameType.Entrenamiento, false)]
+		[InlineData(GameType.Torneo, true)]
+		[InlineData(GameType.Torneo, false)]
+		public void RoundScoresTheSecondsLeftPlusTheLettersClearedAndALossGoesBackToRoundOne(GameType mode, bool win)
+		{
+			GameHost host = mode == GameType.Torneo ? Tournament() : Training();
+			TwoWordRound(host);
+			int first = DailyInfo.Instance.getPuntosEntrenoTorneo(1);
+			Clear(host, "taza");
+			int points = 4;
+			if (win) { Clear(host, "nos"); points = Points(7); }
+			else host.Execute("wait 31");
+			Shows(host, win ? "FELICIDADES" : "LO SENTIMOS");
+			if (mode == GameType.Torneo)
+			{
+				Assert.Equal(points, PlayerPrefs.GetInt("2torneoEntreno42"));
+				Assert.Equal(first + points, DailyInfo.Instance.infoTorneo.puntuacionWordWipe);
+				Assert.Equal(first + points, PlayerPrefs.GetInt("torneoEntrenoTotalUltimo42"));
+			}
+			else
+			{
+				Assert.Equal(points, PlayerPrefs.GetInt("puntosTemp"));
+				Assert.Equal(win ? 3 : 1, PlayerPrefs.GetInt("wwRound"));
+			}
+		}
+	}
+}
