@@ -6,7 +6,7 @@ using UnityEngine;
 /// Shop screen: builds its buttons in Initialize, routes every tap through btn_pressed, and draws
 /// the price labels with immediate-mode GUI on top of the UIToolkit sprites each frame.
 /// </summary>
-public class UITienda : MonoBehaviour
+public class UITienda : MonoBehaviour, AssemblyCSharp.IStoreDelegate
 {
 	public PubliManager publiManager;
 	public CDailyInfo dailyInfoRetriever;
@@ -50,6 +50,7 @@ public class UITienda : MonoBehaviour
 	public void Initialize()
 	{
 		this.publiManager.hideBanner();
+		StoreKitEventListener.Instance.storeDelegate = this;
 		this.sprites = new ArrayList();
 		this.barraSuperior = UIStateSprite.create(this.atlas_1, "barraVSuperior.png", 0, 0);
 		this.barraSuperior.positionFromTop(0f);

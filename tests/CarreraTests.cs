@@ -13,40 +13,35 @@ namespace Tests
 		/// <summary>One stride of the player's horse on the 960 px wide landscape screen.</summary>
 		const float Stride = 960 * 0.772f / 30.8f;
 
-		/// <summary>Boots with that many Carrera training runs saved, then enters Carrera as the
-		/// training menu's button does (UIEntrenamiento.GoToEntrenamientoGame).</summary>
+		/// <summary>Boots with that many Carrera training runs saved and taps Carrera in the training menu.</summary>
 		static GameHost Training(int runs = 10)
 		{
 			GameHost host = Play.Start();
 			PlayerPrefs.SetInt("caballosEntrenamiento", runs);
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 10f));
-			Player.Post(() =>
-			{
-				GlobalData.Instance.gameType = GameType.Entrenamiento;
-				GlobalData.Instance.setCantidadDeEntrenamientosCarrera(GlobalData.Instance.getCantidadDeEntrenamientosDeCarrera() - 1);
-				MyScreenOrientation.Instance.Orientation.ChangeToLandscape("Trains_Game");
-			});
+			Menu(host, "btn_entrenamiento.png", "BtnJuego2.png");
 			return Enter(host);
 		}
 
-		/// <summary>Boots against the server stand-in, waits for the launcher to read today's
-		/// tournament (CDailyInfo), then enters Carrera as UITorneo and CWaitToPlayTorneo do, with a
-		/// saved user.</summary>
+		/// <summary>Boots against the server stand-in with a saved user and plays Carrera in the daily tournament.</summary>
 		static GameHost Torneo()
 		{
 			GameServer.Server server = new GameServer.Server { Log = TextWriter.Null, NoContest = true };
 			server.Start(0);
 			GameHost host = Play.Start(new Options { Server = "http://127.0.0.1:" + server.Port + "/" });
-			Assert.True(Play.Until(() => DailyInfo.Instance.infoTorneo != null, 15f));
-			Player.Post(() =>
-			{
-				UserInfo.Instance.nickName = "ana";
-				UserInfo.Instance.idUser = "1";
-				UserInfo.Instance.Save();
-				GlobalData.Instance.gameType = GameType.Torneo;
-				MyScreenOrientation.Instance.Orientation.ChangeToLandscape("Trains_Game");
-			});
+			PlayerPrefs.SetString("nickName", "ana");
+			PlayerPrefs.SetString("idUser", "1");
+			Menu(host, "btn_torneo.png", "btn_torneo_juego2.png", "btnPlay.png");
 			return Enter(host);
+		}
+
+		/// <summary>Taps those buttons of the main menu and the screens it opens, each once shown.</summary>
+		static void Menu(GameHost host, params string[] buttons)
+		{
+			foreach (string b in buttons)
+			{
+				Assert.True(Play.Until(() => host.Execute("screen").Contains("button " + b), 15f), b);
+				host.Execute("tap " + b);
+			}
 		}
 
 		static GameHost Enter(GameHost host)

@@ -353,7 +353,7 @@ namespace UnityEngine
 				}
 				return sharedMaterials[0];
 			}
-			set { sharedMaterial = value; instanced = true; }
+			set { sharedMaterial = value; }
 		}
 		public Material[] materials { get { Material m = material; return sharedMaterials; } set { sharedMaterials = value; instanced = true; } }
 		public Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, meshSize)); } }
