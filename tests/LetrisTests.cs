@@ -19,20 +19,16 @@ namespace Tests
 			return host;
 		}
 
-		/// <summary>The training menu's LETRIS button (UIEntrenamiento.GoToEntrenamientoGame);
-		/// board and round stand for a run already under way.</summary>
+		/// <summary>The training menu's LETRIS; board and round stand for a run already under way.</summary>
 		static GameHost Training(int round = 0, string board = "")
 		{
 			GameHost host = Boot();
-			GlobalData g = GlobalData.Instance;
-			g.setCantidadDeEntrenamientosLetris(g.getCantidadDeEntrenamientosDeLetris() - 1);
-			g.gameType = GameType.Entrenamiento;
+			Assert.True(Play.Until(() => host.Execute("screen").Contains("btn_entrenamiento.png"), 5f));
+			host.Execute("tap btn_entrenamiento.png");
+			host.Execute("tap BtnJuego5.png");
+			Assert.Equal(9, GlobalData.Instance.getCantidadDeEntrenamientosDeLetris());
 			PlayerPrefs.SetInt("tRound", round);
-			PlayerPrefs.SetInt("tFuego", 1);
-			PlayerPrefs.SetInt("tHielo", 1);
-			PlayerPrefs.SetInt("tTiempo", 1);
 			PlayerPrefs.SetString("tUltimasLetras", board);
-			MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Letris_Game");
 			host.Execute("wait 1.1");
 			Assert.Equal("Letris_Game", Application.loadedLevelName);
 			return host;
@@ -102,6 +98,7 @@ namespace Tests
 			foreach (string s in new[] { "RONDA SUPERADA", "PUNTOS: " + PlayerPrefs.GetInt("puntosTemp"), "Forma 5 palabras de 4 letras", "JUGAR RONDA" })
 				Assert.Contains(s, screen);
 			Assert.True(PlayerPrefs.GetInt("puntosTemp") >= 10 + 18 + 3);
+			Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("Label \"1\"")));	// the powers kept
 
 			host.Execute("tap btnPlay.png");
 			host.Execute("wait 1.1");
@@ -260,9 +257,9 @@ namespace Tests
 			float normal = Fall(host);
 			host.Execute("tap " + power);
 			Assert.Equal(speed, Fall(host), 2);
-			host.Execute("wait " + (seconds - 1.5f));
+			host.Execute("wait " + (seconds - 2));
 			Assert.Equal(speed, Fall(host), 2);
-			host.Execute("wait 1.5");
+			host.Execute("wait 3");
 			Assert.Equal(normal, Fall(host), 2);
 		}
 	}

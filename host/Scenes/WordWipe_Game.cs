@@ -39,8 +39,7 @@ namespace Host
 			BarButton bar = Add<BarButton>("BarButton");
 			bar.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Material("barra", Color.red);
 			bar.gameObject.AddComponent<BoxCollider>();
-			float barY = TextureManager.Instance.barra_v_down != null ? TextureManager.Instance.barra_v_down.height * 1.4f : UnityEngine.Screen.height * 0.15f;
-			bar.transform.position = cam.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(UnityEngine.Screen.width * 0.5f, barY, 2.5f));
+			bar.transform.position = cam.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(UnityEngine.Screen.width * 0.5f, TextureManager.Instance.barra_v_down.height * 1.4f, 2.5f));
 			bar.transform.localScale = new Vector3(1.8f, 0.2f, 0.1f);
 
 			CExitWindow exit = Add<CExitWindow>("ExitWindow");

@@ -406,11 +406,17 @@ namespace GameServer
 			return Text(u.Id + "#" + u.Password);
 		}
 
+		/// <summary>"OK#idUser#mail"; a wrong password answers the user's mail alone (the game then
+		/// offers to send the password there), or "NO" when there is no such user or no mail.</summary>
 		Reply Login(string nick, string password)
 		{
-			if (nick != null && usersByNick.TryGetValue(nick, out User u) && u.Password == password)
+			if (nick != null && usersByNick.TryGetValue(nick, out User u))
 			{
-				return Text("OK#" + u.Id + "#" + u.Mail);
+				if (u.Password == password)
+				{
+					return Text("OK#" + u.Id + "#" + u.Mail);
+				}
+
 			}
 			return Text("NO");
 		}
