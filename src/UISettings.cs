@@ -341,9 +341,9 @@ public class UISettings : MonoBehaviour
 			}
 			else
 			{
+				this.Destroy();
 				mainScreen.gameObject.SetActive(true);
 				mainScreen.Initialize();
-				this.Destroy();
 				this.gameObject.SetActive(false);
 			}
 			
@@ -373,9 +373,9 @@ public class UISettings : MonoBehaviour
 			}
 			else
 			{
+				this.Destroy();
 				mainScreen.gameObject.SetActive(true);
 				mainScreen.Initialize();
-				this.Destroy();
 				this.gameObject.SetActive(false);
 			}
 		}
@@ -563,9 +563,9 @@ public class UISettings : MonoBehaviour
 				UserInfo.Instance.password = password;
 				UserInfo.Instance.Save();
 				
+				this.Destroy();
 				mainScreen.gameObject.SetActive(true);
 				mainScreen.Initialize();
-				this.Destroy();
 				this.gameObject.SetActive(false);
 			}
 			else

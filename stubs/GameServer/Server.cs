@@ -416,7 +416,10 @@ namespace GameServer
 				{
 					return Text("OK#" + u.Id + "#" + u.Mail);
 				}
-
+				if (u.Mail.Length > 0)
+				{
+					return Text(u.Mail);
+				}
 			}
 			return Text("NO");
 		}
