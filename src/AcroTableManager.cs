@@ -223,6 +223,10 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 					break;
 				}
 			}
+			if (!flag)
+			{
+				break;
+			}
 		}
 		if (flag)
 		{
@@ -393,9 +397,15 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 				timer.StopCountDown();
 				timerConcursante.StopCountDown();
 				vaciarTablero();
+				if (GlobalData.Instance.IS_SINGLE_PLAYER)
+				{
+					gameObject.SetActive(value: false);
+					return;
+				}
 				if (GlobalData.Instance.IS_DEMO)
 				{
 					Debug.Log("ha acertado a saco");
+					ingameUI.Destroy();
 					showMisionActual(false, false);
 					return;
 				}
@@ -690,6 +700,11 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 			timer.StopCountDown();
 			timerConcursante.StopCountDown();
 			vaciarTablero();
+			if (GlobalData.Instance.IS_SINGLE_PLAYER)
+			{
+				gameObject.SetActive(value: false);
+				return;
+			}
 			if (GlobalData.Instance.IS_DEMO)
 			{
 				gameObject.SetActive(value: false);

@@ -108,6 +108,10 @@ public class CEnemyHorse : MonoBehaviour
 	
 	public void Destroy()
 	{		
+		// A stride still running would turn the horse after it is gone.
+		StopCoroutine("AnimateSprint");
+		sprinting = false;
+		
 		if(palo != null)
 			palo.hidden = true;
 

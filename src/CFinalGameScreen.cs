@@ -55,8 +55,8 @@ public class CFinalGameScreen : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Called once per attempt and again from btn_pressed after a failed send, so scores and
-	/// sprites are created again on retry.
+	/// Called once per attempt and again from btn_pressed after a failed send, so the scores are
+	/// saved and sent and the sprites created again on retry.
 	/// </summary>
 	public void Initialize(bool win)
 	{
@@ -72,7 +72,8 @@ public class CFinalGameScreen : MonoBehaviour
 		}
 		else if (GlobalData.Instance.gameType == GameType.Concurso)
 		{
-			if(win)
+			// A retry (failed still set) does not add the bonus again.
+			if(win && !failed)
 			{
 				// The 100 bonus is added before ComputeScore and the send, so the sent score
 				// already includes it.
@@ -82,7 +83,7 @@ public class CFinalGameScreen : MonoBehaviour
 			DailyInfo.Instance.infoConcurso.ComputeScore(win);
 			DailyInfo.Instance.infoConcurso.letrisPlayed = true;
 			DailyInfo.Instance.SaveInfoConcurso();		
-			StartCoroutine(DailyInfo.Instance.SendResultsConcurso());
+			StartCoroutine(SendResultsConcurso());
 		}
 		else
 		{
@@ -224,8 +225,9 @@ public class CFinalGameScreen : MonoBehaviour
             GUI.DrawTexture(new Rect(0,Screen.height-TextureManager.Instance.barra_v_down.height,Screen.width,TextureManager.Instance.barra_v_down.height),TextureManager.Instance.barra_v_down);
 
 		// In demo mode the labels are drawn over the UIToolkit camera, which is rendered by hand
-		// so it comes after the background textures.
-		if(UICamera!= null)	
+		// so it comes after the background textures; btnBack is nulled by Destroy before the scene
+		// change, as in the branch below.
+		if(UICamera!= null && btnBack != null)	
 		{
 			UICamera.camera.Render();
 			
@@ -368,9 +370,7 @@ public class CFinalGameScreen : MonoBehaviour
         crcParams.Add(UserInfo.Instance.idUser.ToString());
 
         form.AddField("puntos", DailyInfo.Instance.getPuntosConcurso().ToString());
-        // The form sends getPuntosConcurso while the checksum uses infoConcurso.puntuacion; the
-        // server check relies on these matching.
-        crcParams.Add(DailyInfo.Instance.infoConcurso.puntuacion.ToString());
+        crcParams.Add(DailyInfo.Instance.getPuntosConcurso().ToString());
 
         // The CRC is built from the values in the order they are added; reordering fields changes
         // it.
@@ -419,6 +419,7 @@ public class CFinalGameScreen : MonoBehaviour
     {
         // Clearing the flag re-enables the Back and demo buttons.
         processingCall = false;
+        failed = false;
         StopCoroutine("AnimateLoadingString");
         Debug.Log("data: "+data);
 

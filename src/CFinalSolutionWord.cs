@@ -52,8 +52,7 @@ public class CFinalSolutionWord : MonoBehaviour {
     }
     
     /// <summary>
-    /// The secretWord and finalWordState values do not affect the tiles; each tile still reads its
-    /// state through Initialize(int).
+    /// Each tile shows its character of finalWordState: a won letter or '?'.
     /// </summary>
     public void InitializeFinalRound(string finalWordState)
     {
@@ -72,7 +71,7 @@ public class CFinalSolutionWord : MonoBehaviour {
             Vector3 newPosition = position + new Vector3(0.3f * i, 0, 0);
             GameObject letter = (GameObject)Instantiate(finalLetterPrefab, newPosition, Quaternion.Euler(350, 180, 180));
             CFinalSolutionLetter cLetter = letter.GetComponent("CFinalSolutionLetter") as CFinalSolutionLetter;
-            cLetter.Initialize(i);
+            cLetter.Initialize(finalWordState[i]);
             letters.Add(letter);
         }
     }

@@ -35,8 +35,10 @@ public class CNextLevelInfoRetriever : MonoBehaviour
 	public IEnumerator RetrieveNextGame()
 	{
 		// Stays true while the request is in flight, so callers can avoid starting overlapping
-		// calls.
+		// calls. The countdown of the round asked for before stops meanwhile, so a screen waiting
+		// on it does not open that round's game again.
 		processingCall = true;
+		timer.StopCountDown();
 		WWW call = new WWW(GlobalData.Instance.ServerURL+"fenlavia_next_game.php");
 		yield return call;
 		processingCall = false;

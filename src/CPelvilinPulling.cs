@@ -16,6 +16,7 @@ public class CPelvilinPulling : MonoBehaviour {
 		if (GlobalData.Instance.IS_SINGLE_PLAYER) {
 			Initialize();
 		} else {
+			enabled = false;
 			Destroy(gameObject);
 		}
 	}

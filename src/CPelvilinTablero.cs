@@ -535,6 +535,7 @@ public class CPelvilinTablero : MonoBehaviour {
 				PelvilinTablero.Instance.tablero.levelClearedDemo.gameObject.SetActive(true);
 				PelvilinTablero.Instance.tablero.levelClearedDemo.Initialize();
 				PelvilinTablero.Instance.tablero.ingameUI.exitWindow.Destroy();
+				ingameUI.gameObject.SetActive(false);
 				gameObject.SetActive(false);
 			}
 			return;

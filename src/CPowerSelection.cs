@@ -867,6 +867,28 @@ public class CPowerSelection : MonoBehaviour
                  MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Final_Game");
                 loading = true;
              }
+             // A contest round of another game after a Letris round opens that game, as the other
+             // round screens do.
+             else if (GlobalData.Instance.gameType == GameType.Concurso && DailyInfo.Instance.idJuego != Games.Letris)
+             {
+                if (DailyInfo.Instance.idJuego == Games.WordWipe)
+                {
+                    MyScreenOrientation.Instance.Orientation.ChangeToPortrait("WordWipe_Game");
+                }
+                else if (DailyInfo.Instance.idJuego == Games.WordCubes)
+                {
+                    MyScreenOrientation.Instance.Orientation.ChangeToLandscape("Pelvilin_Game");
+                }
+                else if (DailyInfo.Instance.idJuego == Games.WordMatrix)
+                {
+                    MyScreenOrientation.Instance.Orientation.ChangeToPortrait("WM_Game");
+                }
+                else if (DailyInfo.Instance.idJuego == Games.WordTrains)
+                {
+                    MyScreenOrientation.Instance.Orientation.ChangeToLandscape("Trains_Game");
+                }
+                loading = true;
+             }
              else
              {
                 if (!ocultarSelectorPoderes)

@@ -67,6 +67,7 @@ public class CPullStarter : MonoBehaviour
 			
 			// Recording the id moves the next poll past this order.
 			pullingObject.SetLastOrderExecuted(orderID);
+			return;
 		}
 		else if(comand == "checkboard")
 		{
@@ -82,6 +83,7 @@ public class CPullStarter : MonoBehaviour
 			MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Letris_Game");
 			
 			pullingObject.SetLastOrderExecuted(orderID);
+			return;
 		}
 		else if(comand == "loadgame")
 		{

@@ -93,6 +93,7 @@ public class CRankingScreen : MonoBehaviour
 	{
         this.return_to_main_screen = return_to_main_screen;
 		this.gameType = gameType;
+		rankingHoy = 0;
 
 		if (this.gameType == GameType.Torneo)
 		{

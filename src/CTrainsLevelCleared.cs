@@ -201,12 +201,14 @@ public class CTrainsLevelCleared : MonoBehaviour
 				btnNext.onTouchUpInside += btn_pressed;
 			}
 			// After round 2 the tournament is over, so the play button and the counter sprite are
-			// hidden. In Concurso btnNext is null here, so this path needs currentRound to be 2 or
-			// less.
+			// hidden. In Concurso btnNext is null here, so it is skipped there.
 			if (currentRound > 2)
 			{
 				sprPoderes.hidden = true;
-				btnNext.hidden = true;
+				if (GlobalData.Instance.gameType != GameType.Concurso)
+				{
+					btnNext.hidden = true;
+				}
 			}
 		}
 	}
@@ -549,7 +551,10 @@ public class CTrainsLevelCleared : MonoBehaviour
 		while (true)
 		{
 			yield return 0;
-			progress.value = (progress.value + 0.25f * Time.deltaTime) % 1f;
+			if (progress != null)
+			{
+				progress.value = (progress.value + 0.25f * Time.deltaTime) % 1f;
+			}
 		}
 	}
 

@@ -252,9 +252,11 @@ public class CTrainsTablero : MonoBehaviour {
 	}
 
 	public void AutomaticUndo(string word, int index){
+		enemyHorses[index].UndoSprint(word.Length);
 	}
 
 	public void AutomaticAddWord(string word, int index){
+		StartCoroutine(CO_Aut_AddWord(word, index));
 	}
 
 	/// <summary>

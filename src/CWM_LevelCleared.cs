@@ -59,6 +59,10 @@ public class CWM_LevelCleared : MonoBehaviour {
 				StartCoroutine(DailyInfo.Instance.SendResultsConcurso());
 			}
 		}
+		// A lost contest round sends the stored results too, as the other games' screens do.
+		else if (GlobalData.Instance.gameType == GameType.Concurso) {
+			StartCoroutine(DailyInfo.Instance.SendResultsConcurso());
+		}
 		
 		//Si estamos en el concurso y el juego es Letris
 		if (GlobalData.Instance.gameType == GameType.Concurso && DailyInfo.Instance.idJuego == Games.Letris) {
@@ -621,8 +625,10 @@ public class CWM_LevelCleared : MonoBehaviour {
 		while(true) {
 			yield return 0;
 			// The bar fills at 0.25 per second and wraps at 1, so it runs a full loop every 4
-			// seconds for as long as the coroutine is alive.
-			progress.value = (progress.value + 0.25f * Time.deltaTime) % 1f;
+			// seconds for as long as the coroutine is alive. The null check covers frames after
+			// Destroy.
+			if (progress != null)
+				progress.value = (progress.value + 0.25f * Time.deltaTime) % 1f;
 		}
 	}
 	

@@ -790,8 +790,10 @@ public class PelvilinLevelCleared : MonoBehaviour {
 		{
 			yield return 0;
 			// Advances a quarter of the bar per second and wraps at 1.0, so the bar fills every 4
-			// seconds and starts again, e.g. 0.9 + 0.25 * 0.5 s = 1.025, which wraps to 0.025.
-			progress.value = (progress.value + 0.25f * Time.deltaTime) % 1.0f;
+			// seconds and starts again, e.g. 0.9 + 0.25 * 0.5 s = 1.025, which wraps to 0.025. The
+			// null check covers frames after Destroy.
+			if (progress != null)
+				progress.value = (progress.value + 0.25f * Time.deltaTime) % 1.0f;
 		}
 	}
 	

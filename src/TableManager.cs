@@ -330,6 +330,8 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 				if(encontrado)
 					break;
 				}
+				if(!encontrado)
+					break;
 		}
 		return (encontrado && dbManager.existsWord(p));
 	}
@@ -591,7 +593,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 					if(!GlobalData.Instance.IS_SINGLE_PLAYER && !GlobalData.Instance.IS_PUBLIC_GAME)
 						ingameUI.ShowErrorMessage();
 				
-				if(selectedLetters.Count>0){
+				if(selectedLetters.Count>0 && !GlobalData.Instance.IS_SINGLE_PLAYER){
 					gameOver();
 					return;
 				}else
@@ -847,7 +849,8 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 			
 		}
 		
-		if(isCorrect) barraPulsada();
+		// The studio's automatic selection (CO_Aut_SelectWord) submits the word itself.
+		if(isCorrect && !GlobalData.Instance.IS_SINGLE_PLAYER) barraPulsada();
 	}
 	
 	public void BeginNewRound(bool win){
@@ -1064,7 +1067,7 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 			}else if(GlobalData.Instance.gameType == GameType.Concurso){
 				timerConcursante.StopCountDown();
 				StopCoroutine("StartCountDown");
-				DailyInfo.Instance.infoConcurso.AddSecretLetter(DailyInfo.Instance.idRonda-2);
+				DailyInfo.Instance.infoConcurso.AddSecretLetter(DailyInfo.Instance.idRonda-1);
 				if(GlobalData.Instance.CAMBIOS_APROBADOS){
 					
 					DailyInfo.Instance.addPuntosConcurso(10+totalLetras+contadorFuego+contadorHielo+contadorTiempo+contadorPerfects);

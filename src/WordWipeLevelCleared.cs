@@ -289,8 +289,8 @@ public class WordWipeLevelCleared : MonoBehaviour
 	
 	/// <summary>
 	/// Routes every button on this screen. Next and Comprobar show the board again and hide this
-	/// screen. Back changes scene. Reintentar hides the controls so that Update polls infoRetriever
-	/// again.
+	/// screen. Back changes scene. Reintentar hides the controls and asks infoRetriever again, so
+	/// that Update shows the new result.
 	/// </summary>
 	private void btn_pressed(UIButton btn)
 	{
@@ -345,6 +345,7 @@ public class WordWipeLevelCleared : MonoBehaviour
 			progress.hidden = true;
 			btnBack.hidden = true;
 			btnComprobar.hidden = true;
+			infoRetriever.Initialize();
 		}
 	}
 	

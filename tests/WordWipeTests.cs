@@ -246,7 +246,8 @@ namespace Tests
 		{
 			Training();
 			DBManager db = Table.dbManager;
-			string[] words = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "dictionary_es.txt")).Split('\n');
+			string[] words = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "dictionary_es.txt")).Split('\n')
+				.Concat(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "dictionary_en.txt")).Split('\n')).ToArray();
 			foreach (string w in words)
 			{
 				Assert.True(db.existsWord(w), w);

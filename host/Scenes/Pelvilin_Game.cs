@@ -25,6 +25,9 @@ namespace Host
 			CTimer timer = Add<CTimer>("Timer");
 			CTimer timerConcursante = Add<CTimer>("TimerConcursante");
 			CTimer timerNextGame = Add<CTimer>("TimerNextGame");
+			CNextLevelInfoRetriever retriever = Add<CNextLevelInfoRetriever>("NextLevelInfoRetriever");
+			retriever.timer = timerNextGame;
+			CPelvilinPulling pulling = Add<CPelvilinPulling>("PelvilinPulling");
 
 			// The letter block: a unit cube, its letter on the child plane "Plane_letra".
 			GameObject letter = Object("PelvilinLetter");
@@ -79,13 +82,22 @@ namespace Host
 			PelvilinLevelCleared cleared = Add<PelvilinLevelCleared>("PelvilinLevelCleared");
 			cleared.publiManager = publi;
 			cleared.timerNextGame = timerNextGame;
+			cleared.infoRetriever = retriever;
 			cleared.atlas_1 = atlas;
 			cleared.ttf = Style();
 			cleared.gameObject.SetActive(false);
 
+			PelvilinLevelCleared_DEMO clearedDemo = Add<PelvilinLevelCleared_DEMO>("PelvilinLevelCleared_DEMO");
+			clearedDemo.atlas_1 = atlas;
+			clearedDemo.ttf = Style();
+			clearedDemo.gameObject.SetActive(false);
+
 			CPelvilinTablero tablero = Add<CPelvilinTablero>("PelvilinTablero");
 			tablero.gameObject.AddComponent<AudioSource>();
 			tablero.levelClearedScreen = cleared;
+			tablero.levelClearedDemo = clearedDemo;
+			tablero.infoRetriever = retriever;
+			tablero.pulling = pulling;
 			tablero.ingameUI = ingame;
 			tablero.letterCube = letter;
 			tablero.stoneCube = stone;

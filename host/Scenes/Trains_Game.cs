@@ -27,6 +27,7 @@ namespace Host
 			rack.lettersInRack = 6;
 			rack.baseLetterPrefab = Player.Template(letter);
 			CLevelInfo info = Add<CLevelInfo>("LevelInfo");
+			info.possibleWords = new string[0]; // a serialized array is empty, not null (the studio's words come with startgame)
 
 			// The word list's drag area, behind the letters.
 			GameObject dragger = Object("TrainsDragger");
