@@ -506,6 +506,7 @@ public class DailyInfo
 
 	public void sendTournamentResult()
 	{
+		TableSingleton.Instance.tablero.StartCoroutine(SendResultsTorneo());
 	}
 
 	public IEnumerator SendResultsTorneo()

@@ -175,6 +175,7 @@ namespace Tests
 					host.Execute("wait 5");
 					Assert.Equal(round, DailyInfo.Instance.infoTorneo.letrisRounds);
 					Assert.True(PlayerPrefs.GetInt(round + "torneoLetris" + id) > (round == 1 ? 30 : 0));
+					Assert.Equal(round, WWW.Requests.Count(r => r.Contains("fenlavia_sendResult_torneo2.php")));
 					if (round == 1)
 						Assert.Contains("letter " + DailyInfo.Instance.infoTorneo.secretWord[0], host.Execute("objects FinalLetter"));
 					screen = host.Execute("screen");
