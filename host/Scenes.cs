@@ -19,7 +19,13 @@ namespace Host
 			foreach (string s in Names)
 			{
 				System.Reflection.MethodInfo build = typeof(Scenes).GetMethod(s, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
-				Player.AddScene(s, () => { if (build != null) build.Invoke(null, new object[] { o }); });
+				Player.AddScene(s, () =>
+				{
+					// The bars are as wide as the screen, as their art is made for each resolution.
+					foreach (string bar in new[] { "barraVSuperior.png", "barraHSuerior.png" })
+						UIToolkit.SpriteSizes[bar] = new Vector2(UnityEngine.Screen.width, UnityEngine.Screen.height * 0.06f);
+					if (build != null) build.Invoke(null, new object[] { o });
+				});
 			}
 		}
 
