@@ -1180,6 +1180,13 @@ public class TableManager : MonoBehaviour , TableManagerInterface {
 	
 	private void gameOver(){
 		
+		// In the studio a lost round goes back to the splash, as a finished mission does.
+		if(GlobalData.Instance.IS_SINGLE_PLAYER){
+			status= (int)Status.GameOver;
+			CancelInvoke();
+			StartCoroutine(showBlackScreenAfter2Seconds());
+			return;
+		}
 		if(GlobalData.Instance.gameType == GameType.Concurso){
 			if(GlobalData.Instance.CAMBIOS_APROBADOS){
 				

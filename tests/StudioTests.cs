@@ -139,6 +139,15 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AFullLetrisBoardEndsTheRoundBackOnTheSplash()
+		{
+			GameHost host = Game("camino" + Zeros, 5, "Letris_Game", "letras=solmarluz velocidad=7 cantidad=2 longitud=3");
+			Play.Until(() => Application.loadedLevelName == "Single_Game", 240f);
+			Play.NoErrors();
+			Assert.Equal("Single_Game", Application.loadedLevelName);
+		}
+
+		[Fact]
 		public void LetrisPlaysTheContestantsWordsPausesFiresAndReloadsBoards()
 		{
 			GameHost host = Game("camino" + Zeros, 5, "Letris_Game", "letras=solmarluz velocidad=7 cantidad=2 longitud=3");
