@@ -95,7 +95,6 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public void LoadImageIntoTexture(Texture2D t) { t.LoadImage(_bytes); }
 		public void Dispose() { }
 	}
 

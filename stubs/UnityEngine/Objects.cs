@@ -41,13 +41,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Player.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Player.Clone(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Player.Clone(original, null, null); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type t)
-		{
-			foreach (GameObject go in Player.Objects())
-				if (go.activeInHierarchy) { Component c = go.GetComponent(t); if (c) return c; }
-			return null;
-		}
 	}
 
 	public sealed class GameObject : Object
@@ -420,7 +413,6 @@ namespace UnityEngine
 			return new Vector3(((w.x - p.x) / hw + 1) * Screen.width / 2, ((w.y - p.y) / hh + 1) * Screen.height / 2, d);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z)); }
-		public Vector3 WorldToViewportPoint(Vector3 w) { Vector3 s = WorldToScreenPoint(w); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
 		public Ray ScreenPointToRay(Vector3 s)
 		{
 			if (orthographic) return new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane)), Vector3.forward);

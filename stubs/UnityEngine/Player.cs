@@ -45,7 +45,6 @@ namespace UnityEngine
 		}
 
 		public static void AddScene(string name, Action build) { scenes[name] = build; }
-		public static bool HasScene(string name) { return scenes.ContainsKey(name); }
 		public static IEnumerable<GameObject> Objects() { return objects.Where(o => !o.destroyed && !o.isTemplate).ToList(); }
 		/// <summary>Runs an action of the host's (a touch on a button) at the start of the next frame.</summary>
 		public static void Post(Action a) { hostActions.Enqueue(a); }
