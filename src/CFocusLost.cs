@@ -41,6 +41,7 @@ public class CFocusLost : MonoBehaviour
 				{
 					finalScreen.gameObject.SetActive(true);
 					finalScreen.Initialize(false);
+					GetComponent<CFinalRound>().Destroy();
 					gameObject.SetActive(false);
 				}
 				else

@@ -111,6 +111,8 @@ namespace Host
 			tablero.audioLetraCae = Clip("letra_cae");
 			tablero.audioAcierto = Clip("acierto");
 			tablero.audioFallo = Clip("fallo");
+
+			Add<CFocusLost>("FocusLost");
 		}
 	}
 }

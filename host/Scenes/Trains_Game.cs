@@ -95,6 +95,8 @@ namespace Host
 			board.sprintSound = Clip("sprint");
 			board.carreraStartSound = Clip("carrera_start");
 			board.carreraWinSound = Clip("carrera_win");
+
+			Add<CFocusLost>("FocusLost");
 		}
 	}
 }

@@ -72,6 +72,8 @@ namespace Host
 			tablero.caeLetra = Clip("cae_letra");
 			tablero.correctSounds = new AudioClip[8];
 			for (int i = 0; i < 8; i++) tablero.correctSounds[i] = Clip("nota" + (i + 1));
+
+			Add<CFocusLost>("FocusLost");
 		}
 
 		/// <summary>A wooden piece of n cells in a row, a letter plane on each ("Plane_letra1..3", tagged Letra).</summary>

@@ -88,6 +88,8 @@ namespace Host
 			table.dropSound = Clip("drop");
 			table.caeLetra = Clip("cae_letra");
 			table.sonidoFalla = Clip("falla");
+
+			Add<CFocusLost>("FocusLost");
 		}
 	}
 }
