@@ -526,6 +526,7 @@ public class CPelvilinTablero : MonoBehaviour {
 		if (GlobalData.Instance.IS_SINGLE_PLAYER) {
 			paused = true;
 			if (GlobalData.Instance.IS_PUBLIC_GAME) pulling.SendPublicInput(true);
+			ingameUI.gameObject.SetActive(false);
 			gameObject.SetActive(false);
 			return;
 		} else if (GlobalData.Instance.IS_DEMO) {//DEMO

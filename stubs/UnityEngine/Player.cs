@@ -89,7 +89,7 @@ namespace UnityEngine
 			MouseEvents();
 			foreach (MonoBehaviour b in Live())
 				if (!b.started && b.awoken) { b.started = true; Send(b, "Start"); }
-			foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "Update");
+			foreach (MonoBehaviour b in Live()) if (b.started && Runs(b)) Send(b, "Update");
 			foreach (Coroutine c in coroutines.ToList())
 			{
 				if (c.done || !Runs(c.owner)) continue;
@@ -104,9 +104,9 @@ namespace UnityEngine
 				if (i.rate < 0) invokes.Remove(i); else i.at += Math.Max(i.rate, FrameTime);
 				if (Runs(i.owner)) Send(i.owner, i.name);
 			}
-			foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "LateUpdate");
+			foreach (MonoBehaviour b in Live()) if (b.started && Runs(b)) Send(b, "LateUpdate");
 			GUI.BeginPass();
-			foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "OnGUI");
+			foreach (MonoBehaviour b in Live()) if (b.started && Runs(b)) Send(b, "OnGUI");
 			GUI.EndPass();
 			foreach (var d in toDestroy.ToList())
 				if (d.Value <= Time) { toDestroy.Remove(d); DestroyNow(d.Key); }
