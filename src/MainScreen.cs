@@ -83,6 +83,7 @@ public class MainScreen : MonoBehaviour
 		btn_torneo.parentUIObject = contenedor;
 		btn_torneo.positionFromTop(0.08f);
 		btn_torneo.onTouchUpInside += btn_pressed;
+		btn_torneo.hidden = !GlobalData.Instance.hasConnection;
 		botones.Add(btn_torneo);
 		
 		// The live contest can only be joined while the server announces a round (final is -1
@@ -130,7 +131,7 @@ public class MainScreen : MonoBehaviour
 		// buttons that lead here set GameType.Ninguno to stay on this menu.
 		if(UserInfo.Instance.idUser != string.Empty)
 		{
-			if(GlobalData.Instance.gameType == GameType.Torneo)
+			if(GlobalData.Instance.gameType == GameType.Torneo && !btn_torneo.hidden)
 				GoToTorneo();
 			else if(GlobalData.Instance.gameType == GameType.Concurso && !btn_concurso.hidden)
 				GoToEsperaConcurso();
@@ -270,7 +271,8 @@ public class MainScreen : MonoBehaviour
 			ttf.alignment = TextAnchor.MiddleCenter;
 			ttf.fontSize = GlobalData.Instance.menuButtonFontSize;
 			ttf.normal.textColor = GlobalData.Instance.colorTextoBoton;
-			GUI.Label(new Rect(btn_torneo.position.x, -btn_torneo.position.y, btn_torneo.width, btn_torneo.height), "TORNEO DIARIO", ttf);
+			if(!btn_torneo.hidden)
+				GUI.Label(new Rect(btn_torneo.position.x, -btn_torneo.position.y, btn_torneo.width, btn_torneo.height), "TORNEO DIARIO", ttf);
 			if(!btn_concurso.hidden)
 				GUI.Label(new Rect(btn_concurso.position.x, -btn_concurso.position.y, btn_concurso.width, btn_concurso.height), "JUGAR EN DIRECTO", ttf);
 			GUI.Label(new Rect(btn_entrenamiento.position.x, -btn_entrenamiento.position.y, btn_entrenamiento.width, btn_entrenamiento.height), "JUGAR SOLO", ttf);
@@ -281,7 +283,8 @@ public class MainScreen : MonoBehaviour
 			ttf.fontSize = GlobalData.Instance.powerUpFontSize;
 			ttf.normal.textColor = Color.white;
 			string txtFinalTorneo = GlobalData.Instance.GetInterfaceValue("msg_ends_tournament") + timerTorneo.text;
-			GUI.Label(new Rect(0, -btn_torneo.position.y + btn_torneo.height, Screen.width, btn_torneo.height * 0.8f), txtFinalTorneo.ToUpper(), ttf);
+			if(!btn_torneo.hidden)
+				GUI.Label(new Rect(0, -btn_torneo.position.y + btn_torneo.height, Screen.width, btn_torneo.height * 0.8f), txtFinalTorneo.ToUpper(), ttf);
 			string txtInicioConcurso = ("EL DIRECTO EMPIEZA EN " + timerConcurso.text).ToUpper();
 			if(!btn_concurso.hidden)
 				txtInicioConcurso = "EN DIRECTO AHORA";
