@@ -12,7 +12,7 @@ namespace Host
 	public class Options
 	{
 		public string Server;
-		public bool Demo, Single, Public, Touch;
+		public bool Demo, Single, Public, Touch, Google;
 		public string Prefs;
 		/// <summary>The device's screen: a 640x960 portrait phone.</summary>
 		public int Width = 640, Height = 960;
@@ -31,6 +31,7 @@ namespace Host
 					case "--single": o.Single = true; break;
 					case "--public": o.Public = true; break;
 					case "--touch": o.Touch = true; break;
+					case "--google": o.Google = true; break;
 					case "--prefs": o.Prefs = Value(args, ++i); break;
 					default: throw new ArgumentException("unknown option " + args[i]);
 				}

@@ -14,7 +14,7 @@ namespace Host
 			catch (ArgumentException e)
 			{
 				Console.Error.WriteLine(e.Message);
-				Console.Error.WriteLine("usage: Host [--server URL] [--demo] [--single] [--public] [--touch] [--prefs FILE]");
+				Console.Error.WriteLine("usage: Host [--server URL] [--demo] [--single] [--public] [--touch] [--google] [--prefs FILE]");
 				return 2;
 			}
 			GameHost host = GameHost.Start(options);

@@ -59,6 +59,7 @@ namespace Host
 			data.IS_SINGLE_PLAYER = o.Single;
 			data.IS_PUBLIC_GAME = o.Public;
 			data.IS_TOUCH_SCREEN = o.Touch;
+			data.IS_SAMSUNG = !o.Google;
 			if (o.Server != null)
 			{
 				string url = o.Server.EndsWith("/") ? o.Server : o.Server + "/";
