@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
@@ -18,30 +17,14 @@ namespace Tests
 		{
 			GameHost host = Play.Start();
 			PlayerPrefs.SetInt("caballosEntrenamiento", runs);
-			Menu(host, "btn_entrenamiento.png", "BtnJuego2.png");
+			Play.Menu(host, "btn_entrenamiento.png", "BtnJuego2.png");
 			return Enter(host);
 		}
 
 		/// <summary>Boots against the server stand-in with a saved user and plays Carrera in the daily tournament.</summary>
 		static GameHost Torneo()
 		{
-			GameServer.Server server = new GameServer.Server { Log = TextWriter.Null, NoContest = true };
-			server.Start(0);
-			GameHost host = Play.Start(new Options { Server = "http://127.0.0.1:" + server.Port + "/" });
-			PlayerPrefs.SetString("nickName", "ana");
-			PlayerPrefs.SetString("idUser", "1");
-			Menu(host, "btn_torneo.png", "btn_torneo_juego2.png", "btnPlay.png");
-			return Enter(host);
-		}
-
-		/// <summary>Taps those buttons of the main menu and the screens it opens, each once shown.</summary>
-		static void Menu(GameHost host, params string[] buttons)
-		{
-			foreach (string b in buttons)
-			{
-				Assert.True(Play.Until(() => host.Execute("screen").Contains("button " + b), 15f), b);
-				host.Execute("tap " + b);
-			}
+			return Enter(Play.Tournament(Play.Server(s => s.NoContest = true), "btn_torneo_juego2.png", "btnPlay.png"));
 		}
 
 		static GameHost Enter(GameHost host)
@@ -61,27 +44,9 @@ namespace Tests
 
 		static string Id(string tile) { return tile.Split(' ')[0]; }
 
-		/// <summary>The ids of rack tiles that spell the word, each tile once.</summary>
-		static List<string> Tiles(GameHost host, string word)
-		{
-			List<string> rack = Rack(host), tiles = new List<string>();
-			foreach (char c in word)
-			{
-				string tile = rack.First(l => l.EndsWith(" letter " + c));
-				rack.Remove(tile);
-				tiles.Add(Id(tile));
-			}
-			return tiles;
-		}
-
-		static void Spell(GameHost host, string word)
-		{
-			foreach (string t in Tiles(host, word)) host.Execute("click " + t);
-		}
-
 		static void Submit(GameHost host, string word)
 		{
-			Spell(host, word);
+			Assert.True(Play.Spell(host, word, "RackLetter"));
 			host.Execute("tap btn_undo.jpg");
 			host.Execute("wait 1");
 		}
@@ -256,7 +221,7 @@ namespace Tests
 			}
 			else
 			{
-				List<string> tiles = Tiles(host, word);
+				List<string> tiles = Play.Ids(host, word, "RackLetter");
 				string spare = Rack(host).Select(Id).First(t => !tiles.Contains(t));
 				tiles.Insert(1, spare);
 				tiles.Add(spare);

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Host;
@@ -32,13 +31,11 @@ namespace Tests
 		{
 			string file = Path.GetTempFileName();
 			File.WriteAllLines(file, rounds);
-			server?.Stop();
 			Player.Reset();
 			DateTime t0 = new DateTime(2030, 5, 6, 20, 0, 0);
-			server = new GameServer.Server { RoundsFile = file, Log = log = new StringWriter(), Now = () => t0.AddSeconds(Time.time) };
-			server.Start(0);
-			GameHost host = Play.Start(new Options { Server = "http://127.0.0.1:" + server.Port + "/" });
-			Until(host, "JUGAR EN DIRECTO");
+			server = Play.Server(s => { s.RoundsFile = file; s.Log = log = new StringWriter(); s.Now = () => t0.AddSeconds(Time.time); });
+			GameHost host = Play.Start(server);
+			Play.Until(host, "JUGAR EN DIRECTO");
 			return host;
 		}
 
@@ -46,16 +43,10 @@ namespace Tests
 		static string Enter(GameHost host)
 		{
 			host.Execute("tap btn_concurso.png");
-			Until(host, "INTRODUCE TU NOMBRE");
+			Play.Until(host, "INTRODUCE TU NOMBRE");
 			host.Execute("type ANA");
 			host.Execute("tap btnSmallVerde.png");
-			return Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA");
-		}
-
-		static string Until(GameHost host, string text, float seconds = 10f)
-		{
-			Assert.True(Play.Until(() => host.Execute("screen").Contains(text), seconds), host.Execute("screen"));
-			return host.Execute("screen");
+			return Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA");
 		}
 
 		static void Scene(string name, float seconds = 10f)
@@ -64,30 +55,6 @@ namespace Tests
 			Player.Run(1.5f);
 		}
 
-		/// <summary>The shown pieces whose name has the filter: (id, letter).</summary>
-		static List<string[]> Tiles(GameHost host, string filter)
-		{
-			return host.Execute("objects " + filter).Split('\n').Where(l => l.Contains(" letter ") && !l.Contains("(10.0, -10.0"))
-				.Select(l => new[] { l.Split(' ')[0], l.Substring(l.LastIndexOf(' ') + 1) }).ToList();
-		}
-
-		/// <summary>The ids of tiles spelling the word, each tile once; null when the board lacks a letter.</summary>
-		static List<string> Ids(GameHost host, string filter, string word)
-		{
-			List<string[]> free = Tiles(host, filter);
-			List<string> ids = new List<string>();
-			foreach (char c in word)
-			{
-				string[] t = free.FirstOrDefault(x => x[1] == c.ToString());
-				if (t == null) return null;
-				free.Remove(t);
-				ids.Add(t[0]);
-			}
-			return ids;
-		}
-
-		static void Click(GameHost host, IEnumerable<string> ids) { foreach (string id in ids) host.Execute("click " + id); }
-
 		/// <summary>Plays the words of a round the way each game takes them.</summary>
 		static void PlayRound(GameHost host, int game, string words)
 		{
@@ -95,18 +62,17 @@ namespace Tests
 			{
 				switch (game)
 				{
-					case 0: Click(host, Ids(host, "Letra(Clone)", w)); host.Execute("tap contenedor_palabras.jpg"); break;
-					case 1: host.Execute("drag " + string.Join(" ", Ids(host, "PelvilinLetter(Clone)", w))); break;
-					case 2: Click(host, Ids(host, "(Clone)", w)); break;
-					case 3: Click(host, Ids(host, "RackLetter(Clone)", w)); host.Execute("tap btn_undo.jpg"); break;
+					case 0: Assert.True(Play.Spell(host, w)); host.Execute("tap contenedor_palabras.jpg"); break;
+					case 1: host.Execute("drag " + string.Join(" ", Play.Ids(host, w, "PelvilinLetter(Clone)"))); break;
+					case 2: Assert.True(Play.Spell(host, w, "(Clone)")); break;
+					case 3: Assert.True(Play.Spell(host, w, "RackLetter(Clone)")); host.Execute("tap btn_undo.jpg"); break;
 					case 4:
-						for (int drops = 0; Ids(host, "Letra(Clone)", w) == null; drops++)
+						for (int drops = 0; !Play.Spell(host, w); drops++)
 						{
 							Assert.True(drops < 20, "no " + w);
 							host.Execute("tap down_arrow.png");
 							host.Execute("wait 0.3");
 						}
-						Click(host, Ids(host, "Letra(Clone)", w));
 						break;
 				}
 				host.Execute("wait 0.5");
@@ -121,16 +87,16 @@ namespace Tests
 			foreach (string s in new[] { "\"ENTRENO\"", "\"PUNTOS GANADOS\"", "\"00\"", "\"ABANDONAR\"", "progress_2.png" }) Assert.Contains(s, wait);
 			Assert.Contains("opened URL: " + GlobalData.Instance.directoHelpURL, host.Execute("tap btnHelp.png"));
 			host.Execute("tap btnSmallVerde.png");
-			Until(host, "TORNEO DIARIO");
+			Play.Until(host, "TORNEO DIARIO");
 			Assert.Equal(GameType.Ninguno, GlobalData.Instance.gameType);
 
 			host.Execute("tap btn_concurso.png");
-			Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA");
+			Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA");
 			host.Execute("wait 10");
 			Assert.Equal("Launcher_Main", Application.loadedLevelName);
 			Scene("WordWipe_Game", 12f);
 			Assert.Equal(GameType.Concurso, GlobalData.Instance.gameType);
-			Assert.Equal("agloost", string.Concat(Tiles(host, "Letra(Clone)").Select(t => t[1]).OrderBy(c => c)));
+			Assert.Equal("agloost", string.Concat(Play.Tiles(host).Select(t => t[1]).OrderBy(c => c)));
 			Play.NoErrors();
 		}
 
@@ -152,7 +118,7 @@ namespace Tests
 			Enter(host);
 			Scene(scene, 15f);
 			PlayRound(host, line[2] - '0', words);
-			Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA", 40f);
+			Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA", 40f);
 			int points = DailyInfo.Instance.getPuntosConcurso();
 			Assert.InRange(points, min, max);
 			Assert.Equal(points, DailyInfo.Instance.infoConcurso.getTotalPoints());
@@ -171,15 +137,15 @@ namespace Tests
 			Scene("WordWipe_Game");
 			server.NextGameErrors = 1;
 			PlayRound(host, 0, "gato sol");
-			Assert.Contains("alert: Lo sentimos: Ha ocurrido un error inesperado.", Until(host, "\"REINTENTAR\""));
+			Assert.Contains("alert: Lo sentimos: Ha ocurrido un error inesperado.", Play.Until(host, "\"REINTENTAR\""));
 			host.Execute("alert OK");
 			host.Execute("tap btn_desconectar.png");
 			Scene("Power_Selector");
-			Until(host, "RONDA 2");
+			Play.Until(host, "RONDA 2");
 			Scene("Letris_Game", 25f);
 			PlayRound(host, 4, "sol mar");
 			Scene("Power_Selector");
-			Until(host, "RONDA 3");
+			Play.Until(host, "RONDA 3");
 			Assert.True((bool)DailyInfo.Instance.infoConcurso.discoveredLetters[1]);
 			Scene("WM_Game", 25f);
 			Assert.Equal("mariposa", WMTablero.Instance.Tablero.word.currentWord);
@@ -216,7 +182,7 @@ namespace Tests
 		public void NextGameAnswerSetsTheRoundAndRestartsItsCountdown(string round, int idRonda, float final, Games game, ConnectionError error)
 		{
 			GameHost host = Play.Start();
-			Until(host, "TORNEO DIARIO");
+			Play.Until(host, "TORNEO DIARIO");
 			string dir = Directory.CreateTempSubdirectory().FullName;
 			File.WriteAllText(Path.Combine(dir, "fenlavia_next_game.php"), round == null ? "" : round == "NO" ? round
 				: "<next segundosHasta12=\"9\" inicio=\"9\" idPrograma=\"20300506\" idTorneo=\"1\" version=\"5\" tablero=\"t\" concursante=\"c\" " + round + "/>");
@@ -249,7 +215,7 @@ namespace Tests
 			Enter(host);
 			Scene(scene, 15f);
 			int beeps = AudioSource.Played.Count(c => c == "beep");
-			Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA", 10f);
+			Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA", 10f);
 			Assert.Equal(3, AudioSource.Played.Count(c => c == "beep") - beeps);
 			Assert.Equal(points, DailyInfo.Instance.getPuntosConcurso());
 			Assert.Equal(2, server.CurrentRoundId);

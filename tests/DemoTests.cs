@@ -29,32 +29,10 @@ namespace Tests
 			host.Execute("wait 2");
 		}
 
-		static string Shows(GameHost host, params string[] texts)
-		{
-			string screen = host.Execute("screen");
-			foreach (string t in texts) Assert.True(screen.Contains(t), "no " + t + " in\n" + screen);
-			return screen;
-		}
-
 		static void Click(GameHost host, Component c) { host.Execute("click " + c.gameObject.GetInstanceID()); }
 
 		/// <summary>The active objects carrying T.</summary>
 		static List<T> All<T>() where T : Component { return Player.Objects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).Where(c => c != null).ToList(); }
-
-		/// <summary>Spells the word on the WordWipe/Letris tiles (each tile once), if they hold it.</summary>
-		static bool Spell(GameHost host, string word)
-		{
-			List<Letra> free = All<Letra>(), picked = new List<Letra>();
-			foreach (char c in word)
-			{
-				Letra l = free.FirstOrDefault(x => x.letra == c.ToString());
-				if (l == null) return false;
-				free.Remove(l);
-				picked.Add(l);
-			}
-			foreach (Letra l in picked) Click(host, l);
-			return true;
-		}
 
 		static AcroTableManager WordWipe { get { return AcroTableSingleton.Instance.tablero; } }
 
@@ -62,7 +40,7 @@ namespace Tests
 		{
 			foreach (string w in WordWipe.currentWords.Split(','))
 			{
-				Assert.True(Spell(host, w.Trim()));
+				Assert.True(Play.Spell(host, w.Trim()));
 				host.Execute("tap contenedor_palabras.jpg");
 				host.Execute("wait 0.5");
 			}
@@ -82,16 +60,16 @@ namespace Tests
 		public void LauncherStartsEachGameInItsOrientationAndItsExitWindowComesBack(string button, string scene, bool landscape)
 		{
 			GameHost host = Launcher();
-			Shows(host, "\"ENTRENO\"", "\"LABERINTO\"", "\"MOSAICO\"", "\"CARRERA\"", "\"LETRIS\"", "\"ES\"");
+			Play.Shows(host, "\"ENTRENO\"", "\"LABERINTO\"", "\"MOSAICO\"", "\"CARRERA\"", "\"LETRIS\"", "\"ES\"");
 			Enter(host, button, scene);
 			Assert.StartsWith("scene: " + scene + (landscape ? " (960x640)" : " (640x960)"), host.Execute("screen"));
 			if (scene == "Letris_Game") host.Execute("tap contenedor_palabras.jpg");
 
 			host.Execute("key Escape");
-			Shows(host, "\"¿SEGURO QUE QUIERES SALIR?\"");
+			Play.Shows(host, "\"¿SEGURO QUE QUIERES SALIR?\"");
 			host.Execute("tap btnSmallVerde.png");
 			host.Execute("wait 1.5");
-			Shows(host, "scene: Demo_Launcher (640x960)", "button BtnJuego1.png");
+			Play.Shows(host, "scene: Demo_Launcher (640x960)", "button BtnJuego1.png");
 			Play.NoErrors();
 		}
 
@@ -109,7 +87,7 @@ namespace Tests
 			Assert.Single(Regex.Matches(screen, "boton_cerrar"));
 
 			host.Execute("wait 31");
-			Shows(host, Lost(WordWipe.currentWords), "\"CONTINUAR\"", "\"SALIR\"");
+			Play.Shows(host, Lost(WordWipe.currentWords), "\"CONTINUAR\"", "\"SALIR\"");
 			host.Execute("tap contenedor_palabras.jpg");
 			host.Execute("wait 1");
 			Assert.InRange(All<Letra>().Count, 8, 9);
@@ -132,11 +110,11 @@ namespace Tests
 			Enter(host, button, scene);
 			bool laberinto = scene == "Pelvilin_Game";
 			host.Execute("wait " + seconds);
-			Shows(host, Lost(laberinto ? PelvilinTablero.Instance.tablero.solution : WMTablero.Instance.Tablero.word.currentWord), "\"CONTINUAR\"", "\"SALIR\"");
+			Play.Shows(host, Lost(laberinto ? PelvilinTablero.Instance.tablero.solution : WMTablero.Instance.Tablero.word.currentWord), "\"CONTINUAR\"", "\"SALIR\"");
 
 			host.Execute("tap contenedor_palabras.jpg");
 			host.Execute("wait 2");
-			Assert.DoesNotContain("CONTINUAR", Shows(host, laberinto ? "\"Nivel: 1\"" : "\"00:2"));
+			Assert.DoesNotContain("CONTINUAR", Play.Shows(host, laberinto ? "\"Nivel: 1\"" : "\"00:2"));
 			Assert.True((laberinto ? (Component)PelvilinTablero.Instance.tablero : WMTablero.Instance.Tablero).gameObject.activeSelf);
 
 			host.Execute("wait " + seconds);
@@ -156,7 +134,7 @@ namespace Tests
 			{
 				if (step.Item1 != "") host.Execute("tap btn_undo.jpg" + step.Item1);
 				host.Execute("wait 2");
-				Shows(host, "\"Nivel: " + (step.Item2 + 1) + "\"", "\"PREV\"", "\"NEXT\"");
+				Play.Shows(host, "\"Nivel: " + (step.Item2 + 1) + "\"", "\"PREV\"", "\"NEXT\"");
 				Assert.Equal(levels[step.Item2].Stones.Length, Player.Objects().Count(g => g.activeInHierarchy && g.name == "Piedra(Clone)"));
 			}
 			Play.NoErrors();
@@ -186,24 +164,22 @@ namespace Tests
 		{
 			GameHost host = Launcher();
 			Enter(host, "BtnJuego2.png", "Trains_Game");
-			Assert.Matches("GUIText \"5[89]s\"", Shows(host, "\"VALE\""));
+			Assert.Matches("GUIText \"5[89]s\"", Play.Shows(host, "\"VALE\""));
 			int start = Horse(host);
 			host.Execute("wait 30");
 			Assert.InRange(start - Horse(host), 960 * 0.772f * 30 / 61 - 15, 960 * 0.772f * 30 / 61 + 15);
 			Assert.True(Play.Until(() => !TrainsTablero.Instance.playing, 35f));
 			Assert.InRange(Time.timeSinceLevelLoad, 60f, 61f);
 			host.Execute("wait 2");
-			Shows(host, TrainsTablero.Instance.Tablero.info.possibleWords.Select(w => "Label \"" + w + "\"").Concat(new[] { "\"Toca aquí para continuar\"" }).ToArray());
+			Play.Shows(host, TrainsTablero.Instance.Tablero.info.possibleWords.Select(w => "Label \"" + w + "\"").Concat(new[] { "\"Toca aquí para continuar\"" }).ToArray());
 
 			host.Execute("tap btn_undo.jpg");
 			host.Execute("wait 1");
-			Shows(host, "\"VALE\"");
+			Play.Shows(host, "\"VALE\"");
 			Assert.True(TrainsTablero.Instance.playing);
 			Assert.True(Horse(host) > start - 30);
 			Play.NoErrors();
 		}
-
-		static readonly string[] Spanish = Dictionary("es");
 
 		[Fact]
 		public void LetrisMissionsRevealTheSecretWordsLettersAndTheSixthEndsInTheFinal()
@@ -213,18 +189,14 @@ namespace Tests
 			TableManager table = TableSingleton.Instance.tablero;
 			string secret = table.secretWordDemo;
 			Assert.Equal(6, secret.Length);
-			Shows(host, "\"Misión: 6 palabras de 3 letras\"", "\"CONTINUAR\"");
+			Play.Shows(host, "\"Misión: 6 palabras de 3 letras\"", "\"CONTINUAR\"");
 			Assert.Equal(6, All<CFinalSolutionLetter>().Count);
 
 			host.Execute("tap contenedor_palabras.jpg");
-			Shows(host, "FORMA 6 PALABRAS DE 3 LETRAS");
-			for (int words = 6, drops = 0; words > 0;)
-			{
-				if (Spanish.Any(w => w.Length == 3 && Spell(host, w))) { words--; host.Execute("wait 0.5"); }
-				else { Assert.True(++drops < 30, "no word on the board"); host.Execute("tap down_arrow.png"); }
-			}
+			Play.Shows(host, "FORMA 6 PALABRAS DE 3 LETRAS");
+			Play.Mission(host, 6, 3);
 			host.Execute("wait 1");
-			Shows(host, "\"Misión: 5 palabras de 4 letras\"");
+			Play.Shows(host, "\"Misión: 5 palabras de 4 letras\"");
 			Assert.Contains("letter " + secret[0], host.Execute("objects FinalLetter"));
 
 			for (int mission = 2; mission <= 6; mission++)
@@ -247,9 +219,9 @@ namespace Tests
 			GameHost host = Launcher();
 			TrainsTableEditor.TrainsTableroSet spanishTables = GlobalData.Instance.TrainsTableroSet;
 			host.Execute("tap contenedor_palabras.jpg");
-			Shows(host, "\"LOADING\"");
+			Play.Shows(host, "\"LOADING\"");
 			host.Execute("wait 1");
-			Shows(host, "scene: Demo_Launcher", "Label \"EN\"", "button BtnJuego1.png");
+			Play.Shows(host, "scene: Demo_Launcher", "Label \"EN\"", "button BtnJuego1.png");
 			Assert.Equal(Language.en, GlobalData.Instance.language);
 			Assert.Equal(Dictionary("en"), GlobalData.Instance.AleatoryWords.Cast<string>());
 			Assert.NotSame(spanishTables, GlobalData.Instance.TrainsTableroSet);
@@ -262,13 +234,13 @@ namespace Tests
 			Assert.All(WordWipe.currentWords.Split(',').Select(w => w.Trim()), w => Assert.Contains(w, english));
 			Assert.All(english, w => Assert.True(WordWipe.dbManager.existsWord(w), w));
 			host.Execute("wait 31");
-			Shows(host, "\"The word" + (WordWipe.currentWords.Contains(",") ? "s were " : " was ") + WordWipe.currentWords.ToUpper() + "\"", "\"CONTINUE\"", "\"EXIT\"");
+			Play.Shows(host, "\"The word" + (WordWipe.currentWords.Contains(",") ? "s were " : " was ") + WordWipe.currentWords.ToUpper() + "\"", "\"CONTINUE\"", "\"EXIT\"");
 
 			host.Execute("tap contenedor_palabras.jpg#2");
 			host.Execute("wait 1.5");
 			host.Execute("tap contenedor_palabras.jpg");
 			host.Execute("wait 1");
-			Shows(host, "Label \"ES\"");
+			Play.Shows(host, "Label \"ES\"");
 			Assert.Equal("Salir", GlobalData.Instance.GetInterfaceValue("btn_exit"));
 			Play.NoErrors();
 		}

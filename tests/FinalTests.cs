@@ -16,15 +16,7 @@ namespace Tests
 		{
 			string rounds = Path.GetTempFileName();
 			File.WriteAllText(rounds, "7|4|2|0|camino\n");
-			GameServer.Server s = new GameServer.Server { RoundsFile = rounds, Log = log, Now = () => new DateTime(2026, 3, 10, 12, 0, 0) };
-			s.Start(0);
-			return s;
-		}
-
-		static string Until(GameHost host, string text, float seconds = 15f)
-		{
-			Assert.True(Play.Until(() => host.Execute("screen").Contains(text), seconds), host.Execute("screen"));
-			return host.Execute("screen");
+			return Play.Server(s => { s.RoundsFile = rounds; s.Log = log; s.Now = () => new DateTime(2026, 3, 10, 12, 0, 0); });
 		}
 
 		/// <summary>
@@ -33,26 +25,26 @@ namespace Tests
 		/// </summary>
 		static GameHost Final(GameServer.Server s, bool torneo)
 		{
-			GameHost host = Play.Start(new Options { Server = "http://127.0.0.1:" + s.Port + "/" });
+			GameHost host = Play.Start(s);
 			InfoJuego info = new InfoJuego(Id, 0) { letrisRounds = 6, puntuacionLetris = 40, secretWord = "camino" };
 			info.discoveredLetters[0] = info.discoveredLetters[3] = true;
 			PlayerPrefs.SetString(torneo ? "infoTorneo" : "infoConcurso", info.GetStringInfo());
 			PlayerPrefs.SetInt(torneo ? "torneoLetrisTotal" + Id : Id + "idConcurso", torneo ? 40 : 55);
 			string button = torneo ? "btn_torneo.png" : "btn_concurso.png";
-			Until(host, "button " + button);
+			Play.Until(host, "button " + button);
 			host.Execute("tap " + button);
-			Until(host, "INTRODUCE TU NOMBRE");
+			Play.Until(host, "INTRODUCE TU NOMBRE");
 			host.Execute("type ANA");
 			host.Execute("tap btnSmallVerde.png");
 			if (torneo)
 			{
-				Until(host, "VER CLASIFICACION");
+				Play.Until(host, "VER CLASIFICACION");
 				host.Execute("tap btn_torneo_juego5.png");
-				Until(host, "ADIVINAR PALABRA");
+				Play.Until(host, "ADIVINAR PALABRA");
 				host.Execute("tap btnPlay.png");
 			}
 			Assert.True(Play.Until(() => Application.loadedLevelName == "Final_Game", 10f));
-			Until(host, "RESPONDER");
+			Play.Until(host, "RESPONDER");
 			return host;
 		}
 
@@ -64,7 +56,7 @@ namespace Tests
 			PlayerPrefs.SetString("secretDemoWord", "camino");
 			PlayerPrefs.SetString("secretDemoWordFormatted", "c?m??o");
 			Application.LoadLevel("Final_Game");
-			Until(host, "RESPONDER");
+			Play.Until(host, "RESPONDER");
 			return host;
 		}
 
@@ -81,24 +73,20 @@ namespace Tests
 		{
 			StringWriter log = new StringWriter();
 			GameServer.Server server = Server(log);
-			try
-			{
-				GameHost host = Final(server, true);
-				string tiles = host.Execute("objects FinalLetter");
-				Assert.Equal(6, tiles.Split('\n').Count(l => l.Contains("FinalLetter(Clone)")));
-				Assert.Equal(new[] { "t", "a" }, tiles.Split('\n').Where(l => l.Contains(" letter ")).Select(l => l.Substring(l.Length - 1)));
-				string screen = Answer(host, "tom ate");
-				foreach (string s in new[] { "\"RONDA FINAL\"", "\"FELICIDADES\"", "\"LA PALABRA ERA\"", "\"TOMATE\"", "\"PUNTUACION: 140\"" })
-					Assert.Contains(s, screen);
-				Assert.DoesNotContain("TextField", screen);
-				Assert.Equal(100, PlayerPrefs.GetInt("torneoPalabraFinal" + Id));
-				Assert.Contains("fenlavia_sendResult_torneo2.php nombre=ANA mac=standin-device-0001 idTorneo=" + Id + " idUsuario=1 puntos=140 ", log.ToString());
-				Assert.DoesNotContain("bad crc", log.ToString());
-				host.Execute("tap boton_cerrar.png");
-				Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 3f));
-				Play.NoErrors();
-			}
-			finally { server.Stop(); }
+			GameHost host = Final(server, true);
+			string tiles = host.Execute("objects FinalLetter");
+			Assert.Equal(6, tiles.Split('\n').Count(l => l.Contains("FinalLetter(Clone)")));
+			Assert.Equal(new[] { "t", "a" }, tiles.Split('\n').Where(l => l.Contains(" letter ")).Select(l => l.Substring(l.Length - 1)));
+			string screen = Answer(host, "tom ate");
+			foreach (string s in new[] { "\"RONDA FINAL\"", "\"FELICIDADES\"", "\"LA PALABRA ERA\"", "\"TOMATE\"", "\"PUNTUACION: 140\"" })
+				Assert.Contains(s, screen);
+			Assert.DoesNotContain("TextField", screen);
+			Assert.Equal(100, PlayerPrefs.GetInt("torneoPalabraFinal" + Id));
+			Assert.Contains("fenlavia_sendResult_torneo2.php nombre=ANA mac=standin-device-0001 idTorneo=" + Id + " idUsuario=1 puntos=140 ", log.ToString());
+			Assert.DoesNotContain("bad crc", log.ToString());
+			host.Execute("tap boton_cerrar.png");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 3f));
+			Play.NoErrors();
 		}
 
 		[Fact]
@@ -106,25 +94,21 @@ namespace Tests
 		{
 			StringWriter log = new StringWriter();
 			GameServer.Server server = Server(log);
-			try
-			{
-				GameHost host = Final(server, false);
-				Assert.Equal(2, host.Execute("objects FinalLetter").Split('\n').Count(l => l.Contains(" letter ")));
-				server.Stop();
-				Assert.Contains("Imposible conectar con el servidor", Answer(host, "CAMINO"));
-				host.Execute("alert Ok");
-				server.Start(server.Port);
-				host.Execute("tap boton_cerrar.png");	// retries
-				host.Execute("wait 0.5");
-				Assert.Contains("\"PUNTUACION: 155\"", host.Execute("screen"));
-				Assert.Equal(155, DailyInfo.Instance.getPuntosConcurso());
-				Assert.Contains("fenlavia_sendResult_programa.php nombre=ANA idPrograma=" + Id + " idUsuario=1 puntos=155 ", log.ToString());
-				Assert.DoesNotContain("bad crc", log.ToString());
-				host.Execute("tap boton_cerrar.png");
-				Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 3f));
-				Play.NoErrors();
-			}
-			finally { server.Stop(); }
+			GameHost host = Final(server, false);
+			Assert.Equal(2, host.Execute("objects FinalLetter").Split('\n').Count(l => l.Contains(" letter ")));
+			server.Stop();
+			Assert.Contains("Imposible conectar con el servidor", Answer(host, "CAMINO"));
+			host.Execute("alert Ok");
+			server.Start(server.Port);
+			host.Execute("tap boton_cerrar.png");	// retries
+			host.Execute("wait 0.5");
+			Assert.Contains("\"PUNTUACION: 155\"", host.Execute("screen"));
+			Assert.Equal(155, DailyInfo.Instance.getPuntosConcurso());
+			Assert.Contains("fenlavia_sendResult_programa.php nombre=ANA idPrograma=" + Id + " idUsuario=1 puntos=155 ", log.ToString());
+			Assert.DoesNotContain("bad crc", log.ToString());
+			host.Execute("tap boton_cerrar.png");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 3f));
+			Play.NoErrors();
 		}
 
 		[Fact]
@@ -145,20 +129,16 @@ namespace Tests
 		{
 			StringWriter log = new StringWriter();
 			GameServer.Server server = Server(log);
-			try
-			{
-				GameHost host = Final(server, true);
-				host.Execute("pause");
-				host.Execute("resume");
-				host.Execute("wait 0.5");
-				string screen = host.Execute("screen");
-				Assert.Contains("\"LO SENTIMOS\"", screen);
-				Assert.Contains("\"NO HAS ACERTADO\"", screen);
-				Assert.DoesNotContain("TextField", screen);
-				Assert.Contains("fenlavia_sendResult_torneo2.php", log.ToString());
-				Play.NoErrors();
-			}
-			finally { server.Stop(); }
+			GameHost host = Final(server, true);
+			host.Execute("pause");
+			host.Execute("resume");
+			host.Execute("wait 0.5");
+			string screen = host.Execute("screen");
+			Assert.Contains("\"LO SENTIMOS\"", screen);
+			Assert.Contains("\"NO HAS ACERTADO\"", screen);
+			Assert.DoesNotContain("TextField", screen);
+			Assert.Contains("fenlavia_sendResult_torneo2.php", log.ToString());
+			Play.NoErrors();
 		}
 
 		[Theory]
@@ -178,16 +158,12 @@ namespace Tests
 		{
 			StringWriter log = new StringWriter();
 			GameServer.Server server = Server(log);
-			try
-			{
-				GameHost host = Final(server, torneo);
-				string screen = Answer(host, "camina");
-				Assert.Contains("\"LO SENTIMOS\"", screen);
-				Assert.Contains(shown, screen);
-				Assert.Contains(posted, log.ToString());
-				Assert.Equal(0, PlayerPrefs.GetInt("torneoPalabraFinal" + Id));
-			}
-			finally { server.Stop(); }
+			GameHost host = Final(server, torneo);
+			string screen = Answer(host, "camina");
+			Assert.Contains("\"LO SENTIMOS\"", screen);
+			Assert.Contains(shown, screen);
+			Assert.Contains(posted, log.ToString());
+			Assert.Equal(0, PlayerPrefs.GetInt("torneoPalabraFinal" + Id));
 		}
 	}
 }

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -9,8 +7,6 @@ namespace Tests
 {
 	public class LetrisTests
 	{
-		static readonly string[] Words = File.ReadAllLines(Path.Combine(Application.streamingAssetsPath, "dictionary_es.txt"));
-
 		static GameHost Boot(Options o = null)
 		{
 			GameHost host = Play.Start(o);
@@ -34,42 +30,9 @@ namespace Tests
 			return host;
 		}
 
-		/// <summary>The letters shown (falling one included): object id and letter.</summary>
-		static List<string[]> Letters(GameHost host)
-		{
-			return host.Execute("objects Letra(Clone)").Split('\n').Where(l => l.Contains(" letter "))
-				.Select(l => new[] { l.Split(' ')[0], l.Substring(l.LastIndexOf(' ') + 1) }).ToList();
-		}
-
-		/// <summary>Clicks the word's letters, if the board holds them all.</summary>
-		static bool Spell(GameHost host, string word)
-		{
-			List<string[]> free = Letters(host);
-			List<string> ids = new List<string>();
-			foreach (char c in word)
-			{
-				string[] l = free.FirstOrDefault(x => x[1] == c.ToString());
-				if (l == null) return false;
-				free.Remove(l);
-				ids.Add(l[0]);
-			}
-			foreach (string id in ids) host.Execute("click " + id);
-			return true;
-		}
-
-		/// <summary>Spells dictionary words of that length found on the board, dropping letters while none is.</summary>
-		static void PlayRound(GameHost host, int words, int length)
-		{
-			for (int drops = 0; words > 0;)
-			{
-				if (Words.Any(w => w.Length == length && Spell(host, w))) { words--; host.Execute("wait 0.5"); }
-				else { Assert.True(++drops < 30, "no word on the board"); host.Execute("tap down_arrow.png"); }
-			}
-		}
-
 		static void LoseWithTheBar(GameHost host)
 		{
-			host.Execute("click " + Letters(host)[0][0]);
+			host.Execute("click " + Play.Tiles(host)[0][0]);
 			host.Execute("tap contenedor_palabras.jpg");
 		}
 
@@ -91,7 +54,7 @@ namespace Tests
 		{
 			GameHost host = Training();
 			Assert.Contains("FORMA 6 PALABRAS DE 3 LETRAS", host.Execute("screen"));
-			PlayRound(host, 6, 3);
+			Play.Mission(host, 6, 3);
 			host.Execute("wait 2.5");
 			string screen = host.Execute("screen");
 			Assert.StartsWith("scene: Power_Selector", screen);
@@ -149,45 +112,40 @@ namespace Tests
 		[Fact]
 		public void TournamentScoresEachRoundAndTheSixthLeadsToTheFinal()
 		{
-			GameServer.Server server = new GameServer.Server { Log = TextWriter.Null };
-			server.Start(0);
-			try
+			GameServer.Server server = Play.Server();
+			GameHost host = Boot(new Options { Server = Play.Url(server) });
+			// UITorneo's JUGAR LETRIS, the tournament not yet played.
+			GlobalData.Instance.gameType = GameType.Torneo;
+			MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Power_Selector");
+			host.Execute("wait 4");
+			string screen = host.Execute("screen");
+			Assert.Contains("TUS PODERES", screen);
+			Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("Label \"1\"")));
+			host.Execute("tap btnPlay.png");
+			host.Execute("tap btnPlay.png");
+			host.Execute("wait 1.1");
+			Assert.Contains("FORMA 6 PALABRAS DE 3 LETRAS", host.Execute("screen"));
+			Assert.Equal("1", host.Execute("prefs tFuegot").Split(' ').Last());
+
+			string id = DailyInfo.Instance.idTorneo;
+			for (int round = 1; round <= 6; round++)
 			{
-				GameHost host = Boot(new Options { Server = "http://127.0.0.1:" + server.Port + "/" });
-				// UITorneo's JUGAR LETRIS, the tournament not yet played.
-				GlobalData.Instance.gameType = GameType.Torneo;
-				MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Power_Selector");
-				host.Execute("wait 4");
-				string screen = host.Execute("screen");
-				Assert.Contains("TUS PODERES", screen);
-				Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("Label \"1\"")));
-				host.Execute("tap btnPlay.png");
+				if (round == 1) Play.Mission(host, 6, 3);
+				else LoseWithTheBar(host);
+				host.Execute("wait 5");
+				Assert.Equal(round, DailyInfo.Instance.infoTorneo.letrisRounds);
+				Assert.True(PlayerPrefs.GetInt(round + "torneoLetris" + id) > (round == 1 ? 30 : 0));
+				Assert.Equal(round, WWW.Requests.Count(r => r.Contains("fenlavia_sendResult_torneo2.php")));
+				if (round == 1)
+					Assert.Contains("letter " + DailyInfo.Instance.infoTorneo.secretWord[0], host.Execute("objects FinalLetter"));
+				screen = host.Execute("screen");
+				Assert.Contains(round < 6 ? "RONDA " + (round + 1) : "ADIVINAR PALABRA", screen);
 				host.Execute("tap btnPlay.png");
 				host.Execute("wait 1.1");
-				Assert.Contains("FORMA 6 PALABRAS DE 3 LETRAS", host.Execute("screen"));
-				Assert.Equal("1", host.Execute("prefs tFuegot").Split(' ').Last());
-
-				string id = DailyInfo.Instance.idTorneo;
-				for (int round = 1; round <= 6; round++)
-				{
-					if (round == 1) PlayRound(host, 6, 3);
-					else LoseWithTheBar(host);
-					host.Execute("wait 5");
-					Assert.Equal(round, DailyInfo.Instance.infoTorneo.letrisRounds);
-					Assert.True(PlayerPrefs.GetInt(round + "torneoLetris" + id) > (round == 1 ? 30 : 0));
-					Assert.Equal(round, WWW.Requests.Count(r => r.Contains("fenlavia_sendResult_torneo2.php")));
-					if (round == 1)
-						Assert.Contains("letter " + DailyInfo.Instance.infoTorneo.secretWord[0], host.Execute("objects FinalLetter"));
-					screen = host.Execute("screen");
-					Assert.Contains(round < 6 ? "RONDA " + (round + 1) : "ADIVINAR PALABRA", screen);
-					host.Execute("tap btnPlay.png");
-					host.Execute("wait 1.1");
-				}
-				Assert.Equal("Final_Game", Application.loadedLevelName);
-				Assert.Equal(Enumerable.Range(1, 6).Sum(r => PlayerPrefs.GetInt(r + "torneoLetris" + id)), DailyInfo.Instance.getPuntosLetrisTorneoTotal());
-				Play.NoErrors();
 			}
-			finally { server.Stop(); }
+			Assert.Equal("Final_Game", Application.loadedLevelName);
+			Assert.Equal(Enumerable.Range(1, 6).Sum(r => PlayerPrefs.GetInt(r + "torneoLetris" + id)), DailyInfo.Instance.getPuntosLetrisTorneoTotal());
+			Play.NoErrors();
 		}
 
 		[Fact]
@@ -220,7 +178,7 @@ namespace Tests
 		public void OnlyAWordOfTheMissionsLengthIsTaken(string word, bool taken)
 		{
 			GameHost host = Training(0, "solmar" + new string('0', 30));
-			Assert.True(Spell(host, word));
+			Assert.True(Play.Spell(host, word));
 			host.Execute("wait 0.5");
 			Assert.Equal(taken ? "mar" : "solmar", Row(0));
 			Assert.Contains("FORMA " + (taken ? 5 : 6) + " PALABRAS", host.Execute("screen"));
@@ -231,10 +189,10 @@ namespace Tests
 		public void LeftArrowRemovesTheLastLetter()
 		{
 			GameHost host = Training(0, "solmar" + new string('0', 30));
-			Spell(host, "som");
+			Play.Spell(host, "som");
 			host.Execute("tap left_arrow.png");
 			Assert.Contains("GUIText \"so\"", host.Execute("screen"));
-			Spell(host, "l");
+			Play.Spell(host, "l");
 			host.Execute("wait 0.5");
 			Assert.Equal("mar", Row(0));
 		}

@@ -110,40 +110,28 @@ namespace Tests
 		[Fact]
 		public void TournamentRoundsScoreEachRoundAndTheMosaicoTotal()
 		{
-			GameServer.Server server = new GameServer.Server { Log = System.IO.TextWriter.Null, NoContest = true };
-			server.Start(0);
-			try
+			GameHost host = Play.Tournament(Play.Server(s => s.NoContest = true), "btn_torneo_juego3.png");
+			Assert.Contains("Label \"RONDA 1 de 3\"", host.Execute("screen"));
+			host.Execute("tap btnPlay.png");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "WM_Game", 3f));
+			int total = 0;
+			for (int ronda = 1; ronda <= 3; ronda++)
 			{
-				GameHost host = Play.Start(new Options { Server = "http://127.0.0.1:" + server.Port + "/" });
-				UserInfo.Instance.nickName = "ana";
-				UserInfo.Instance.idUser = "1";
-				UserInfo.Instance.Save();
-				Assert.True(Play.Until(() => host.Execute("screen").Contains("button btn_torneo.png"), 10f));
-				host.Execute("tap btn_torneo.png");
-				host.Execute("tap btn_torneo_juego3.png");
-				Assert.Contains("Label \"RONDA 1 de 3\"", host.Execute("screen"));
-				host.Execute("tap btnPlay.png");
-				Assert.True(Play.Until(() => Application.loadedLevelName == "WM_Game", 3f));
-				int total = 0;
-				for (int ronda = 1; ronda <= 3; ronda++)
-				{
-					host.Execute("wait 3");
-					Assert.Equal(ronda, DailyInfo.Instance.infoTorneo.wordMatrixRounds);
-					foreach (CWM_WordPiece p in Pieces()) Click(host, p);
-					int points = Board.timer.seconds + Board.word.currentWord.Length;
-					total += points;
-					Assert.Equal(points, DailyInfo.Instance.getPuntosMosaicoTorneo(ronda));
-					string screen = host.Execute("screen");
-					Assert.Contains("Label \"PUNTOS GANADOS: " + points + "\"", screen);
-					Assert.Contains("Label \"TOTAL MOSAICO: " + total + "\"", screen);
-					Assert.Equal(ronda < 3, screen.Contains("Label \"RONDA " + (ronda + 1) + " de 3\""));
-					Assert.Equal(ronda < 3, host.Execute("tap btnPlay.png").StartsWith("tapped"));
-				}
-				Assert.Equal(total, DailyInfo.Instance.getPuntosMosaicoTorneoTotal());
-				Assert.Equal(3, DailyInfo.Instance.infoTorneo.powersInWordMatrix);
-				Play.NoErrors();
+				host.Execute("wait 3");
+				Assert.Equal(ronda, DailyInfo.Instance.infoTorneo.wordMatrixRounds);
+				foreach (CWM_WordPiece p in Pieces()) Click(host, p);
+				int points = Board.timer.seconds + Board.word.currentWord.Length;
+				total += points;
+				Assert.Equal(points, DailyInfo.Instance.getPuntosMosaicoTorneo(ronda));
+				string screen = host.Execute("screen");
+				Assert.Contains("Label \"PUNTOS GANADOS: " + points + "\"", screen);
+				Assert.Contains("Label \"TOTAL MOSAICO: " + total + "\"", screen);
+				Assert.Equal(ronda < 3, screen.Contains("Label \"RONDA " + (ronda + 1) + " de 3\""));
+				Assert.Equal(ronda < 3, host.Execute("tap btnPlay.png").StartsWith("tapped"));
 			}
-			finally { server.Stop(); }
+			Assert.Equal(total, DailyInfo.Instance.getPuntosMosaicoTorneoTotal());
+			Assert.Equal(3, DailyInfo.Instance.infoTorneo.powersInWordMatrix);
+			Play.NoErrors();
 		}
 
 		[Fact]

@@ -13,16 +13,10 @@ namespace Tests
 		static GameHost Open(string button, string shown)
 		{
 			GameHost host = Play.Start();
-			Until(host, "TORNEO DIARIO");
+			Play.Until(host, "TORNEO DIARIO");
 			host.Execute("tap " + button);
-			Until(host, shown);
+			Play.Until(host, shown);
 			return host;
-		}
-
-		static string Until(GameHost host, string text)
-		{
-			Assert.True(Play.Until(() => host.Execute("screen").Contains(text), 15f), host.Execute("screen"));
-			return host.Execute("screen");
 		}
 
 		static int Count(string screen, string label) { return Regex.Matches(screen, "Label \"" + label + "\"").Count; }
@@ -83,10 +77,10 @@ namespace Tests
 		public void ShopListsItemsWithPricesAndUnpaidPurchasesGrantNothing(bool samsung)
 		{
 			GameHost host = Play.Start();
-			Until(host, "TORNEO DIARIO");
+			Play.Until(host, "TORNEO DIARIO");
 			GlobalData.Instance.IS_SAMSUNG = samsung;
 			host.Execute("tap btn_tienda.png");
-			string shop = Until(host, "btnComprar.png");
+			string shop = Play.Until(host, "btnComprar.png");
 			foreach (string item in new[] { "QUITAR PUBLICIDAD 0,89 €", "10 REINTENTOS 0,89 €", "125 REINTENTOS 1,79 €", "400 REINTENTOS 4,49 €", "2000 REINTENTOS 8,99 €" })
 				Assert.Contains("Label \"" + item + "\"", shop);
 			Assert.Equal(!samsung, shop.Contains("GRATIS CON TAPJOY"));
@@ -100,7 +94,7 @@ namespace Tests
 			Assert.Contains("COMPRA FINALIZADA False", host.Log);
 
 			host.Execute("tap boton_cerrar.png");
-			Until(host, "TORNEO DIARIO");
+			Play.Until(host, "TORNEO DIARIO");
 			Play.NoErrors();
 		}
 
@@ -121,9 +115,9 @@ namespace Tests
 			Assert.DoesNotContain("QUITAR PUBLICIDAD", host.Execute("screen"));
 
 			host.Execute("tap boton_cerrar.png");
-			Until(host, "TORNEO DIARIO");
+			Play.Until(host, "TORNEO DIARIO");
 			host.Execute("tap btn_entrenamiento.png");
-			Assert.DoesNotContain("ad banner", Until(host, "BtnJuego1.png"));
+			Assert.DoesNotContain("ad banner", Play.Until(host, "BtnJuego1.png"));
 			string[][] modes = { new[] { "BtnJuego4.png", "laberintoEntrenamiento" }, new[] { "BtnJuego3.png", "mosaicoEntrenamiento" }, new[] { "BtnJuego2.png", "caballosEntrenamiento" }, new[] { "BtnJuego5.png", "letrisEntrenamiento" } };
 			foreach (string[] m in modes)
 			{

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
@@ -10,7 +9,7 @@ namespace Tests
 {
 	/// <summary>The TV studio build (--single, --single --public): the splash and the games obey the
 	/// commands queued on the server stand-in.</summary>
-	public class StudioTests : IDisposable
+	public class StudioTests
 	{
 		static readonly string Zeros = new string('0', 30);
 		static readonly string Laberinto = "<LevelSet><Levels><Level><Stones>" + string.Concat(Enumerable.Range(0, 7).Select(x => "<MyVector2><x>" + x + "</x><y>5</y></MyVector2>"))
@@ -19,16 +18,12 @@ namespace Tests
 		static readonly string Mosaico = "<WM_FENLAVIA_Word><word>mariposa</word><pieces>" + string.Concat(new[] { "po 0 0", "mar 2 0", "i 5 0", "sa 0 3" }.Select(p => p.Split(' '))
 			.Select(p => "<WM_FENLAVIA_Word_Piece><letters>" + p[0] + "</letters><index>0</index><pivot><x>" + p[1] + "</x><y>" + p[2] + "</y></pivot></WM_FENLAVIA_Word_Piece>")) + "</pieces></WM_FENLAVIA_Word>";
 
-		readonly GameServer.Server server = new GameServer.Server { Log = TextWriter.Null, NoContest = true };
-
-		public StudioTests() { server.Start(0); }
-
-		public void Dispose() { server.Stop(); }
+		readonly GameServer.Server server = Play.Server(s => s.NoContest = true);
 
 		/// <summary>Boots the studio build to its splash (the public one past the player number).</summary>
 		GameHost Studio(bool isPublic = false, bool touch = false)
 		{
-			GameHost host = Play.Start(new Options { Single = true, Public = isPublic, Touch = touch, Server = "http://127.0.0.1:" + server.Port + "/" });
+			GameHost host = Play.Start(new Options { Single = true, Public = isPublic, Touch = touch, Server = Play.Url(server) });
 			Assert.True(Play.Until(() => Application.loadedLevelName != "Boot", 10f));
 			if (isPublic) host.Execute("tap btn_desconectar.png");
 			Assert.True(Play.Until(() => Application.loadedLevelName == "Single_Game", 2f));
@@ -176,7 +171,7 @@ namespace Tests
 		[Fact]
 		public void PublicBuildAsksThePlayerNumberAndSendsThePlayersWords()
 		{
-			GameHost host = Play.Start(new Options { Single = true, Public = true, Server = "http://127.0.0.1:" + server.Port + "/" });
+			GameHost host = Play.Start(new Options { Single = true, Public = true, Server = Play.Url(server) });
 			Assert.True(Play.Until(() => host.Execute("screen").Contains("Label \"5\""), 10f));
 			Assert.Equal("Select_NumUser", Application.loadedLevelName);
 			for (int i = 0; i < 6; i++) host.Execute("tap btn_suma.png");

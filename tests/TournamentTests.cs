@@ -19,29 +19,20 @@ namespace Tests
 		static void WithServer(Action<GameServer.Server, StringWriter> test)
 		{
 			StringWriter log = new StringWriter();
-			GameServer.Server s = new GameServer.Server { NoContest = true, Log = log, Now = () => Day };
-			s.Start(0);
-			try { test(s, log); }
-			finally { s.Stop(); }
-		}
-
-		static string Until(GameHost host, string text, float seconds = 15f)
-		{
-			Assert.True(Play.Until(() => host.Execute("screen").Contains(text), seconds), host.Execute("screen"));
-			return host.Execute("screen");
+			test(Play.Server(s => { s.NoContest = true; s.Log = log; s.Now = () => Day; }), log);
 		}
 
 		/// <summary>Boots (the device's saved state set first) and registers nick through TORNEO DIARIO.</summary>
 		static GameHost Start(GameServer.Server s, string nick, Action saved = null)
 		{
-			GameHost host = Play.Start(new Options { Server = "http://127.0.0.1:" + s.Port + "/" });
+			GameHost host = Play.Start(s);
 			if (saved != null) saved();
-			Until(host, "button btn_torneo.png");
+			Play.Until(host, "button btn_torneo.png");
 			host.Execute("tap btn_torneo.png");
-			Until(host, "INTRODUCE TU NOMBRE");
+			Play.Until(host, "INTRODUCE TU NOMBRE");
 			host.Execute("type " + nick);
 			host.Execute("tap btnSmallVerde.png");
-			Until(host, "VER CLASIFICACION");
+			Play.Until(host, "VER CLASIFICACION");
 			return host;
 		}
 
@@ -84,7 +75,7 @@ namespace Tests
 				Assert.Contains("\"EL TORNEO TERMINA EN 11H 59M 58S\"", host.Execute("screen"));
 				Assert.Contains("opened URL: " + GlobalData.Instance.torneoHelpURL, host.Execute("tap btnHelp.png"));
 				host.Execute("tap boton_cerrar.png");
-				Assert.DoesNotContain("VER CLASIFICACION", Until(host, "button btn_torneo.png"));
+				Assert.DoesNotContain("VER CLASIFICACION", Play.Until(host, "button btn_torneo.png"));
 				Assert.Equal(GameType.Ninguno, GlobalData.Instance.gameType);
 				Play.NoErrors();
 			});
@@ -108,7 +99,7 @@ namespace Tests
 					if (round < 3) host.Execute("tap btnPlay.png");
 				}
 				host.Execute("tap boton_cerrar.png");
-				Assert.Contains("\"" + total + " PUNTOS\"", Until(host, "VER CLASIFICACION"));
+				Assert.Contains("\"" + total + " PUNTOS\"", Play.Until(host, "VER CLASIFICACION"));
 				host.Execute("tap btn_torneo_juego3.png");
 				wait = host.Execute("screen");
 				foreach (string label in new[] { "\"MAX. RONDAS ALCANZADO\"", "\"MEJORAR\"", "\"PUNTOS GANADOS: " + total + "\"" })
@@ -145,7 +136,7 @@ namespace Tests
 				InfoJuego info = DailyInfo.Instance.infoTorneo;
 				if (scene == null)
 				{
-					Until(host, "button btnComprar.png");
+					Play.Until(host, "button btnComprar.png");
 					Assert.Equal(0, PlayerPrefs.GetInt("tokens"));
 					Assert.True(info.letrisPlayed && info.wordMatrixRounds == 3);
 				}
@@ -191,7 +182,7 @@ namespace Tests
 		/// <summary>The ranking's rows: the own one, then the entries.</summary>
 		static string[] Rows(GameHost host)
 		{
-			string screen = Until(host, "Twitea tu posición");
+			string screen = Play.Until(host, "Twitea tu posición");
 			screen = screen.Substring(screen.IndexOf("Twitea tu posición"));
 			return System.Text.RegularExpressions.Regex.Matches(screen, "Label \"(.*?)\"").Select(m => m.Groups[1].Value).ToArray();
 		}
@@ -210,7 +201,7 @@ namespace Tests
 				host.Execute("tap btnPlay.png");
 				int bea = WinMosaico(host);
 				host.Execute("tap boton_cerrar.png");
-				Until(host, "VER CLASIFICACION");
+				Play.Until(host, "VER CLASIFICACION");
 
 				host.Execute("tap btnRanking.png");
 				string own = bea >= ana ? "# 01" : "# 02";
@@ -220,20 +211,20 @@ namespace Tests
 				host.Execute("tap btn_ayer.png");
 				Assert.Equal(new[] { "--", "BEA", "--" }, Rows(host));
 				host.Execute("tap boton_cerrar.png");
-				Until(host, "VER CLASIFICACION");
+				Play.Until(host, "VER CLASIFICACION");
 				host.Execute("tap btnRanking.png");
 				Assert.Equal(new[] { own, "BEA", "" + bea }.Concat(rows), Rows(host));
 				lock (log) Assert.Contains("POST /fenlavia_getRanking.php idTorneo=" + Id + " idUser=2 ayer=1 crc=", log.ToString());
 
 				host.Execute("tap boton_cerrar.png");
-				Until(host, "VER CLASIFICACION");
+				Play.Until(host, "VER CLASIFICACION");
 				host.Execute("tap boton_cerrar.png");
-				Until(host, "button btn_ranking.png");
+				Play.Until(host, "button btn_ranking.png");
 				host.Execute("tap btn_ranking.png");
-				Until(host, "\"CONCURSO\"");
+				Play.Until(host, "\"CONCURSO\"");
 				lock (log) Assert.Contains("POST /fenlavia_getRankingPrograma.php idTorneo=" + Id + " idUser=2 crc=", log.ToString());
 				host.Execute("tap boton_cerrar.png");
-				Assert.DoesNotContain("VER CLASIFICACION", Until(host, "button btn_torneo.png"));
+				Assert.DoesNotContain("VER CLASIFICACION", Play.Until(host, "button btn_torneo.png"));
 				Play.NoErrors();
 			});
 		}
@@ -254,7 +245,7 @@ namespace Tests
 				Assert.Contains("\"15 PUNTOS\"", host.Execute("screen"));
 				server.Now = () => Day.AddDays(days);
 				host.Execute("tap boton_cerrar.png");
-				Until(host, "button btn_torneo.png");
+				Play.Until(host, "button btn_torneo.png");
 				host.Execute("tap btn_torneo.png");
 				host.Execute("tap btn_torneo_juego3.png");
 				string wait = host.Execute("screen");
@@ -282,7 +273,7 @@ namespace Tests
 				});
 				host.Execute("tap btn_torneo_juego5.png");
 				if (alert) Assert.Equal("answered Sí", host.Execute("alert Sí"));
-				Until(host, "JUGAR RONDA");
+				Play.Until(host, "JUGAR RONDA");
 				host.Execute("tap btnPlay.png");
 				host.Execute("tap btnPlay.png");
 				Assert.True(Play.Until(() => Application.loadedLevelName == "Letris_Game", 5f));
@@ -297,7 +288,7 @@ namespace Tests
 				}
 				host.Execute("pause");
 				host.Execute("resume");
-				Until(host, "VER CLASIFICACION");
+				Play.Until(host, "VER CLASIFICACION");
 				Assert.Equal("Launcher_Main", Application.loadedLevelName);
 				Play.NoErrors();
 			});

@@ -59,31 +59,14 @@ namespace Tests
 
 		static string Letters(GameHost host) { return Sorted(string.Concat(Board(host).Select(t => t.letter))); }
 
-		/// <summary>One tile a letter of the word.</summary>
-		static string[] Ids(GameHost host, string word)
-		{
-			var tiles = Board(host).ToList();
-			return word.Select(c => { var t = tiles.First(x => x.letter == c.ToString()); tiles.Remove(t); return t.id; }).ToArray();
-		}
-
 		static void Click(GameHost host, params string[] ids) { foreach (string id in ids) host.Execute("click " + id); }
-
-		static void Spell(GameHost host, string word) { Click(host, Ids(host, word)); }
-
-		/// <summary>The screen, checked to show each text.</summary>
-		static string Shows(GameHost host, params string[] texts)
-		{
-			string screen = host.Execute("screen");
-			foreach (string t in texts) Assert.True(screen.Contains(t), "no " + t + " in\n" + screen);
-			return screen;
-		}
 
 		static int Seconds(GameHost host) { return int.Parse(Regex.Match(host.Execute("screen"), "Label \"00:(\\d\\d)\"").Groups[1].Value); }
 
 		/// <summary>Spells the word and taps the answer bar.</summary>
 		static void Clear(GameHost host, string word)
 		{
-			Spell(host, word.Trim());
+			Assert.True(Play.Spell(host, word.Trim()));
 			host.Execute("tap contenedor_palabras.jpg");
 			host.Execute("wait 0.5");
 		}
@@ -114,39 +97,39 @@ namespace Tests
 			string word = Table.currentWords;
 			Assert.InRange(word.Length, 4, 5);
 			Assert.Equal(Sorted(word), Letters(host));
-			Shows(host, "Label \"00:30\"");
+			Play.Shows(host, "Label \"00:30\"");
 
-			string[] ids = Ids(host, word);
+			string[] ids = Play.Ids(host, word).ToArray();
 			int n = ids.Length;
 			Click(host, ids[0], ids[1]);
-			Shows(host, "Label \"" + word.Substring(0, 2).ToUpper() + "\"");
+			Play.Shows(host, "Label \"" + word.Substring(0, 2).ToUpper() + "\"");
 			Assert.False(Table.isCorrect);
 			Assert.False(Table.barButton.esVerde);
 			Click(host, ids.Skip(2).ToArray());
-			Shows(host, "Label \"" + word.ToUpper() + "\"");
+			Play.Shows(host, "Label \"" + word.ToUpper() + "\"");
 			Assert.True(Table.isCorrect);
 			Assert.True(Table.barButton.esVerde);
 
 			Click(host, ids[n - 1]);
-			Shows(host, "Label \"" + word.Substring(0, n - 1).ToUpper() + "\"");
+			Play.Shows(host, "Label \"" + word.Substring(0, n - 1).ToUpper() + "\"");
 			host.Execute("tap left_arrow.png");
-			Shows(host, "Label \"" + word.Substring(0, n - 2).ToUpper() + "\"");
+			Play.Shows(host, "Label \"" + word.Substring(0, n - 2).ToUpper() + "\"");
 			Click(host, ids[n - 2], ids[n - 1]);
 			Assert.True(Table.isCorrect);
 			host.Execute("tap down_arrow.png");
-			Shows(host, "Label \"\"");
+			Play.Shows(host, "Label \"\"");
 
 			int s = Seconds(host);
 			Clear(host, word);
 			Assert.Empty(Board(host));
 			Assert.InRange(Table.timer.seconds, s - 1, s);
-			Shows(host, "\"FELICIDADES\"", "\"RONDA SUPERADA\"", "\"PUNTOS: " + Points(word.Length) + "\"", "\"JUGAR RONDA\"");
+			Play.Shows(host, "\"FELICIDADES\"", "\"RONDA SUPERADA\"", "\"PUNTOS: " + Points(word.Length) + "\"", "\"JUGAR RONDA\"");
 
 			host.Execute("tap btnPlay.png");
 			host.Execute("wait 1");
 			Assert.InRange(Letters(host).Length, 6, 7);
 			Assert.Equal(Sorted(Table.currentWords), Letters(host));
-			Shows(host, "Label \"00:30\"");
+			Play.Shows(host, "Label \"00:30\"");
 			Play.NoErrors();
 		}
 
@@ -156,14 +139,14 @@ namespace Tests
 			GameHost host = Training();
 			TwoWordRound(host);
 			host.Execute("wait 31");
-			Shows(host, "\"LO SENTIMOS\"", "\"LAS PALABRAS ERAN\"", "\"TAZA, NOS\"", "\"COMPROBAR\"", "\"PARTIDA NUEVA\"");
+			Play.Shows(host, "\"LO SENTIMOS\"", "\"LAS PALABRAS ERAN\"", "\"TAZA, NOS\"", "\"COMPROBAR\"", "\"PARTIDA NUEVA\"");
 			Assert.Equal(1, PlayerPrefs.GetInt("wwRound"));
 			int points = PlayerPrefs.GetInt("puntosTemp");
 
 			host.Execute("tap btnSmallVerde.png");
 			host.Execute("wait 1");
 			Assert.Equal("aanostz", Letters(host));
-			Shows(host, "Label \"00:30\"");
+			Play.Shows(host, "Label \"00:30\"");
 			Clear(host, "taza");
 			Assert.Equal("nos", Letters(host));
 			host.Execute("tap down_arrow.png");
@@ -171,7 +154,7 @@ namespace Tests
 			Assert.Equal("aanostz", Letters(host));
 
 			Solve(host);
-			Assert.DoesNotContain("FELICIDADES", Shows(host, "\"LO SENTIMOS\""));
+			Assert.DoesNotContain("FELICIDADES", Play.Shows(host, "\"LO SENTIMOS\""));
 			Assert.Equal(points, PlayerPrefs.GetInt("puntosTemp"));
 			Assert.Equal(1, PlayerPrefs.GetInt("wwRound"));
 
@@ -193,13 +176,13 @@ namespace Tests
 				Solve(host);
 				int points = Points(letters);
 				total += points;
-				string screen = Shows(host, "\"FELICIDADES\"", "\"PUNTOS GANADOS: " + points + "\"", "\"TOTAL ENTRENO: " + total + "\"");
+				string screen = Play.Shows(host, "\"FELICIDADES\"", "\"PUNTOS GANADOS: " + points + "\"", "\"TOTAL ENTRENO: " + total + "\"");
 				Assert.Equal(points, PlayerPrefs.GetInt(round + "torneoEntreno42"));
 				Assert.Equal(total, DailyInfo.Instance.infoTorneo.puntuacionWordWipe);
 				Assert.Equal(round, DailyInfo.Instance.infoTorneo.wordWipeRounds);
 				if (round < 3)
 				{
-					Shows(host, "\"RONDA " + (round + 1) + " de 3\"", "\"JUGAR RONDA\"");
+					Play.Shows(host, "\"RONDA " + (round + 1) + " de 3\"", "\"JUGAR RONDA\"");
 					host.Execute("tap btnPlay.png");
 					host.Execute("wait 1");
 				}
@@ -223,19 +206,19 @@ namespace Tests
 			Assert.Contains("opened URL: " + GlobalData.Instance.acronymusHelpURL, host.Execute("tap btnHelp.png"));
 
 			host.Execute("tap boton_cerrar.png");
-			Shows(host, "\"¿SEGURO QUE QUIERES SALIR?\"", "\"ACEPTAR\"", "\"CANCELAR\"");
+			Play.Shows(host, "\"¿SEGURO QUE QUIERES SALIR?\"", "\"ACEPTAR\"", "\"CANCELAR\"");
 			int s = Seconds(host);
 			host.Execute("tap btnSmallRosa.png");
 			host.Execute("wait 2");
 			Assert.DoesNotContain("SALIR", host.Execute("screen"));
 			Assert.True(Seconds(host) < s);
-			Spell(host, Table.currentWords);
+			Assert.True(Play.Spell(host, Table.currentWords));
 			Assert.True(Table.isCorrect);
 
 			host.Execute("key Escape");
-			Shows(host, "\"¿SEGURO QUE QUIERES SALIR?\"");
+			Play.Shows(host, "\"¿SEGURO QUE QUIERES SALIR?\"");
 			host.Execute("tap btnSmallVerde.png");
-			Shows(host, "\"Cargando...\"");
+			Play.Shows(host, "\"Cargando...\"");
 			host.Execute("wait 2");
 			Assert.Equal("Launcher_Main", Application.loadedLevelName);
 			Play.NoErrors();
@@ -271,7 +254,7 @@ namespace Tests
 			foreach (string first in w.Take(w.Length - 1)) Clear(host, first);
 			Table.unique = unique;
 			int before = Board(host).Length;
-			Spell(host, w.Last());
+			Assert.True(Play.Spell(host, w.Last()));
 			Assert.Equal(green, Table.isCorrect);
 			Assert.Equal(green, Table.barButton.esVerde);
 
@@ -298,7 +281,7 @@ namespace Tests
 			int points = 4;
 			if (win) { Clear(host, "nos"); points = Points(7); }
 			else host.Execute("wait 31");
-			Shows(host, win ? "FELICIDADES" : "LO SENTIMOS");
+			Play.Shows(host, win ? "FELICIDADES" : "LO SENTIMOS");
 			if (mode == GameType.Torneo)
 			{
 				Assert.Equal(points, PlayerPrefs.GetInt("2torneoEntreno42"));
