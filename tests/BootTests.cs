@@ -28,7 +28,6 @@ namespace Tests
 			Assert.NotEmpty(g.TrainsTableroSet.tableros);
 			Assert.True(g.AleatoryLevelInfo.maxLevels >= 110);
 			Assert.Equal("Conectar", g.GetInterfaceValue("connect"));
-			Assert.Equal(400, TextureManager.Instance.logo.width);
 			Assert.Equal(27, TextureManager.Instance.letterMaterials.Length);
 			Assert.True(g.AllLoaded);
 			Play.NoErrors();

@@ -24,7 +24,7 @@ namespace Tests
 		/// <summary>Boots against the server stand-in with a saved user and plays Carrera in the daily tournament.</summary>
 		static GameHost Torneo()
 		{
-			return Enter(Play.Tournament(Play.Server(s => s.NoContest = true), "btn_torneo_juego2.png", "btnPlay.png"));
+			return Enter(Play.Tournament("btn_torneo_juego2.png", "btnPlay.png"));
 		}
 
 		static GameHost Enter(GameHost host)

@@ -222,20 +222,17 @@ namespace Tests
 			Play.NoErrors();
 		}
 
-		/// <summary>After a round (Entreno or Letris, lost), the next round's game when its countdown ends.</summary>
+		/// <summary>After an Entreno round (lost), the next round's game when its countdown ends (Mosaico and
+		/// Letris next, and Entreno after each game, are the tests above).</summary>
 		[Theory]
-		[InlineData(0, "2|1|3|60|" + Laberinto, "Pelvilin_Game")]
-		[InlineData(0, "2|3|3|" + Movimientos + "|" + Carrera, "Trains_Game")]
-		[InlineData(0, "2|4|3|10#60|2#3#solmarpan#camino", "Letris_Game")]
-		[InlineData(0, "7|4|3|0|camino", "Final_Game")]
-		[InlineData(4, "2|2|3|60|" + Mosaico, "WM_Game")]
-		[InlineData(4, "2|0|3|60|" + Wipe, "WordWipe_Game")]
-		[InlineData(4, "7|4|3|0|camino", "Final_Game")]
-		public void NextRoundLoadsItsGame(int first, string next, string scene)
+		[InlineData("2|1|3|60|" + Laberinto, "Pelvilin_Game")]
+		[InlineData("2|3|3|" + Movimientos + "|" + Carrera, "Trains_Game")]
+		[InlineData("7|4|3|0|camino", "Final_Game")]
+		public void NextRoundLoadsItsGame(string next, string scene)
 		{
-			GameHost host = Start(first == 0 ? "1|0|3|1|" + Wipe : "1|4|3|10#1|2#3#solmarpan#camino", next);
+			GameHost host = Start("1|0|3|1|" + Wipe, next);
 			Enter(host);
-			Scene(first == 0 ? "WordWipe_Game" : "Letris_Game", 15f);
+			Scene("WordWipe_Game", 15f);
 			Scene(scene, 20f);
 			Assert.Equal(GameType.Concurso, GlobalData.Instance.gameType);
 			Play.NoErrors();

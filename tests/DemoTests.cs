@@ -182,7 +182,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void LetrisMissionsRevealTheSecretWordsLettersAndTheSixthEndsInTheFinal()
+		public void LetrisMissionsRevealTheSecretWordsLettersAndTheSixthEndsInTheFinalWhichShowsTheWordOnAFail()
 		{
 			GameHost host = Launcher();
 			Enter(host, "BtnJuego5.png", "Letris_Game");
@@ -210,6 +210,16 @@ namespace Tests
 			Assert.Equal("Final_Game", Application.loadedLevelName);
 			Assert.Equal(secret, PlayerPrefs.GetString("secretDemoWord"));
 			Assert.Equal(new[] { true, false, false, false, false, false }, table.secretLettersDemo);
+
+			// The final shows the won letter, the word on a fail, and leaves for the launcher.
+			Play.Until(host, "RESPONDER");
+			Assert.Equal(new[] { secret.Substring(0, 1) }, Play.Tiles(host, "FinalLetter").Select(t => t[1]));
+			host.Execute("type zzzzzz");
+			host.Execute("tap btnPlay.png");
+			host.Execute("wait 0.5");
+			Play.Shows(host, "\"¡HAS PERDIDO!\"", "\"La palabra era " + secret.ToUpper() + "\"");
+			host.Execute("tap contenedor_palabras.jpg");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Demo_Launcher", 3f));
 			Play.NoErrors();
 		}
 

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-	/// <summary>The final round (Final_Game): the guess, its score screen and result post, the demo's final, a resume.</summary>
+	/// <summary>The final round (Final_Game): the guess, its score screen and result post, a resume (the demo's final: DemoTests).</summary>
 	public class FinalTests
 	{
 		const string Id = "20260310";	// the server's day: its tournament word is "tomate"
@@ -48,18 +48,6 @@ namespace Tests
 			return host;
 		}
 
-		/// <summary>The demo's Letris after its six missions (TableManager): the word kept, then Final_Game.</summary>
-		static GameHost DemoFinal()
-		{
-			GameHost host = Play.Start(new Options { Demo = true });
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Demo_Launcher", 8f));
-			PlayerPrefs.SetString("secretDemoWord", "camino");
-			PlayerPrefs.SetString("secretDemoWordFormatted", "c?m??o");
-			Application.LoadLevel("Final_Game");
-			Play.Until(host, "RESPONDER");
-			return host;
-		}
-
 		static string Answer(GameHost host, string word)
 		{
 			host.Execute("type " + word);
@@ -77,7 +65,7 @@ namespace Tests
 			string tiles = host.Execute("objects FinalLetter");
 			Assert.Equal(6, tiles.Split('\n').Count(l => l.Contains("FinalLetter(Clone)")));
 			Assert.Equal(new[] { "t", "a" }, tiles.Split('\n').Where(l => l.Contains(" letter ")).Select(l => l.Substring(l.Length - 1)));
-			string screen = Answer(host, "tom ate");
+			string screen = Answer(host, "TÓM ate");	// compared without case, accents or spaces
 			foreach (string s in new[] { "\"RONDA FINAL\"", "\"FELICIDADES\"", "\"LA PALABRA ERA\"", "\"TOMATE\"", "\"PUNTUACION: 140\"" })
 				Assert.Contains(s, screen);
 			Assert.DoesNotContain("TextField", screen);
@@ -112,19 +100,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DemoFinalShowsTheWonLettersTheWordOnAFailAndExitsToTheDemoLauncher()
-		{
-			GameHost host = DemoFinal();
-			Assert.Equal(new[] { "c", "m", "o" }, host.Execute("objects FinalLetter").Split('\n').Where(l => l.Contains(" letter ")).Select(l => l.Substring(l.Length - 1)));
-			string screen = Answer(host, "camion");
-			Assert.Contains("\"¡HAS PERDIDO!\"", screen);
-			Assert.Contains("\"La palabra era CAMINO\"", screen);
-			host.Execute("tap contenedor_palabras.jpg");
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Demo_Launcher", 3f));
-			Play.NoErrors();
-		}
-
-		[Fact]
 		public void ResumingDuringTheRoundClosesItOnTheLostScoreScreen()
 		{
 			StringWriter log = new StringWriter();
@@ -139,16 +114,6 @@ namespace Tests
 			Assert.DoesNotContain("TextField", screen);
 			Assert.Contains("fenlavia_sendResult_torneo2.php", log.ToString());
 			Play.NoErrors();
-		}
-
-		[Theory]
-		[InlineData("CAMÍNO", true)]
-		[InlineData("cam ino", true)]
-		[InlineData("camina", false)]
-		public void TheGuessIsComparedWithoutAccentsOrSpaces(string typed, bool right)
-		{
-			GameHost host = DemoFinal();
-			Assert.Contains(right ? "\"¡ENHORABUENA!\"" : "\"¡HAS PERDIDO!\"", Answer(host, typed));
 		}
 
 		[Theory]

@@ -15,25 +15,12 @@ namespace Tests
 	/// (3-letter words in column 2, y 1..-1, and column 5, y 0..-2; stones in rows y -2 (x 0..3) and -3).</summary>
 	public class LaberintoTests
 	{
-		/// <summary>Boot, then the training menu's LABERINTO button, or for the tournament what CDailyInfo,
-		/// UITorneo.GoToTorneoGame and CWaitToPlayTorneo.GoToCurrentGame do.</summary>
+		/// <summary>Boot, then the training menu's LABERINTO button, or in the daily tournament (against
+		/// the server stand-in, a user saved) its LABERINTO row and JUGAR AHORA.</summary>
 		static GameHost Enter(int seed, bool torneo = false)
 		{
-			GameHost host = Play.Start();
-			Assert.True(Play.Until(() => host.Execute("screen").Contains("btn_entrenamiento.png"), 10f));
-			if (torneo)
-				Player.Post(() =>
-				{
-					DailyInfo.Instance.idTorneo = "7";
-					DailyInfo.Instance.CreateInfoTorneo();
-					GlobalData.Instance.gameType = GameType.Torneo;
-					MyScreenOrientation.Instance.Orientation.ChangeToLandscape("Pelvilin_Game");
-				});
-			else
-			{
-				host.Execute("tap btn_entrenamiento.png");
-				host.Execute("tap BtnJuego4.png");
-			}
+			GameHost host = torneo ? Play.Tournament("btn_torneo_juego4.png", "btnPlay.png") : Play.Start();
+			if (!torneo) Play.Menu(host, "btn_entrenamiento.png", "BtnJuego4.png");
 			// The seed is set again each frame, so the scene's Start draws from it.
 			Assert.True(Play.Until(() => { Player.Post(() => UnityEngine.Random.seed = seed); return Application.loadedLevelName == "Pelvilin_Game"; }, 5f));
 			return host;
@@ -179,7 +166,8 @@ namespace Tests
 			GameHost host = Enter(58, true);
 			host.Execute("wait 2");
 			Drag(host, 0, 2, 0, -2);
-			int points = PlayerPrefs.GetInt("1torneoLaberinto7");
+			string id = DailyInfo.Instance.idTorneo;
+			int points = PlayerPrefs.GetInt("1torneoLaberinto" + id);
 			Assert.True(points > 5);
 			string screen = host.Execute("screen");
 			Assert.Contains("RONDA 2 de 2", screen);
@@ -190,7 +178,7 @@ namespace Tests
 			host.Execute("wait 63");
 			Assert.Contains("LO SENTIMOS", host.Execute("screen"));
 			Assert.DoesNotContain("btnPlay.png", host.Execute("screen"));
-			Assert.Equal(0, PlayerPrefs.GetInt("2torneoLaberinto7", -1));
+			Assert.Equal(0, PlayerPrefs.GetInt("2torneoLaberinto" + id, -1));
 			Assert.Equal(points, DailyInfo.Instance.getPuntosLaberintoTorneoTotal());
 			Assert.Equal(2, DailyInfo.Instance.infoTorneo.wordCubesRounds);
 			Play.NoErrors();
@@ -214,16 +202,14 @@ namespace Tests
 
 		// ---- the rules ----
 
-		/// <summary>A block pushed off its support falls row by row until something holds it.</summary>
-		[Theory]
-		[InlineData(2, -1, 5, -3)]
-		[InlineData(5, 0, 2, 1)]
-		public void ABlockLeftWithoutSupportFallsUntilItLands(int x0, int y0, int x1, int y1)
+		/// <summary>A block pushed off its support (here slid left) falls row by row until something holds it.</summary>
+		[Fact]
+		public void ABlockLeftWithoutSupportFallsUntilItLands()
 		{
 			GameHost host = Enter(28);
 			host.Execute("wait 2");
-			string letter = Cells(host)[(x0, y0)].letter;
-			Drag(host, x0, y0, x1, y1);
+			string letter = Cells(host)[(5, 0)].letter;
+			Drag(host, 5, 0, 2, 1);
 			var cells = Cells(host);
 			Assert.Equal(letter, cells[(4, -2)].letter);
 			Assert.All(cells.Keys.Where(k => k.Item2 > -3), k => Assert.Contains((k.Item1, k.Item2 - 1), cells.Keys));

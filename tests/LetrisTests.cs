@@ -7,21 +7,12 @@ namespace Tests
 {
 	public class LetrisTests
 	{
-		static GameHost Boot(Options o = null)
-		{
-			GameHost host = Play.Start(o);
-			UnityEngine.Random.seed = 11;
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 8f));
-			return host;
-		}
-
 		/// <summary>The training menu's LETRIS; board and round stand for a run already under way.</summary>
 		static GameHost Training(int round = 0, string board = "")
 		{
-			GameHost host = Boot();
-			Assert.True(Play.Until(() => host.Execute("screen").Contains("btn_entrenamiento.png"), 5f));
-			host.Execute("tap btn_entrenamiento.png");
-			host.Execute("tap BtnJuego5.png");
+			GameHost host = Play.Start();
+			UnityEngine.Random.seed = 11;
+			Play.Menu(host, "btn_entrenamiento.png", "BtnJuego5.png");
 			Assert.Equal(9, GlobalData.Instance.getCantidadDeEntrenamientosDeLetris());
 			PlayerPrefs.SetInt("tRound", round);
 			PlayerPrefs.SetString("tUltimasLetras", board);
@@ -103,23 +94,22 @@ namespace Tests
 
 			host.Execute("wait 10");
 			for (int i = 0; i < 4; i++) host.Execute("tap down_arrow.png");
-			int before = Board().Length;
+			string bottom = Row(0);
+			int refused = AudioSource.Played.Count(c => c == "nopower");
 			host.Execute("tap spr_fuego.png");
-			Assert.True(Board().Length >= before);
+			host.Execute("wait 0.5");
+			Assert.Equal(bottom, Row(0));
+			Assert.Equal(refused + 1, AudioSource.Played.Count(c => c == "nopower"));
 			Play.NoErrors();
 		}
 
 		[Fact]
 		public void TournamentScoresEachRoundAndTheSixthLeadsToTheFinal()
 		{
-			GameServer.Server server = Play.Server();
-			GameHost host = Boot(new Options { Server = Play.Url(server) });
 			// UITorneo's JUGAR LETRIS, the tournament not yet played.
-			GlobalData.Instance.gameType = GameType.Torneo;
-			MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Power_Selector");
-			host.Execute("wait 4");
-			string screen = host.Execute("screen");
-			Assert.Contains("TUS PODERES", screen);
+			GameHost host = Play.Tournament("btn_torneo_juego5.png");
+			UnityEngine.Random.seed = 11;
+			string screen = Play.Until(host, "TUS PODERES");
 			Assert.Equal(3, screen.Split('\n').Count(l => l.Contains("Label \"1\"")));
 			host.Execute("tap btnPlay.png");
 			host.Execute("tap btnPlay.png");
@@ -160,15 +150,13 @@ namespace Tests
 			Assert.Equal("Launcher_Main", Application.loadedLevelName);
 		}
 
-		[Theory]
-		[InlineData(0, 6, 3)]
-		[InlineData(2, 4, 5)]
-		[InlineData(5, 1, 8)]
-		public void EachRoundAsksForItsMission(int round, int words, int letters)
+		/// <summary>The first two missions are the training test's; the table ends on one word of 8 letters.</summary>
+		[Fact]
+		public void TheSixthRoundAsksForOneWordOfEightLetters()
 		{
-			GameHost host = Training(round);
-			Assert.Contains("FORMA " + words + " PALABRAS DE " + letters + " LETRAS", host.Execute("screen"));
-			Assert.Equal(round + 1, PlayerPrefs.GetInt("tRound"));
+			GameHost host = Training(5);
+			Assert.Contains("FORMA 1 PALABRAS DE 8 LETRAS", host.Execute("screen"));
+			Assert.Equal(6, PlayerPrefs.GetInt("tRound"));
 		}
 
 		[Theory]

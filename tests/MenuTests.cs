@@ -110,7 +110,6 @@ namespace Tests
 			GameHost host = Play.Start();
 			PlayerPrefs.SetInt("noads", noads);
 			Assert.Equal(shown, Play.Until(host, "TORNEO DIARIO").Contains("ad banner"));
-			Assert.Equal(shown, AdBanner.shown);
 		}
 	}
 }

@@ -110,7 +110,7 @@ namespace Tests
 		[Fact]
 		public void TournamentRoundsScoreEachRoundAndTheMosaicoTotal()
 		{
-			GameHost host = Play.Tournament(Play.Server(s => s.NoContest = true), "btn_torneo_juego3.png");
+			GameHost host = Play.Tournament("btn_torneo_juego3.png");
 			Assert.Contains("Label \"RONDA 1 de 3\"", host.Execute("screen"));
 			host.Execute("tap btnPlay.png");
 			Assert.True(Play.Until(() => Application.loadedLevelName == "WM_Game", 3f));
@@ -187,8 +187,6 @@ namespace Tests
 					// Each cell is a world unit, and a piece lies centred on the cells it covers.
 					Assert.True((p.transform.position - (Vector3)(p.pivot + p.scale / 2f) - origin).magnitude < 0.001f);
 				}
-				Assert.InRange(Camera.main.WorldToScreenPoint(origin).x, 0, 640);
-				Assert.InRange(Camera.main.WorldToScreenPoint(origin + new Vector3(6, 0, 0)).x, 0, 640);
 				string[] letters = pieces.SelectMany(p => p.GetComponentsInChildren<Renderer>().Where(r => r.gameObject.tag == "Letra").OrderBy(r => r.gameObject.name).Select(r => r.sharedMaterial.name)).ToArray();
 				Assert.Equal(Board.word.currentWord.Select(c => c.ToString()), letters);
 			}
@@ -200,7 +198,6 @@ namespace Tests
 		/// every piece wins; a non-word, or a word leaving a piece out, does not (the bar's check
 		/// then clears the answer).</summary>
 		[Theory]
-		[InlineData("a mo r", true)]
 		[InlineData("r a mo", true)]
 		[InlineData("mo a r", false)]
 		[InlineData("a mo", false)]

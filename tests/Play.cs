@@ -76,11 +76,11 @@ namespace Tests
 			}
 		}
 
-		/// <summary>Boots against the server with a saved user, taps TORNEO DIARIO, then those
-		/// buttons: the game's row and what its screens show next.</summary>
-		public static GameHost Tournament(GameServer.Server server, params string[] buttons)
+		/// <summary>Boots against the server stand-in (no contest on, so the menu opens) with a saved
+		/// user, taps TORNEO DIARIO, then those buttons: the game's row and what its screens show next.</summary>
+		public static GameHost Tournament(params string[] buttons)
 		{
-			GameHost host = Start(server);
+			GameHost host = Start(Server(s => s.NoContest = true));
 			PlayerPrefs.SetString("nickName", "ana");
 			PlayerPrefs.SetString("idUser", "1");
 			Menu(host, new[] { "btn_torneo.png" }.Concat(buttons).ToArray());

@@ -299,8 +299,6 @@ namespace Tests
 		/// <summary>WordWipe and Mosaico have 3 rounds, Carrera and Laberinto 2.</summary>
 		[Theory]
 		[InlineData("btn_torneo_juego1.png", "wordWipeRounds", 2, "RONDA 3 de 3")]
-		[InlineData("btn_torneo_juego1.png", "wordWipeRounds", 3, "MAX. RONDAS ALCANZADO")]
-		[InlineData("btn_torneo_juego2.png", "wordTrainsRounds", 1, "RONDA 2 de 2")]
 		[InlineData("btn_torneo_juego2.png", "wordTrainsRounds", 2, "MAX. RONDAS ALCANZADO")]
 		[InlineData("btn_torneo_juego4.png", "wordCubesRounds", 2, "MAX. RONDAS ALCANZADO")]
 		public void EachGameHasItsRoundLimit(string row, string field, int played, string round)

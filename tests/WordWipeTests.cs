@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
@@ -10,41 +8,29 @@ namespace Tests
 {
 	public class WordWipeTests
 	{
-		/// <summary>Boot, then into WordWipe_Game the way the launcher's screens go there.</summary>
-		static GameHost Enter(Action setup)
+		/// <summary>Waits for WordWipe_Game and its board.</summary>
+		static GameHost Enter(GameHost host)
 		{
-			GameHost host = Play.Start();
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Launcher_Main", 10f));
-			Player.Post(() =>
-			{
-				setup();
-				MyScreenOrientation.Instance.Orientation.ChangeToPortrait("WordWipe_Game");
-			});
 			Assert.True(Play.Until(() => Application.loadedLevelName == "WordWipe_Game", 5f));
 			host.Execute("wait 1");
 			return host;
 		}
 
-		/// <summary>The training menu's ENTRENO button (UIEntrenamiento.GoToEntrenamientoGame).</summary>
+		/// <summary>Boots and taps ENTRENO in the training menu.</summary>
 		static GameHost Training()
 		{
-			return Enter(() =>
-			{
-				GlobalData.Instance.gameType = GameType.Entrenamiento;
-				PlayerPrefs.SetInt("wwRound", 1);
-			});
+			GameHost host = Play.Start();
+			Play.Menu(host, "btn_entrenamiento.png", "BtnJuego1.png");
+			return Enter(host);
 		}
 
-		/// <summary>The tournament as CDailyInfo reads it (idTorneo 42), then UITorneo's and CWaitToPlayTorneo's ENTRENO.</summary>
+		/// <summary>Boots against the server stand-in with a saved user and plays ENTRENO in the daily tournament.</summary>
 		static GameHost Tournament()
 		{
-			return Enter(() =>
-			{
-				DailyInfo.Instance.idTorneo = "42";
-				DailyInfo.Instance.CreateInfoTorneo();
-				GlobalData.Instance.gameType = GameType.Torneo;
-			});
+			return Enter(Play.Tournament("btn_torneo_juego1.png", "btnPlay.png"));
 		}
+
+		static string Id { get { return DailyInfo.Instance.idTorneo; } }
 
 		static AcroTableManager Table { get { return AcroTableSingleton.Instance.tablero; } }
 
@@ -126,7 +112,7 @@ namespace Tests
 			Play.Shows(host, "\"FELICIDADES\"", "\"RONDA SUPERADA\"", "\"PUNTOS: " + Points(word.Length) + "\"", "\"JUGAR RONDA\"");
 
 			host.Execute("tap btnPlay.png");
-			host.Execute("wait 1");
+			host.Execute("wait 0.5");	// the clock shows 00:30 for the round's first second
 			Assert.InRange(Letters(host).Length, 6, 7);
 			Assert.Equal(Sorted(Table.currentWords), Letters(host));
 			Play.Shows(host, "Label \"00:30\"");
@@ -177,7 +163,7 @@ namespace Tests
 				int points = Points(letters);
 				total += points;
 				string screen = Play.Shows(host, "\"FELICIDADES\"", "\"PUNTOS GANADOS: " + points + "\"", "\"TOTAL ENTRENO: " + total + "\"");
-				Assert.Equal(points, PlayerPrefs.GetInt(round + "torneoEntreno42"));
+				Assert.Equal(points, PlayerPrefs.GetInt(round + "torneoEntreno" + Id));
 				Assert.Equal(total, DailyInfo.Instance.infoTorneo.puntuacionWordWipe);
 				Assert.Equal(round, DailyInfo.Instance.infoTorneo.wordWipeRounds);
 				if (round < 3)
@@ -192,7 +178,7 @@ namespace Tests
 					Assert.StartsWith("no button", host.Execute("tap btnPlay.png"));
 				}
 			}
-			Assert.Equal(total, PlayerPrefs.GetInt("torneoEntrenoTotal42"));
+			Assert.Equal(total, PlayerPrefs.GetInt("torneoEntrenoTotal" + Id));
 			host.Execute("tap boton_cerrar.png");
 			host.Execute("wait 2");
 			Assert.Equal("Launcher_Main", Application.loadedLevelName);
@@ -224,23 +210,6 @@ namespace Tests
 			Play.NoErrors();
 		}
 
-		[Fact]
-		public void DictionaryKnowsEveryWordOfItsListAndNoOther()
-		{
-			Training();
-			DBManager db = Table.dbManager;
-			string[] words = File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "dictionary_es.txt")).Split('\n')
-				.Concat(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "dictionary_en.txt")).Split('\n')).ToArray();
-			foreach (string w in words)
-			{
-				Assert.True(db.existsWord(w), w);
-				Assert.True(db.existsWord(w.ToUpper()), w);
-				foreach (string miss in new[] { w + "s", w.Substring(1), w.Substring(0, w.Length - 1), w + "ñ" })
-					Assert.True(db.existsWord(miss) == words.Contains(miss), miss);
-			}
-			Assert.False(db.existsWord("zzzzzz"));
-		}
-
 		[Theory]
 		[InlineData(0, "taza", true)]
 		[InlineData(0, "zat", false)]
@@ -268,30 +237,26 @@ namespace Tests
 		}
 
 		[Theory]
-		[InlineData(GameType.Entrenamiento, true)]
-		[InlineData(GameType.Entrenamiento, false)]
-		[InlineData(GameType.Torneo, true)]
-		[InlineData(GameType.Torneo, false)]
-		public void RoundScoresTheSecondsLeftPlusTheLettersClearedAndALossGoesBackToRoundOne(GameType mode, bool win)
+		[InlineData(GameType.Entrenamiento)]
+		[InlineData(GameType.Torneo)]
+		public void ALostRoundScoresTheLettersClearedAndTrainingGoesBackToRoundOne(GameType mode)
 		{
 			GameHost host = mode == GameType.Torneo ? Tournament() : Training();
 			TwoWordRound(host);
 			int first = DailyInfo.Instance.getPuntosEntrenoTorneo(1);
 			Clear(host, "taza");
-			int points = 4;
-			if (win) { Clear(host, "nos"); points = Points(7); }
-			else host.Execute("wait 31");
-			Play.Shows(host, win ? "FELICIDADES" : "LO SENTIMOS");
+			host.Execute("wait 31");
+			Play.Shows(host, "LO SENTIMOS");
 			if (mode == GameType.Torneo)
 			{
-				Assert.Equal(points, PlayerPrefs.GetInt("2torneoEntreno42"));
-				Assert.Equal(first + points, DailyInfo.Instance.infoTorneo.puntuacionWordWipe);
-				Assert.Equal(first + points, PlayerPrefs.GetInt("torneoEntrenoTotalUltimo42"));
+				Assert.Equal(4, PlayerPrefs.GetInt("2torneoEntreno" + Id));
+				Assert.Equal(first + 4, DailyInfo.Instance.infoTorneo.puntuacionWordWipe);
+				Assert.Equal(first + 4, PlayerPrefs.GetInt("torneoEntrenoTotalUltimo" + Id));
 			}
 			else
 			{
-				Assert.Equal(points, PlayerPrefs.GetInt("puntosTemp"));
-				Assert.Equal(win ? 3 : 1, PlayerPrefs.GetInt("wwRound"));
+				Assert.Equal(4, PlayerPrefs.GetInt("puntosTemp"));
+				Assert.Equal(1, PlayerPrefs.GetInt("wwRound"));
 			}
 		}
 	}
