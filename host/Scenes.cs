@@ -49,6 +49,16 @@ namespace Host
 			return go;
 		}
 
+		/// <summary>The in-game exit window, inactive until the close button or Escape opens it.</summary>
+		public static CExitWindow ExitWindow(UIToolkit atlas)
+		{
+			CExitWindow exit = Add<CExitWindow>("ExitWindow");
+			exit.atlas_1 = atlas;
+			exit.ttf = Style();
+			exit.gameObject.SetActive(false);
+			return exit;
+		}
+
 		/// <summary>The 27 letter materials: a…z, then ñ.</summary>
 		public static Material[] Letters()
 		{

@@ -16,10 +16,7 @@ namespace Host
 
 			CTimer timer = Add<CTimer>("Timer");
 
-			CExitWindow exit = Add<CExitWindow>("ExitWindow");
-			exit.atlas_1 = atlas;
-			exit.ttf = Style();
-			exit.gameObject.SetActive(false);
+			CExitWindow exit = ExitWindow(atlas);
 
 			CFinalGameScreen score = Add<CFinalGameScreen>("FinalGameScreen");
 			score.atlas_1 = atlas;

@@ -38,10 +38,7 @@ namespace Host
 			CTimer timerHielo = Add<CTimer>("TimerHielo");
 			CTimer timerTiempo = Add<CTimer>("TimerTiempo");
 
-			CExitWindow exit = Add<CExitWindow>("ExitWindow");
-			exit.atlas_1 = atlas;
-			exit.ttf = Style();
-			exit.gameObject.SetActive(false);
+			CExitWindow exit = ExitWindow(atlas);
 
 			UIIngameLetris ui = Add<UIIngameLetris>("UIIngameLetris");
 			ui.atlas_1 = atlas;

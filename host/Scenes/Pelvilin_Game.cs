@@ -65,10 +65,7 @@ namespace Host
 			CPelvilinInput input = Add<CPelvilinInput>("PelvilinInput");
 			input.camGestor = cameraGestor;
 
-			CExitWindow exit = Add<CExitWindow>("ExitWindow");
-			exit.atlas_1 = atlas;
-			exit.ttf = Style();
-			exit.gameObject.SetActive(false);
+			CExitWindow exit = ExitWindow(atlas);
 
 			UIIngame ingame = Add<UIIngame>("UIIngame");
 			ingame.publiManager = publi;

@@ -36,10 +36,7 @@ namespace Host
 			dragger.AddComponent<BoxCollider>();
 			dragger.AddComponent<TrainsDragger>();
 
-			CExitWindow exit = Add<CExitWindow>("ExitWindow");
-			exit.atlas_1 = atlas;
-			exit.ttf = Style();
-			exit.gameObject.SetActive(false);
+			CExitWindow exit = ExitWindow(atlas);
 			UIIngameTrains ui = Add<UIIngameTrains>("UIIngameTrains");
 			ui.publiManager = publi;
 			ui.atlas_1 = atlas;

@@ -20,10 +20,7 @@ namespace Host
 			CNextLevelInfoRetriever retriever = Add<CNextLevelInfoRetriever>("NextLevelInfoRetriever");
 			retriever.timer = timerNextGame;
 
-			CExitWindow exit = Add<CExitWindow>("ExitWindow");
-			exit.atlas_1 = atlas;
-			exit.ttf = Style();
-			exit.gameObject.SetActive(false);
+			CExitWindow exit = ExitWindow(atlas);
 
 			CWM_UIIngame ingame = Add<CWM_UIIngame>("UIIngame");
 			ingame.publiManager = publi;

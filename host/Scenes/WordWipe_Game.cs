@@ -42,10 +42,7 @@ namespace Host
 			bar.transform.position = cam.GetComponent<Camera>().ScreenToWorldPoint(new Vector3(UnityEngine.Screen.width * 0.5f, TextureManager.Instance.barra_v_down.height * 1.4f, 2.5f));
 			bar.transform.localScale = new Vector3(1.8f, 0.2f, 0.1f);
 
-			CExitWindow exit = Add<CExitWindow>("ExitWindow");
-			exit.atlas_1 = atlas;
-			exit.ttf = Style();
-			exit.gameObject.SetActive(false);
+			CExitWindow exit = ExitWindow(atlas);
 
 			UIIngameWordWipe ingame = Add<UIIngameWordWipe>("UIIngameWordWipe");
 			ingame.publiManager = publi;
