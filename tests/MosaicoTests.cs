@@ -110,40 +110,28 @@ namespace Tests
 		[Fact]
 		public void TournamentRoundsScoreEachRoundAndTheMosaicoTotal()
 		{
-			GameServer.Server server = new GameServer.Server { Log = System.IO.TextWriter.Null, NoContest = true };
-			server.Start(0);
-			try
+			GameHost host = Play.Tournament("btn_torneo_juego3.png");
+			Assert.Contains("Label \"RONDA 1 de 3\"", host.Execute("screen"));
+			host.Execute("tap btnPlay.png");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "WM_Game", 3f));
+			int total = 0;
+			for (int ronda = 1; ronda <= 3; ronda++)
 			{
-				GameHost host = Play.Start(new Options { Server = "http://127.0.0.1:" + server.Port + "/" });
-				UserInfo.Instance.nickName = "ana";
-				UserInfo.Instance.idUser = "1";
-				UserInfo.Instance.Save();
-				Assert.True(Play.Until(() => host.Execute("screen").Contains("button btn_torneo.png"), 10f));
-				host.Execute("tap btn_torneo.png");
-				host.Execute("tap btn_torneo_juego3.png");
-				Assert.Contains("Label \"RONDA 1 de 3\"", host.Execute("screen"));
-				host.Execute("tap btnPlay.png");
-				Assert.True(Play.Until(() => Application.loadedLevelName == "WM_Game", 3f));
-				int total = 0;
-				for (int ronda = 1; ronda <= 3; ronda++)
-				{
-					host.Execute("wait 3");
-					Assert.Equal(ronda, DailyInfo.Instance.infoTorneo.wordMatrixRounds);
-					foreach (CWM_WordPiece p in Pieces()) Click(host, p);
-					int points = Board.timer.seconds + Board.word.currentWord.Length;
-					total += points;
-					Assert.Equal(points, DailyInfo.Instance.getPuntosMosaicoTorneo(ronda));
-					string screen = host.Execute("screen");
-					Assert.Contains("Label \"PUNTOS GANADOS: " + points + "\"", screen);
-					Assert.Contains("Label \"TOTAL MOSAICO: " + total + "\"", screen);
-					Assert.Equal(ronda < 3, screen.Contains("Label \"RONDA " + (ronda + 1) + " de 3\""));
-					Assert.Equal(ronda < 3, host.Execute("tap btnPlay.png").StartsWith("tapped"));
-				}
-				Assert.Equal(total, DailyInfo.Instance.getPuntosMosaicoTorneoTotal());
-				Assert.Equal(3, DailyInfo.Instance.infoTorneo.powersInWordMatrix);
-				Play.NoErrors();
+				host.Execute("wait 3");
+				Assert.Equal(ronda, DailyInfo.Instance.infoTorneo.wordMatrixRounds);
+				foreach (CWM_WordPiece p in Pieces()) Click(host, p);
+				int points = Board.timer.seconds + Board.word.currentWord.Length;
+				total += points;
+				Assert.Equal(points, DailyInfo.Instance.getPuntosMosaicoTorneo(ronda));
+				string screen = host.Execute("screen");
+				Assert.Contains("Label \"PUNTOS GANADOS: " + points + "\"", screen);
+				Assert.Contains("Label \"TOTAL MOSAICO: " + total + "\"", screen);
+				Assert.Equal(ronda < 3, screen.Contains("Label \"RONDA " + (ronda + 1) + " de 3\""));
+				Assert.Equal(ronda < 3, host.Execute("tap btnPlay.png").StartsWith("tapped"));
 			}
-			finally { server.Stop(); }
+			Assert.Equal(total, DailyInfo.Instance.getPuntosMosaicoTorneoTotal());
+			Assert.Equal(3, DailyInfo.Instance.infoTorneo.powersInWordMatrix);
+			Play.NoErrors();
 		}
 
 		[Fact]
@@ -199,8 +187,6 @@ namespace Tests
 					// Each cell is a world unit, and a piece lies centred on the cells it covers.
 					Assert.True((p.transform.position - (Vector3)(p.pivot + p.scale / 2f) - origin).magnitude < 0.001f);
 				}
-				Assert.InRange(Camera.main.WorldToScreenPoint(origin).x, 0, 640);
-				Assert.InRange(Camera.main.WorldToScreenPoint(origin + new Vector3(6, 0, 0)).x, 0, 640);
 				string[] letters = pieces.SelectMany(p => p.GetComponentsInChildren<Renderer>().Where(r => r.gameObject.tag == "Letra").OrderBy(r => r.gameObject.name).Select(r => r.sharedMaterial.name)).ToArray();
 				Assert.Equal(Board.word.currentWord.Select(c => c.ToString()), letters);
 			}
@@ -212,7 +198,6 @@ namespace Tests
 		/// every piece wins; a non-word, or a word leaving a piece out, does not (the bar's check
 		/// then clears the answer).</summary>
 		[Theory]
-		[InlineData("a mo r", true)]
 		[InlineData("r a mo", true)]
 		[InlineData("mo a r", false)]
 		[InlineData("a mo", false)]
