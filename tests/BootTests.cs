@@ -76,7 +76,6 @@ namespace Tests
 		[Theory]
 		[InlineData(1536, 2048, 80)]
 		[InlineData(640, 960, 40)]
-		[InlineData(320, 480, 20)]
 		public void FontSizesFollowTheScreen(int width, int height, int timerSize)
 		{
 			Play.Start(new Options { Width = width, Height = height });

@@ -182,7 +182,7 @@ namespace Tests
 		public void NextGameAnswerSetsTheRoundAndRestartsItsCountdown(string round, int idRonda, float final, Games game, ConnectionError error)
 		{
 			GameHost host = Play.Start();
-			Play.Until(host, "TORNEO DIARIO");
+			Play.Until(host, "JUGAR SOLO");
 			string dir = Directory.CreateTempSubdirectory().FullName;
 			File.WriteAllText(Path.Combine(dir, "fenlavia_next_game.php"), round == null ? "" : round == "NO" ? round
 				: "<next segundosHasta12=\"9\" inicio=\"9\" idPrograma=\"20300506\" idTorneo=\"1\" version=\"5\" tablero=\"t\" concursante=\"c\" " + round + "/>");

@@ -125,7 +125,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void LaberintoPrevAndNextChooseTheLevelRoundTheHundredAndTen()
+		public void LaberintoPrevAndNextChooseTheLevelRoundTheHundredAndTenAndAClearedBoardDrawsTheNext()
 		{
 			GameHost host = Launcher();
 			Enter(host, "BtnJuego4.png", "Pelvilin_Game");
@@ -137,6 +137,15 @@ namespace Tests
 				Play.Shows(host, "\"Nivel: " + (step.Item2 + 1) + "\"", "\"PREV\"", "\"NEXT\"");
 				Assert.Equal(levels[step.Item2].Stones.Length, Player.Objects().Count(g => g.activeInHierarchy && g.name == "Piedra(Clone)"));
 			}
+			// Clearing its words draws the next board.
+			int words = levels[109].Words.Length;
+			for (int i = 1; i <= words; i++)
+			{
+				List<string> ids = Play.Ids(host, PlayerPrefs.GetString("wozzWord" + i), "PelvilinLetter");
+				host.Execute("drag " + ids[0] + " " + ids[ids.Count - 1]);
+				host.Execute("wait 2");
+			}
+			Assert.Equal(Enumerable.Range(1, words).Sum(i => PlayerPrefs.GetString("wozzWord" + i).Length), Play.Tiles(host, "PelvilinLetter").Count);
 			Play.NoErrors();
 		}
 

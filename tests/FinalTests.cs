@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -112,7 +113,9 @@ namespace Tests
 			Assert.Contains("\"LO SENTIMOS\"", screen);
 			Assert.Contains("\"NO HAS ACERTADO\"", screen);
 			Assert.DoesNotContain("TextField", screen);
-			Assert.Contains("fenlavia_sendResult_torneo2.php", log.ToString());
+			Assert.DoesNotContain("button btnPlay.png", screen);
+			Assert.StartsWith("no button", host.Execute("tap btnPlay.png"));
+			Assert.Single(Regex.Matches(log.ToString(), "fenlavia_sendResult_torneo2.php"));
 			Play.NoErrors();
 		}
 

@@ -51,12 +51,20 @@ namespace Tests
 		}
 
 		[Fact]
-		public void WithNoServerTheMenuOpensOffline()
+		public void WithNoServerTheMenuOpensOfflineWithoutTheTournamentOrTheContest()
 		{
 			GameHost host = Play.Start();
-			string menu = Play.Until(host, "TORNEO DIARIO");
+			PlayerPrefs.SetString("idUser", "1");	// a saved user
+			string menu = Play.Until(host, "JUGAR SOLO");
 			Assert.False(GlobalData.Instance.hasConnection);
 			Assert.DoesNotContain("btn_concurso.png", menu);
+			Assert.DoesNotContain("btn_torneo.png", menu);
+			Assert.DoesNotContain("TORNEO", menu);
+
+			// Back on the menu with the tournament picked, the menu stays.
+			GlobalData.Instance.gameType = GameType.Torneo;
+			Play.Menu(host, "btn_ajustes.png", "boton_cerrar.png");
+			Assert.Contains("button btn_entrenamiento.png", Play.Until(host, "JUGAR SOLO"));
 			Play.NoErrors();
 		}
 
@@ -109,7 +117,7 @@ namespace Tests
 		{
 			GameHost host = Play.Start();
 			PlayerPrefs.SetInt("noads", noads);
-			Assert.Equal(shown, Play.Until(host, "TORNEO DIARIO").Contains("ad banner"));
+			Assert.Equal(shown, Play.Until(host, "JUGAR SOLO").Contains("ad banner"));
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace Tests
 		static GameHost Open(string button, string shown)
 		{
 			GameHost host = Play.Start();
-			Play.Until(host, "TORNEO DIARIO");
+			Play.Until(host, "JUGAR SOLO");
 			host.Execute("tap " + button);
 			Play.Until(host, shown);
 			return host;
@@ -76,9 +76,8 @@ namespace Tests
 		[InlineData(false)]
 		public void ShopListsItemsWithPricesAndUnpaidPurchasesGrantNothing(bool samsung)
 		{
-			GameHost host = Play.Start();
-			Play.Until(host, "TORNEO DIARIO");
-			GlobalData.Instance.IS_SAMSUNG = samsung;
+			GameHost host = Play.Start(new Options { Google = !samsung });
+			Play.Until(host, "JUGAR SOLO");
 			host.Execute("tap btn_tienda.png");
 			string shop = Play.Until(host, "btnComprar.png");
 			foreach (string item in new[] { "QUITAR PUBLICIDAD 0,89 €", "10 REINTENTOS 0,89 €", "125 REINTENTOS 1,79 €", "400 REINTENTOS 4,49 €", "2000 REINTENTOS 8,99 €" })
@@ -94,7 +93,7 @@ namespace Tests
 			Assert.Contains("COMPRA FINALIZADA False", host.Log);
 
 			host.Execute("tap boton_cerrar.png");
-			Play.Until(host, "TORNEO DIARIO");
+			Play.Until(host, "JUGAR SOLO");
 			Play.NoErrors();
 		}
 
@@ -115,7 +114,7 @@ namespace Tests
 			Assert.DoesNotContain("QUITAR PUBLICIDAD", host.Execute("screen"));
 
 			host.Execute("tap boton_cerrar.png");
-			Play.Until(host, "TORNEO DIARIO");
+			Play.Until(host, "JUGAR SOLO");
 			host.Execute("tap btn_entrenamiento.png");
 			Assert.DoesNotContain("ad banner", Play.Until(host, "BtnJuego1.png"));
 			string[][] modes = { new[] { "BtnJuego4.png", "laberintoEntrenamiento" }, new[] { "BtnJuego3.png", "mosaicoEntrenamiento" }, new[] { "BtnJuego2.png", "caballosEntrenamiento" }, new[] { "BtnJuego5.png", "letrisEntrenamiento" } };

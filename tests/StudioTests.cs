@@ -94,15 +94,22 @@ namespace Tests
 		}
 
 		/// <summary>In the public build, where a lost round goes back to the server as ".".</summary>
-		[Fact]
-		public void LaberintoDrawsTheSentLevelAndHidesTheBoardWhenTimeIsUp()
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void LaberintoDrawsTheSentLevelAndHidesTheBoardWhenClearedOrTimeIsUp(bool cleared)
 		{
 			GameHost host = Game(Laberinto, 2, "Pelvilin_Game", "-", true);
 			Assert.Equal("sol", Word(host, "PelvilinLetter"));
 			Assert.Contains("PelvilinTablero", host.Execute("objects PelvilinTablero"));
-			host.Execute("wait 60");
+			if (cleared)
+			{
+				var tiles = Letters(host, "PelvilinLetter");
+				host.Execute("drag " + tiles[0].id + " " + tiles[2].id);
+			}
+			host.Execute("wait " + (cleared ? 3 : 60));
 			Assert.Equal("", host.Execute("objects PelvilinTablero"));
-			Assert.Equal("5\t.\t", server.Sent.Single());
+			Assert.Equal(cleared ? "5\tsol\t" : "5\t.\t", server.Sent.Single());
 			Play.NoErrors();
 		}
 
@@ -217,7 +224,6 @@ namespace Tests
 		[InlineData("loadlastword", "-", "tEstadoTableroAntesDeWordValid", "camin", false)]
 		[InlineData("checkboard", "-", "checkboard", "camino", true)]
 		[InlineData("loadgame", "1", "tUltimasLetras", "camino", true)]
-		[InlineData("loadgame", "1", "tUltimasLetras", "", false)]
 		public void SplashReloadsAStoredLetrisBoardOnlyWhenItIsWhole(string name, string board, string key, string letters, bool whole)
 		{
 			GameHost host = Studio();

@@ -258,11 +258,13 @@ namespace Tests
 			});
 		}
 
-		/// <summary>In tournament Letris a resume goes back to Launcher_Main; the first after an alert only clears idleByPrompt.</summary>
+		/// <summary>In a tournament game a resume goes back to Launcher_Main, its tournament menu open again
+		/// (a training round goes on); the first after an alert only clears idleByPrompt.</summary>
 		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void AResumeDuringATournamentGameReturnsToTheLauncherUnlessAnAlertWasShown(bool alert)
+		[InlineData("btn_torneo_juego5.png", "Letris_Game", false)]
+		[InlineData("btn_torneo_juego5.png", "Letris_Game", true)]
+		[InlineData("btn_torneo_juego3.png", "WM_Game", false)]
+		public void AResumeDuringATournamentGameReturnsToTheLauncherUnlessAnAlertWasShown(string row, string scene, bool alert)
 		{
 			WithServer((server, log) =>
 			{
@@ -271,12 +273,16 @@ namespace Tests
 					PlayerPrefs.SetInt("tokens", 1);
 					Saved(Id, i => i.letrisPlayed = alert);
 				});
-				host.Execute("tap btn_torneo_juego5.png");
+				host.Execute("tap " + row);
 				if (alert) Assert.Equal("answered Sí", host.Execute("alert Sí"));
-				Play.Until(host, "JUGAR RONDA");
+				if (scene == "Letris_Game")
+				{
+					Play.Until(host, "JUGAR RONDA");
+					host.Execute("tap btnPlay.png");
+				}
+				Play.Until(host, "button btnPlay.png");
 				host.Execute("tap btnPlay.png");
-				host.Execute("tap btnPlay.png");
-				Assert.True(Play.Until(() => Application.loadedLevelName == "Letris_Game", 5f));
+				Assert.True(Play.Until(() => Application.loadedLevelName == scene, 5f));
 				host.Execute("wait 2");
 				if (alert)
 				{
@@ -290,6 +296,15 @@ namespace Tests
 				host.Execute("resume");
 				Play.Until(host, "VER CLASIFICACION");
 				Assert.Equal("Launcher_Main", Application.loadedLevelName);
+				if (scene == "WM_Game")
+				{
+					Play.Menu(host, "boton_cerrar.png", "btn_entrenamiento.png", "BtnJuego3.png");
+					Assert.True(Play.Until(() => Application.loadedLevelName == scene, 5f));
+					host.Execute("pause");
+					host.Execute("resume");
+					host.Execute("wait 3");
+					Assert.Equal(scene, Application.loadedLevelName);
+				}
 				Play.NoErrors();
 			});
 		}
