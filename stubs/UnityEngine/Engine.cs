@@ -14,13 +14,10 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float time { get { return Player.Time; } }
 		public static float deltaTime { get { return Player.FrameTime * timeScale; } }
-		public static float fixedDeltaTime = 0.02f;
 		public static float realtimeSinceStartup { get { return Player.FrameCount * Player.FrameTime; } }
 		public static float timeSinceLevelLoad { get { return Player.Time - Player.LevelStartTime; } }
-		public static int frameCount { get { return Player.FrameCount; } }
 	}
 
-	public enum RuntimePlatform { Android = 11, IPhonePlayer = 8, WindowsEditor = 7, OSXEditor = 0, LinuxPlayer = 13 }
 	public enum SystemLanguage { English = 10, Spanish = 34, Unknown = 42 }
 
 	public static class Application
@@ -28,17 +25,10 @@ namespace UnityEngine
 		public static readonly List<string> OpenedURLs = new List<string>();
 		/// <summary>Where the host copied the game's StreamingAssets folder.</summary>
 		public static string streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string persistentDataPath { get { return Path.Combine(AppContext.BaseDirectory, "persistent"); } }
 		public static SystemLanguage systemLanguage = SystemLanguage.Spanish;
-		public static RuntimePlatform platform = RuntimePlatform.Android;
-		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static int targetFrameRate = 30;
 		public static string loadedLevelName { get { return Player.LoadedLevel; } }
 		public static void LoadLevel(string name) { Player.LoadLevel(name); }
 		public static void OpenURL(string url) { OpenedURLs.Add(url); Debug.Log("OpenURL: " + url); }
-		public static void Quit() { Debug.Log("Application.Quit"); }
 		internal static void Reset() { OpenedURLs.Clear(); }
 	}
 
@@ -52,11 +42,10 @@ namespace UnityEngine
 		public static int height { get; private set; } = 960;
 		public static int DefaultWidth = 640, DefaultHeight = 960;
 		static ScreenOrientation _orientation = ScreenOrientation.Portrait;
-		public static float dpi = 240f;
 		public static int sleepTimeout;
-		public static bool showCursor = true, fullScreen = true;
+		public static bool showCursor = true;
 		public static bool autorotateToPortrait, autorotateToPortraitUpsideDown, autorotateToLandscapeLeft, autorotateToLandscapeRight;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 		public static ScreenOrientation orientation
 		{
 			get { return _orientation; }
@@ -84,17 +73,13 @@ namespace UnityEngine
 	{
 		static Vector3 mouse;
 		static bool held, wasHeld, down, up;
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>(), keysNext = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysNext = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static int touchCount { get { return held ? 1 : 0; } }
-		public static bool anyKey { get { return held || keys.Count > 0; } }
 		public static bool GetMouseButton(int b) { return b == 0 && held; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && down; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && up; }
 		public static bool GetKey(KeyCode k) { return k == KeyCode.Mouse0 ? held : keys.Contains(k); }
 		public static bool GetKey(string name) { return name == "mouse 0" ? held : keys.Any(k => k.ToString().ToLowerInvariant() == name.ToLowerInvariant()); }
-		public static bool GetKeyDown(KeyCode k) { return k == KeyCode.Mouse0 ? down : keys.Contains(k) && !keysBefore.Contains(k); }
-		public static bool GetKeyUp(KeyCode k) { return k == KeyCode.Mouse0 ? up : !keys.Contains(k) && keysBefore.Contains(k); }
 
 		// ---- driven by the host ----
 		public static void SetMouse(Vector3 position) { mouse = position; }
@@ -104,11 +89,10 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			down = held && !wasHeld; up = !held && wasHeld;
-			keysBefore.Clear(); keysBefore.UnionWith(keys);
 			keys.Clear(); keys.UnionWith(keysNext); keysNext.Clear();
 		}
 		internal static void EndFrame() { wasHeld = held; }
-		internal static void Reset() { mouse = Vector3.zero; held = wasHeld = down = up = false; keys.Clear(); keysBefore.Clear(); keysNext.Clear(); }
+		internal static void Reset() { mouse = Vector3.zero; held = wasHeld = down = up = false; keys.Clear(); keysNext.Clear(); }
 	}
 
 	/// <summary>Kept in memory, and written to the file the host names on Save (a device keeps them).</summary>
@@ -144,7 +128,6 @@ namespace UnityEngine
 		public static void SetString(string key, string v) { values[key] = v ?? ""; }
 		public static bool HasKey(string key) { return values.ContainsKey(key); }
 		public static void DeleteKey(string key) { values.Remove(key); }
-		public static void DeleteAll() { values.Clear(); }
 		public static IEnumerable<KeyValuePair<string, object>> All() { return values.OrderBy(kv => kv.Key, StringComparer.Ordinal).ToList(); }
 		public static void Save()
 		{
@@ -203,12 +186,11 @@ namespace UnityEngine
 				Collider c = go.GetComponent<Collider>();
 				if (c == null || !c.enabled) continue;
 				float d;
-				if (Cross(ray, c.bounds, out d) && d <= best) { best = d; found = true; hit = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d) }; }
+				if (Cross(ray, c.bounds, out d) && d <= best) { best = d; found = true; hit = new RaycastHit { collider = c }; }
 			}
 			return found;
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hit) { return Raycast(ray, out hit, float.PositiveInfinity); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance) { return Raycast(new Ray(origin, direction), out hit, distance); }
 		static bool Cross(Ray r, Bounds b, out float dist)
 		{
 			float tmin = 0, tmax = float.PositiveInfinity;
@@ -232,13 +214,7 @@ namespace UnityEngine
 		/// <summary>Where the game's log goes: standard error unless the host or a test says otherwise.</summary>
 		public static Action<string> Output = s => Console.Error.WriteLine(s);
 		public static void Log(object message) { Output(message == null ? "Null" : message.ToString()); }
-		public static void Log(object message, Object context) { Log(message); }
-		public static void LogWarning(object message) { Output("Warning: " + message); }
 		public static void LogError(object message) { Output("Error: " + message); }
-		public static void LogException(Exception e) { Output("Exception: " + e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawRay(Vector3 a, Vector3 b) { }
-		public static void Break() { }
 	}
 
 	/// <summary>The on-screen keyboard; the host types into the GUI's fields instead.</summary>
@@ -251,8 +227,5 @@ namespace UnityEngine
 	{
 		/// <summary>The device's id; the host may give each device its own.</summary>
 		public static string deviceUniqueIdentifier = "standin-device-0001";
-		public static string deviceModel = "Stand-in phone";
-		public static string deviceName = "standin";
-		public static string operatingSystem = "Android OS (stand-in)";
 	}
 }

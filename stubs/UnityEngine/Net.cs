@@ -17,7 +17,6 @@ namespace UnityEngine
 		public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value ?? "")); }
 		public void AddField(string name, int value) { AddField(name, value.ToString()); }
 		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", fields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); } }
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
 	}
 
 	public sealed class WWW : IDisposable
@@ -32,7 +31,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public string error { get; private set; }
 		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
 		public byte[] bytes { get { return _bytes; } }
 		public string text { get { return error != null ? "" : Decode(_bytes); } }
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();

@@ -38,7 +38,6 @@ namespace UnityEngine
 			GameObject go = o as GameObject ?? (o is Component ? ((Component)o).gameObject : null);
 			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
 		}
-		public static Object Instantiate(Object original) { return Player.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Player.Clone(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Player.Clone(original, null, null); }
 	}
@@ -60,29 +59,18 @@ namespace UnityEngine
 			components.Add(_transform);
 			Player.Register(this);
 		}
-		public GameObject(string name, params Type[] types) : this(name) { foreach (Type t in types) AddComponent(t); }
 
 		public Transform transform { get { return _transform; } }
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return activeSelfFlag; } }
 		public bool activeInHierarchy { get { return activeSelfFlag && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value) { Player.SetActive(this, value); }
-		public void SetActiveRecursively(bool value)
-		{
-			foreach (Transform t in transform.Descendants()) t.gameObject.activeSelfFlag = value;
-			Player.SetActive(this, value);
-		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type t) { return Player.AddComponent(this, t); }
-		public Component AddComponent(string className) { return AddComponent(Player.FindType(className)); }
 		public T GetComponent<T>() { foreach (Component c in components) if (c is T && !c.destroyed) return (T)(object)c; return default(T); }
-		public Component GetComponent(Type t) { foreach (Component c in components) if (t.IsInstanceOfType(c) && !c.destroyed) return c; return null; }
 		public Component GetComponent(string type) { foreach (Component c in components) if (c.GetType().Name == type && !c.destroyed) return c; return null; }
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { T[] all = GetComponentsInChildren<T>(); return all.Length > 0 ? all[0] : default(T); }
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
@@ -94,8 +82,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }
 		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public GUIText guiText { get { return GetComponent<GUIText>(); } }
 
 		public static GameObject Find(string name)
 		{
@@ -114,7 +100,6 @@ namespace UnityEngine
 			return null;
 		}
 		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Player.Objects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 
@@ -126,18 +111,10 @@ namespace UnityEngine
 		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type t) { return go.GetComponent(t); }
 		public Component GetComponent(string t) { return go.GetComponent(t); }
-		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public Renderer renderer { get { return go.renderer; } }
-		public Camera camera { get { return go.camera; } }
 		public AudioSource audio { get { return go.audio; } }
-		public Collider collider { get { return go.collider; } }
-		public GUIText guiText { get { return go.guiText; } }
-		public bool CompareTag(string t) { return go.tag == t; }
 		/// <summary>Copies the engine state of a component into its clone.</summary>
 		internal virtual void CopyFrom(Component src, Func<object, object> remap) { }
 	}
@@ -169,8 +146,6 @@ namespace UnityEngine
 			if (p != null) p.children.Add(this);
 		}
 		public Transform root { get { return _parent == null ? this : _parent.root; } }
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 		internal IEnumerable<Transform> Descendants()
 		{
@@ -187,7 +162,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform FindChild(string path) { return Find(path); }
 
 		public Vector3 lossyScale { get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); } }
 		public Quaternion rotation
@@ -200,21 +174,12 @@ namespace UnityEngine
 			get { return _parent == null ? localPosition : _parent.TransformPoint(localPosition); }
 			set { localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p)
 		{
 			Vector3 s = lossyScale, q = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x != 0 ? q.x / s.x : 0, s.y != 0 ? q.y / s.y : 0, s.z != 0 ? q.z / s.z : 0);
 		}
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public void Translate(Vector3 d) { position += rotation * d; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 e) { localRotation = localRotation * Quaternion.Euler(e); }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 		internal override void CopyFrom(Component src, Func<object, object> remap)
 		{
 			Transform s = (Transform)src;
@@ -233,7 +198,6 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		internal readonly int order = Player.NextOrder();
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Player.StartCoroutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -245,13 +209,8 @@ namespace UnityEngine
 			return Player.StartCoroutine(this, e, methodName);
 		}
 		public void StopCoroutine(string methodName) { Player.StopCoroutines(this, methodName); }
-		public void StopAllCoroutines() { Player.StopCoroutines(this, null); }
-		public void Invoke(string methodName, float time) { Player.Invoke(this, methodName, time, -1); }
-		public void InvokeRepeating(string methodName, float time, float rate) { Player.Invoke(this, methodName, time, rate); }
-		public void CancelInvoke() { Player.CancelInvoke(this, null); }
-		public void CancelInvoke(string methodName) { Player.CancelInvoke(this, methodName); }
-		public bool IsInvoking(string methodName) { return Player.IsInvoking(this, methodName); }
-		public static void print(object message) { Debug.Log(message); }
+		/// <summary>Nothing to cancel: the game calls no Invoke.</summary>
+		public void CancelInvoke() { }
 	}
 
 	public sealed class Coroutine
@@ -271,13 +230,8 @@ namespace UnityEngine
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { name = name }; }
-	}
+	public class Shader : Object { }
 
 	public class Texture : Object
 	{
@@ -288,16 +242,13 @@ namespace UnityEngine
 	public class Texture2D : Texture
 	{
 		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public bool LoadImage(byte[] data)
 		{
 			int w, h;
 			if (!ImageSize.Read(data, out w, out h)) return false;
 			width = w; height = h; return true;
 		}
-		public void Apply() { }
 	}
-	public enum TextureFormat { ARGB32, RGB24, RGBA32 }
 
 	public class Material : Object
 	{
@@ -306,18 +257,13 @@ namespace UnityEngine
 		public Shader shader;
 		public Vector2 mainTextureOffset;
 		public Vector2 mainTextureScale = new Vector2(1, 1);
-		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source)
 		{
 			name = source.name; color = source.color; mainTexture = source.mainTexture; shader = source.shader;
 			mainTextureOffset = source.mainTextureOffset; mainTextureScale = source.mainTextureScale;
-			foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
 		}
 		public Material(string name) { this.name = name; }
-		public void SetColor(string property, Color c) { if (property == "_Color") color = c; else colors[property] = c; }
-		public Color GetColor(string property) { return property == "_Color" ? color : colors.TryGetValue(property, out Color c) ? c : Color.black; }
-		public void SetTexture(string property, Texture t) { if (property == "_MainTex") mainTexture = t; }
+		public void SetColor(string property, Color c) { if (property == "_Color") color = c; }
 		public void SetTextureOffset(string property, Vector2 o) { if (property == "_MainTex") mainTextureOffset = o; }
 	}
 
@@ -362,13 +308,10 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger;
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 		internal override void CopyFrom(Component src, Func<object, object> remap) { enabled = ((Collider)src).enabled; }
 	}
 	public class BoxCollider : Collider { }
-
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	/// <summary>Looks along +z from its position; screen and world points are exact inverses.</summary>
 	public class Camera : Behaviour
@@ -379,9 +322,6 @@ namespace UnityEngine
 		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public float far { get { return farClipPlane; } set { farClipPlane = value; } }
 		public float depth;
-		public int cullingMask = -1;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-		public Color backgroundColor = Color.black;
 
 		public static Camera main
 		{
@@ -393,9 +333,6 @@ namespace UnityEngine
 			}
 		}
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public float pixelWidth { get { return Screen.width; } }
-		public float pixelHeight { get { return Screen.height; } }
-		public Rect pixelRect { get { return new Rect(0, 0, Screen.width, Screen.height); } }
 		public void Render() { }
 		public void DoClear() { }
 
@@ -427,8 +364,6 @@ namespace UnityEngine
 
 	public class AudioClip : Object
 	{
-		public float length = 1f;
-		public AudioClip() { }
 		public AudioClip(string name) { this.name = name; }
 	}
 
@@ -436,13 +371,10 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public bool loop, mute, playOnAwake;
-		public float volume = 1f, pitch = 1f;
-		public bool isPlaying { get; private set; }
+		public bool loop, mute;
+		public float volume = 1f;
 		public static readonly List<string> Played = new List<string>();
-		public void Play() { isPlaying = true; if (clip != null && !mute) Played.Add(clip.name); }
-		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1f); }
 		public void PlayOneShot(AudioClip c, float volumeScale) { if (c != null && !mute) Played.Add(c.name); }
 		internal override void CopyFrom(Component src, Func<object, object> remap)
@@ -452,11 +384,7 @@ namespace UnityEngine
 		}
 	}
 
-	public class Font : Object
-	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-	}
+	public class Font : Object { }
 
 	/// <summary>Text shown on screen; the host lists the active ones with what the GUI drew.</summary>
 	public class GUIText : Behaviour
@@ -464,10 +392,8 @@ namespace UnityEngine
 		public string text = "";
 		public Font font;
 		public int fontSize;
-		public FontStyle fontStyle;
 		public Color color = Color.white;
 		public TextAnchor anchor;
-		public TextAlignment alignment;
 		public Vector2 pixelOffset;
 		public Material material = new Material("Font Material");
 		internal override void CopyFrom(Component src, Func<object, object> remap)
@@ -482,17 +408,8 @@ namespace UnityEngine
 		internal byte[] data;
 		public TextAsset() { data = new byte[0]; }
 		public string text { get { return new System.Text.UTF8Encoding(false).GetString(data).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return data; } }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-	public sealed class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
-	[AttributeUsage(AttributeTargets.Class)]
-	public sealed class ExecuteInEditMode : Attribute { }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
 		static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
-		static readonly List<InvokeCall> invokes = new List<InvokeCall>();
 		static readonly List<MonoBehaviour> toAwake = new List<MonoBehaviour>();
 		static readonly Queue<Action> hostActions = new Queue<Action>();
 		static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>(StringComparer.OrdinalIgnoreCase);
@@ -32,12 +31,10 @@ namespace UnityEngine
 		public static float LevelStartTime { get; private set; }
 		public static string LoadedLevel { get; private set; } = "";
 
-		class InvokeCall { public MonoBehaviour owner; public string name; public float at, rate; }
-
 		/// <summary>Forgets every object, scene and timer: a new start of the player.</summary>
 		public static void Reset()
 		{
-			objects.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); invokes.Clear(); toAwake.Clear();
+			objects.Clear(); behaviours.Clear(); coroutines.Clear(); toDestroy.Clear(); toAwake.Clear();
 			hostActions.Clear(); scenes.Clear(); Errors.Clear();
 			suspended = 0; pendingLevel = null; mouseTarget = null; FrameCount = 0; Time = 0; LevelStartTime = 0; LoadedLevel = "";
 			UnityEngine.Time.timeScale = 1f;
@@ -98,12 +95,6 @@ namespace UnityEngine
 				Advance(c);
 			}
 			coroutines.RemoveAll(c => c.done || c.owner.destroyed);
-			foreach (InvokeCall i in invokes.ToList())
-			{
-				if (i.at > Time || !invokes.Contains(i)) continue;
-				if (i.rate < 0) invokes.Remove(i); else i.at += Math.Max(i.rate, FrameTime);
-				if (Runs(i.owner)) Send(i.owner, i.name);
-			}
 			foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "LateUpdate");
 			GUI.BeginPass();
 			foreach (MonoBehaviour b in Live()) if (b.started) Send(b, "OnGUI");
@@ -292,7 +283,6 @@ namespace UnityEngine
 			if (b != null)
 			{
 				StopCoroutines(b, null);
-				invokes.RemoveAll(i => i.owner == b);
 				if (b.awoken && !b.destroyed)
 				{
 					if (b.enabledFlag && b.go.activeInHierarchy) Send(b, "OnDisable");
@@ -302,7 +292,7 @@ namespace UnityEngine
 			c.destroyed = true;
 		}
 
-		// ---- coroutines and Invoke ----
+		// ---- coroutines ----
 
 		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
 		{
@@ -346,12 +336,6 @@ namespace UnityEngine
 			foreach (Coroutine c in coroutines)
 				if (c.owner == owner && (name == null || c.methodName == name)) c.done = true;
 		}
-		internal static void Invoke(MonoBehaviour owner, string name, float time, float rate)
-		{
-			invokes.Add(new InvokeCall { owner = owner, name = name, at = Time + time, rate = rate });
-		}
-		internal static void CancelInvoke(MonoBehaviour owner, string name) { invokes.RemoveAll(i => i.owner == owner && (name == null || i.name == name)); }
-		internal static bool IsInvoking(MonoBehaviour owner, string name) { return invokes.Any(i => i.owner == owner && i.name == name); }
 
 		// ---- Instantiate ----
 
@@ -445,16 +429,6 @@ namespace UnityEngine
 				result = n; return true;
 			}
 			return false;
-		}
-
-		internal static Type FindType(string name)
-		{
-			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type t = a.GetType(name, false);
-				if (t != null) return t;
-			}
-			return null;
 		}
 	}
 }
