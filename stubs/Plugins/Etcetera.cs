@@ -18,8 +18,6 @@ public static class EtceteraAndroid
 	static readonly List<Alert> shown = new List<Alert>();
 	/// <summary>The alert on top, or null when none waits for an answer.</summary>
 	public static Alert Pending { get { return shown.Count > 0 ? shown[shown.Count - 1] : null; } }
-	/// <summary>Whether initTTS was called.</summary>
-	public static bool ttsReady { get; private set; }
 
 	public static void showAlert(string title, string message, string positiveButton) { Show(title, message, positiveButton); }
 	public static void showAlert(string title, string message, string positiveButton, string negativeButton) { Show(title, message, positiveButton, negativeButton); }
@@ -41,7 +39,7 @@ public static class EtceteraAndroid
 		return true;
 	}
 
-	public static void initTTS() { ttsReady = true; }
+	public static void initTTS() { }
 }
 
 public static class EtceteraAndroidManager

@@ -70,7 +70,6 @@ public class UISprite : UIObject
 	/// <summary>The image shown: the file given to create, or to setSpriteImage.</summary>
 	public string fileName { get; private set; }
 	public bool isButton { get { return this is UIButton; } }
-	bool centered;
 	internal readonly List<UIAnimation> animations = new List<UIAnimation>();
 
 	protected UISprite(UIToolkit toolkit, string file, int x, int y) : base(file)
@@ -112,7 +111,7 @@ public class UISprite : UIObject
 		size = UIToolkit.SizeOf(file);
 	}
 	/// <summary>Rotations turn about the centre rather than the corner (nothing is drawn here).</summary>
-	public void centerize() { centered = true; }
+	public void centerize() { }
 	/// <summary>Stops the sprite's running animations.</summary>
 	public void endUpdates() { animations.Clear(); }
 	public void destroy()
@@ -176,11 +175,10 @@ public class UIProgressBar : UISprite
 	public override float width { get { return resizeTextureOnChange ? base.width * _value : base.width; } }
 }
 
-/// <summary>Margins in pixels (how far outside a button a touch still counts).</summary>
+/// <summary>Margins in pixels (how far outside a button a touch still counts); not kept, since a tap here is always inside.</summary>
 public struct UIEdgeOffsets
 {
-	public int top, left, bottom, right;
-	public UIEdgeOffsets(int offset) { top = left = bottom = right = offset; }
+	public UIEdgeOffsets(int offset) { }
 }
 
 /// <summary>Easing functions: progress 0..1 → eased 0..1.</summary>
