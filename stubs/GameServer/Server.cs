@@ -276,14 +276,6 @@ namespace GameServer
 			string before = segments.Length > 1 ? segments[^2].ToLowerInvariant() : string.Empty;
 			lock (gate)
 			{
-				if (before == "control" && last == "command" && !string.IsNullOrEmpty(f["name"]))
-				{
-					return Text(QueueCommand(f["name"], f["board"], f["param"]).ToString(CultureInfo.InvariantCulture));
-				}
-				if (before == "control" && last == "sent")
-				{
-					return Text(string.Join("\n", sent));
-				}
 				switch (last)
 				{
 					case "fenlavia_next_game.php": return NextGame();
