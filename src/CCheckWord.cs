@@ -53,6 +53,7 @@ public class CCheckWord : MonoBehaviour {
 		// wherever currentWord is replaced.
 		GameObject g = (GameObject)Instantiate(checkeableWord, Vector3.zero,Quaternion.identity);
 		currentWord = g.GetComponent("CheckeableWord") as CheckeableWord;
+		GameObject.Destroy(g);
 		correctWords = new ArrayList();
 		incorrectWords = new ArrayList();
 	}
@@ -105,6 +106,7 @@ public class CCheckWord : MonoBehaviour {
 		DeselectWord(firstLetter);
 		currentWord.Add(firstLetter);
 		if (CheckIfMissingLetter(secondLetterl)) {
+			musicIndex = currentWord.letters.Count;
 			SoundManager.Instance.SM.PlaySound(correctSounds[musicIndex], 1f);
 
 			DeselectWord(secondLetter);
@@ -150,8 +152,10 @@ public class CCheckWord : MonoBehaviour {
 		else if (secondLetterl.positionInMap.y > originLetter.positionInMap.y) { if (CheckIfMissingLetter(secondLetterl)) currentWord.Add(letter); } 
 		else if (secondLetterl.positionInMap.y < originLetter.positionInMap.y) { if (CheckIfMissingLetter(secondLetterl)) currentWord.Insert(0, letter); }
 
-			
-		SoundManager.Instance.SM.PlaySound(correctSounds[++musicIndex], 1f);
+		// A tile that ended the word instead was not added.
+		if (!currentWord.letters.Contains(letter)) return;
+		musicIndex = currentWord.letters.Count - 1;
+		SoundManager.Instance.SM.PlaySound(correctSounds[musicIndex], 1f);
 		lastLetterAdded = letter;
 	}
 	

@@ -42,6 +42,7 @@ public class CPelvilinInput : MonoBehaviour {
 						PelvilinTablero.Instance.tablero.playArrastre(false);
 					}
 				}else{
+					tiempoPasado=0.0f;
 					PelvilinTablero.Instance.tablero.playArrastre(true);
 				}
 				lastx=cube.transform.position.x;
@@ -236,7 +237,9 @@ public class CPelvilinInput : MonoBehaviour {
 	}
 	
 	public bool CheckIfNotInCorners(Vector2 pos){
-		// Corner squares are sized from screen width so they stay square on any aspect ratio.
+		// Corner squares are sized from screen width so they stay square on any aspect ratio. The
+		// rects count y from the top, the mouse from the bottom.
+		pos.y = Screen.height - pos.y;
 		Rect upLeft = new Rect(0,0,Screen.width*0.13f,Screen.width*0.13f);
 		Rect upRight = new Rect(Screen.width*0.87f,0,Screen.width*0.13f,Screen.width*0.13f);
 		Rect down = new Rect(Screen.width*0.87f,Screen.height*0.77f,Screen.width*0.15f,Screen.width*0.15f);		

@@ -375,6 +375,9 @@ public class CPelvilinTablero : MonoBehaviour {
 		cameraGestor.StartCameraMovement();
 		timer.StopCountDown();
 		paused = false;
+		extraSecs = 0;
+		outOfTimeByPlayer = false;
+		countDownStarted = false;
 		
 		if (GlobalData.Instance.IS_DEMO) {//Do nothing
 		}

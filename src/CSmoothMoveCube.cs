@@ -117,7 +117,7 @@ public class CSmoothMoveCube : MonoBehaviour {
 					CalculateMovementLimits();
 					sounded = false;
 				}
-			}else if (totalMovement >= 0.8f && !CheckIfFallInMovement(false) && !sounded){
+			}else if (totalMovement >= 0.8f && HayPiezaDebajo() && !sounded){
 				SoundManager.Instance.SM.PlaySound(sound, 1.0f);
 				sounded = true;
 			}
@@ -300,6 +300,20 @@ public class CSmoothMoveCube : MonoBehaviour {
 		PelvilinTablero.Instance.tablero.playCaida();
 		StartFall(resetPosition);
 		return true;
+	}
+	
+	/// <summary>
+	/// Only tells whether a piece holds the cell below; unlike CheckIfFallInMovement it starts no fall.
+	/// </summary>
+	private bool HayPiezaDebajo(){
+		Vector2 letterPos = new Vector2(letter.positionInMap.x, letter.positionInMap.y + 1.0f);
+		foreach (GameObject g in PelvilinTablero.Instance.tablero.piezas){
+			CLetter otherLetter = g.GetComponent("CLetter") as CLetter;
+			if (otherLetter.positionInMap == letterPos){
+				return true;
+			}
+		}
+		return false;
 	}
 	
 	/// <summary>

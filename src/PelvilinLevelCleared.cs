@@ -464,7 +464,7 @@ public class PelvilinLevelCleared : MonoBehaviour {
 			{
 				// Both buttons hidden means the result of the latest lookup has not been shown
 				// yet; once one is shown this block is skipped until a retry hides them again.
-				if (btnBack.hidden && btnReintentar.hidden)
+				if (btnBack != null && btnBack.hidden && btnReintentar.hidden)
 				{
 					if (infoRetriever.connectionError == ConnectionError.None)
 					{
@@ -484,6 +484,7 @@ public class PelvilinLevelCleared : MonoBehaviour {
 						base_progress.hidden = false;
 						progress.hidden = false;			
 						
+						StopCoroutine("changeProgress");
 						StartCoroutine("changeProgress");
 					}
 					else

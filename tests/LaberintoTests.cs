@@ -46,6 +46,18 @@ namespace Tests
 		}
 		static int Points { get { return PelvilinTablero.Instance.tablero.totalLetras; } }
 
+		/// <summary>A contest board: "sol" on stones at row 5, "mar" down column 5.</summary>
+		const string Concurso = "<LevelSet><Levels><Level><Stones><MyVector2><x>2</x><y>5</y></MyVector2><MyVector2><x>3</x><y>5</y></MyVector2><MyVector2><x>4</x><y>5</y></MyVector2><MyVector2><x>5</x><y>5</y></MyVector2></Stones><Letters>"
+			+ "<Letter><CharLetter>115</CharLetter><PositionInMap><x>2</x><y>4</y></PositionInMap></Letter><Letter><CharLetter>111</CharLetter><PositionInMap><x>3</x><y>4</y></PositionInMap></Letter><Letter><CharLetter>108</CharLetter><PositionInMap><x>4</x><y>4</y></PositionInMap></Letter>"
+			+ "<Letter><CharLetter>109</CharLetter><PositionInMap><x>5</x><y>2</y></PositionInMap></Letter><Letter><CharLetter>97</CharLetter><PositionInMap><x>5</x><y>3</y></PositionInMap></Letter><Letter><CharLetter>114</CharLetter><PositionInMap><x>5</x><y>4</y></PositionInMap></Letter></Letters><Hints>sol, mar</Hints></Level></Levels></LevelSet>";
+
+		/// <summary>Runs an action at the end of every frame.</summary>
+		class Watch : MonoBehaviour
+		{
+			public Action each;
+			void LateUpdate() { each(); }
+		}
+
 		[Fact]
 		public void TrainingRoundDropsARandomLevelFilledWithDictionaryWordsAndStartsTheClock()
 		{
@@ -200,6 +212,30 @@ namespace Tests
 			Assert.Equal("Launcher_Main", Application.loadedLevelName);
 		}
 
+		/// <summary>A contest round of Laberinto on the server's board, lost when the contestant's second is up:
+		/// its screen waits for the next round, and its close button leaves for the launcher.</summary>
+		[Fact]
+		public void ContestRoundsScreenLeavesForTheLauncher()
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllLines(file, new[] { "1|1|3|1|" + Concurso, "2|0|60|60|tosgaol#gato, sol" });
+			Player.Reset();
+			DateTime t0 = new DateTime(2030, 5, 6, 20, 0, 0);
+			GameHost host = Play.Start(Play.Server(s => { s.RoundsFile = file; s.Now = () => t0.AddSeconds(Time.time); }));
+			Play.Until(host, "JUGAR EN DIRECTO");
+			host.Execute("tap btn_concurso.png");
+			Play.Until(host, "INTRODUCE TU NOMBRE");
+			host.Execute("type ANA");
+			host.Execute("tap btnSmallVerde.png");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Pelvilin_Game", 15f));
+			Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA", 15f);
+			Play.Until(host, "button boton_cerrar.png", 5f);
+			host.Execute("tap boton_cerrar.png");
+			host.Execute("wait 2");
+			Assert.Equal("Launcher_Main", Application.loadedLevelName);
+			Play.NoErrors();
+		}
+
 		// ---- the rules ----
 
 		/// <summary>A block pushed off its support (here slid left) falls row by row until something holds it.</summary>
@@ -209,7 +245,13 @@ namespace Tests
 			GameHost host = Enter(28);
 			host.Execute("wait 2");
 			string letter = Cells(host)[(5, 0)].letter;
+			// The row a falling block holds is the one it is falling into, never one further.
+			GameObject block = GameHost.Find(int.Parse(Cells(host)[(5, 0)].id));
+			CLetter cell = block.GetComponent<CLetter>();
+			float top = block.transform.position.y + cell.positionInMap.y, ahead = 0;
+			new GameObject("watch").AddComponent<Watch>().each = () => ahead = Math.Max(ahead, block.transform.position.y - (top - cell.positionInMap.y));
 			Drag(host, 5, 0, 2, 1);
+			Assert.InRange(ahead, 0.99f, 1.01f);
 			var cells = Cells(host);
 			Assert.Equal(letter, cells[(4, -2)].letter);
 			Assert.All(cells.Keys.Where(k => k.Item2 > -3), k => Assert.Contains((k.Item1, k.Item2 - 1), cells.Keys));
@@ -222,6 +264,7 @@ namespace Tests
 		[InlineData(-2, 2, 2, 5)]
 		[InlineData(2, 1, 1, 0)]
 		[InlineData(2, -2, 1, 0)]
+		[InlineData(2, 1, 2, 0)]
 		public void AWordIsReadAlongItsLineAndClearedFromThreeLetters(int from, int to, int back, int cleared)
 		{
 			GameHost host = Enter(58);
@@ -237,6 +280,33 @@ namespace Tests
 			host.Execute("wait 2");
 			Assert.Equal(cleared, Points);
 			Assert.Equal(5 - cleared, Cells(host).Count(c => c.Value.letter != ""));
+			Play.NoErrors();
+		}
+
+		/// <summary>A finger that jumps over tiles (from y 2, or from the second tile at y 1) takes the tiles
+		/// between, and going back to y 1 drops them again.</summary>
+		[Theory]
+		[InlineData(2, -2)]
+		[InlineData(1, -2)]
+		public void TilesJumpedOverAreTakenAndDroppedWhenTheFingerGoesBack(int walked, int jump)
+		{
+			GameHost host = Enter(58);
+			host.Execute("wait 2");
+			Func<int, Vector3> at = y => Camera.main.WorldToScreenPoint(new Vector3(0, y, 0));
+			Input.SetMouse(at(2));
+			Input.SetMouseButton(true);
+			Player.Step();
+			for (Vector3 q = at(walked); Input.mousePosition != q; Player.Step())
+				Input.SetMouse(Vector3.MoveTowards(Input.mousePosition, q, 8f));
+			Input.SetMouse(at(jump));
+			Player.Step();
+			Assert.Equal(3 - jump, PelvilinTablero.Instance.tablero.wordChecker.currentWord.letters.Count);
+			for (Vector3 q = at(1); Input.mousePosition != q; Player.Step())
+				Input.SetMouse(Vector3.MoveTowards(Input.mousePosition, q, 8f));
+			Input.SetMouseButton(false);
+			host.Execute("wait 2");
+			Assert.Equal(0, Points);
+			Assert.Equal(5, Cells(host).Count(c => c.Value.letter != ""));
 			Play.NoErrors();
 		}
 
