@@ -299,14 +299,14 @@ public class CDailyInfo : MonoBehaviour
             {
                 if (int.Parse(mNode.GetAttribute("versionSamsung")) != GlobalData.Instance.versionSamsung)
                 {
-                    GlobalData.Instance.versionIncompatible = false;
+                    GlobalData.Instance.versionIncompatible = true;
                 }
             }
             else
             {
                 if (int.Parse(mNode.GetAttribute("versionGoogle")) != GlobalData.Instance.versionGoogle)
                 {
-                    GlobalData.Instance.versionIncompatible = false;
+                    GlobalData.Instance.versionIncompatible = true;
                 }
             }
 

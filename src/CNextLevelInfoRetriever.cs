@@ -114,7 +114,7 @@ public class CNextLevelInfoRetriever : MonoBehaviour
 			
 			if(int.Parse(nodo.GetAttribute("version")) != GlobalData.Instance.version)
 			{
-				GlobalData.Instance.versionIncompatible = false;
+				GlobalData.Instance.versionIncompatible = true;
 			}
 			
 			// -1 means there is no final round. The round fields and the countdown are updated

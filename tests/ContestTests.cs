@@ -202,6 +202,28 @@ namespace Tests
 			Assert.Equal(error != ConnectionError.None, EtceteraAndroid.Pending != null);
 		}
 
+		/// <summary>A build whose version differs from the server's is flagged incompatible: by the launcher's
+		/// next game (versionSamsung) and by the retriever's (version).</summary>
+		[Fact]
+		public void ABuildOtherThanTheServersIsFlaggedIncompatible()
+		{
+			GameHost host = Play.Start(Play.Server(s => s.NoContest = true));
+			GlobalData.Instance.versionSamsung = 3;
+			Play.Until(host, "button btn_torneo.png");
+			Assert.True(GlobalData.Instance.versionIncompatible);
+			string dir = Directory.CreateTempSubdirectory().FullName;
+			File.WriteAllText(Path.Combine(dir, "fenlavia_next_game.php"), "<next segundosHasta12=\"9\" inicio=\"9\" idPrograma=\"20300506\" idTorneo=\"1\" version=\"5\"/>");
+			GlobalData.Instance.ServerURL = dir + "/";
+			GlobalData.Instance.version = 4;
+			CNextLevelInfoRetriever retriever = new GameObject("retriever").AddComponent<CNextLevelInfoRetriever>();
+			retriever.timer = retriever.gameObject.AddComponent<CTimer>();
+			Player.Post(retriever.Initialize);
+			Player.Run(0.5f);
+			Assert.Equal(ConnectionError.None, retriever.connectionError);
+			Assert.True(GlobalData.Instance.versionIncompatible);
+			Play.NoErrors();
+		}
+
 		/// <summary>When the contestant's time (concursante) is up, three beeps, then the round is lost with
 		/// the letters made so far (none; Letris adds the powers kept).</summary>
 		[Theory]
