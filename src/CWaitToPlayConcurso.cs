@@ -188,7 +188,7 @@ public class CWaitToPlayConcurso : MonoBehaviour {
 	}
 
 	void Update() {
-		if ( Input.GetKey(KeyCode.Escape) ) {
+		if ( btnBack!=null && Input.GetKey(KeyCode.Escape) ) {
 			btn_pressed(btnBack);
 		}
 

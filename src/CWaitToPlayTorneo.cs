@@ -170,7 +170,7 @@ public class CWaitToPlayTorneo : MonoBehaviour {
 
     private void Update() {
         // Escape is the Android back key, so it triggers the close button.
-        if(Input.GetKey(KeyCode.Escape)) {
+        if(btnBack != null && Input.GetKey(KeyCode.Escape)) {
             btn_pressed(btnBack);
         }
     }

@@ -224,6 +224,22 @@ namespace Tests
 			Play.NoErrors();
 		}
 
+		/// <summary>The back key while a Letris round loads (the wait screen goes straight to the powers) is
+		/// ignored: the round opens.</summary>
+		[Fact]
+		public void BackWhileALetrisRoundLoadsLetsItOpen()
+		{
+			GameHost host = Start("1|4|3|10#60|2#3#solmarpan#camino");
+			host.Execute("tap btn_concurso.png");
+			Play.Until(host, "INTRODUCE TU NOMBRE");
+			host.Execute("type ANA");
+			host.Execute("tap btnSmallVerde.png");
+			Play.Until(host, "Cargando...");
+			host.Execute("key Escape");
+			Scene("Power_Selector");
+			Play.NoErrors();
+		}
+
 		/// <summary>When the contestant's time (concursante) is up, three beeps, then the round is lost with
 		/// the letters made so far (none; Letris adds the powers kept).</summary>
 		[Theory]

@@ -179,6 +179,22 @@ namespace Tests
 			});
 		}
 
+		/// <summary>The back key while the chosen game loads is ignored: the game opens.</summary>
+		[Fact]
+		public void BackWhileTheGameLoadsLetsItOpen()
+		{
+			WithServer((server, log) =>
+			{
+				GameHost host = Start(server, "ANA");
+				host.Execute("tap btn_torneo_juego3.png");
+				host.Execute("tap btnPlay.png");
+				Play.Shows(host, "Cargando...");
+				host.Execute("key Escape");
+				Assert.True(Play.Until(() => Application.loadedLevelName == "WM_Game", 5f));
+				Play.NoErrors();
+			});
+		}
+
 		/// <summary>The ranking's rows: the own one, then the entries.</summary>
 		static string[] Rows(GameHost host)
 		{
