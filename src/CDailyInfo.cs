@@ -231,7 +231,17 @@ public class CDailyInfo : MonoBehaviour
         else
         {
             GlobalData.Instance.hasConnection = true;
-            ReadData(call.bytes);
+            try
+            {
+                ReadData(call.bytes);
+            }
+            catch (Exception)
+            {
+                // A reply that does not parse is an error as "NO" is: the retry button is shown.
+                ShowPrompt("Ha ocurrido un error. Por favor, vuelva a intentarlo.");
+                failed = true;
+                yield break;
+            }
 
             // Order: a pending shop request, then main screen, then contest wait, then power
             // selector. startInShop is cleared so it applies once.

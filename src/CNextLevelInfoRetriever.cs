@@ -64,7 +64,16 @@ public class CNextLevelInfoRetriever : MonoBehaviour
 		{
 			GlobalData.Instance.hasConnection = true;
 			connectionError = ConnectionError.None;
-			ReadData(call.bytes);
+			try
+			{
+				ReadData(call.bytes);
+			}
+			catch(System.Exception)
+			{
+				// A reply that does not parse is an error as "NO" is.
+				ShowPrompt("Ha ocurrido un error inesperado.");
+				connectionError = ConnectionError.GeneralError;
+			}
 		}
 	}
 	

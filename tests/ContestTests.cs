@@ -179,6 +179,7 @@ namespace Tests
 		[InlineData("", 4, -1, Games.WordCubes, ConnectionError.None)]
 		[InlineData("NO", 4, 0, Games.WordCubes, ConnectionError.GeneralError)]
 		[InlineData(null, 4, 0, Games.WordCubes, ConnectionError.NoConnection)]
+		[InlineData("final=\"1\"", 7, 1, Games.WordCubes, ConnectionError.GeneralError)]
 		public void NextGameAnswerSetsTheRoundAndRestartsItsCountdown(string round, int idRonda, float final, Games game, ConnectionError error)
 		{
 			GameHost host = Play.Start();
@@ -200,6 +201,23 @@ namespace Tests
 			Assert.Equal(final >= 0 && error == ConnectionError.None, retriever.timer.isTimerActive);
 			if (retriever.timer.isTimerActive) Assert.Equal(15f, retriever.timer.startTime);
 			Assert.Equal(error != ConnectionError.None, EtceteraAndroid.Pending != null);
+		}
+
+		/// <summary>A next-game reply to the launcher that lacks a number is an error as "NO" is: the alert and
+		/// the retry button, which asks again.</summary>
+		[Fact]
+		public void ALauncherNextGameReplyLackingANumberShowsTheRetryButton()
+		{
+			GameHost host = Play.Start();
+			string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "fenlavia_next_game.php");
+			File.WriteAllText(file, "<next segundosHasta12=\"9\" idPrograma=\"20300506\" idTorneo=\"1\" versionSamsung=\"4\"/>");
+			GlobalData.Instance.ServerURL = Path.GetDirectoryName(file) + "/";
+			Assert.Contains("alert: Error: Ha ocurrido un error. Por favor, vuelva a intentarlo.", Play.Until(host, "\"REINTENTAR\""));
+			host.Execute("alert OK");
+			File.WriteAllText(file, "<next segundosHasta12=\"9\" inicio=\"9\" idPrograma=\"20300506\" idTorneo=\"1\" versionSamsung=\"4\" palabraTorneo=\"camino\"/>");
+			host.Execute("tap btn_desconectar.png");
+			Play.Until(host, "button btn_torneo.png");
+			Play.NoErrors();
 		}
 
 		/// <summary>A build whose version differs from the server's is flagged incompatible: by the launcher's
