@@ -162,11 +162,15 @@ public class CDailyInfo : MonoBehaviour
     void GoToShop(string button)
     {
         // This handler fires for every alert button. Only a label matching downloadButtonText,
-        // ignoring case, opens the URL and unsubscribes.
+        // ignoring case, opens the URL and unsubscribes; the prompt's "no" label only unsubscribes.
         if (button.Equals(downloadButtonText, StringComparison.CurrentCultureIgnoreCase))
         {
             EtceteraAndroidManager.alertButtonClickedEvent -= GoToShop;
             Application.OpenURL(urlAnuncio);
+        }
+        else if (button == GlobalData.Instance.GetInterfaceValue("no"))
+        {
+            EtceteraAndroidManager.alertButtonClickedEvent -= GoToShop;
         }
     }
 

@@ -142,7 +142,8 @@ public class CFinalGameScreen : MonoBehaviour
         if (GlobalData.Instance.IS_DEMO)
 		{
 			// In demo mode btnBack is replaced by a new button leading to the demo launcher; the
-			// first close button still exists and keeps its handler.
+			// first close button is destroyed.
+			btnBack.destroy();
 			btnBack = (UIButton)UIButton.create(atlas_1, "contenedor_palabras.jpg", "contenedor_palabras.jpg");
 			btnBack.positionFromTop(0.65f);
 			btnBack.onTouchUpInside += new System.Action<UIButton>( btn_game_pressed );
@@ -171,12 +172,15 @@ public class CFinalGameScreen : MonoBehaviour
 			return;
 		if(failed)
 		{
-			// After a failed send, Back retries the whole Initialize instead of leaving.
+			// After a failed send, Back retries the whole Initialize instead of leaving; the
+			// sprites it creates again replace this attempt's.
+			Destroy ();
 			Initialize(win);
 		}
 		else
 		{
-			MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Launcher_Main");
+			// The back key reaches here in the demo too, which leaves for its own launcher.
+			MyScreenOrientation.Instance.Orientation.ChangeToPortrait(GlobalData.Instance.IS_DEMO ? "Demo_Launcher" : "Launcher_Main");
 			
 			loading = true;
 			

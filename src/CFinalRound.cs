@@ -112,6 +112,8 @@ public class CFinalRound : MonoBehaviour
         barraSuperior = null;
 		sendButton.destroy();
 		sendButton = null;
+		textBox.destroy();
+		textBox = null;
         
         if (GlobalData.Instance.IS_DEMO)
         {

@@ -214,6 +214,8 @@ public class CRankingScreen : MonoBehaviour
 
 	void btn_pressed_twitter(UIButton btn)
 	{
+		// No ranking read yet (loading, or the request failed): nothing to tweet.
+		if (userEntry == null) return;
 		if(gameType == GameType.Torneo)
 		{
 			GlobalData.Instance.sendByTwitter("He conseguido la posición "+userEntry.rank+" del torneo diario de #LETRIS FENLAVIA con "+ userEntry.puntos+" puntos http://share.example/letris" );
