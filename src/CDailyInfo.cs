@@ -162,11 +162,15 @@ public class CDailyInfo : MonoBehaviour
     void GoToShop(string button)
     {
         // This handler fires for every alert button. Only a label matching downloadButtonText,
-        // ignoring case, opens the URL and unsubscribes.
+        // ignoring case, opens the URL and unsubscribes; the prompt's "no" label only unsubscribes.
         if (button.Equals(downloadButtonText, StringComparison.CurrentCultureIgnoreCase))
         {
             EtceteraAndroidManager.alertButtonClickedEvent -= GoToShop;
             Application.OpenURL(urlAnuncio);
+        }
+        else if (button == GlobalData.Instance.GetInterfaceValue("no"))
+        {
+            EtceteraAndroidManager.alertButtonClickedEvent -= GoToShop;
         }
     }
 
@@ -231,7 +235,17 @@ public class CDailyInfo : MonoBehaviour
         else
         {
             GlobalData.Instance.hasConnection = true;
-            ReadData(call.bytes);
+            try
+            {
+                ReadData(call.bytes);
+            }
+            catch (Exception)
+            {
+                // A reply that does not parse is an error as "NO" is: the retry button is shown.
+                ShowPrompt("Ha ocurrido un error. Por favor, vuelva a intentarlo.");
+                failed = true;
+                yield break;
+            }
 
             // Order: a pending shop request, then main screen, then contest wait, then power
             // selector. startInShop is cleared so it applies once.
@@ -299,14 +313,14 @@ public class CDailyInfo : MonoBehaviour
             {
                 if (int.Parse(mNode.GetAttribute("versionSamsung")) != GlobalData.Instance.versionSamsung)
                 {
-                    GlobalData.Instance.versionIncompatible = false;
+                    GlobalData.Instance.versionIncompatible = true;
                 }
             }
             else
             {
                 if (int.Parse(mNode.GetAttribute("versionGoogle")) != GlobalData.Instance.versionGoogle)
                 {
-                    GlobalData.Instance.versionIncompatible = false;
+                    GlobalData.Instance.versionIncompatible = true;
                 }
             }
 

@@ -64,7 +64,16 @@ public class CNextLevelInfoRetriever : MonoBehaviour
 		{
 			GlobalData.Instance.hasConnection = true;
 			connectionError = ConnectionError.None;
-			ReadData(call.bytes);
+			try
+			{
+				ReadData(call.bytes);
+			}
+			catch(System.Exception)
+			{
+				// A reply that does not parse is an error as "NO" is.
+				ShowPrompt("Ha ocurrido un error inesperado.");
+				connectionError = ConnectionError.GeneralError;
+			}
 		}
 	}
 	
@@ -114,7 +123,7 @@ public class CNextLevelInfoRetriever : MonoBehaviour
 			
 			if(int.Parse(nodo.GetAttribute("version")) != GlobalData.Instance.version)
 			{
-				GlobalData.Instance.versionIncompatible = false;
+				GlobalData.Instance.versionIncompatible = true;
 			}
 			
 			// -1 means there is no final round. The round fields and the countdown are updated

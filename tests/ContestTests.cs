@@ -179,6 +179,7 @@ namespace Tests
 		[InlineData("", 4, -1, Games.WordCubes, ConnectionError.None)]
 		[InlineData("NO", 4, 0, Games.WordCubes, ConnectionError.GeneralError)]
 		[InlineData(null, 4, 0, Games.WordCubes, ConnectionError.NoConnection)]
+		[InlineData("final=\"1\"", 7, 1, Games.WordCubes, ConnectionError.GeneralError)]
 		public void NextGameAnswerSetsTheRoundAndRestartsItsCountdown(string round, int idRonda, float final, Games game, ConnectionError error)
 		{
 			GameHost host = Play.Start();
@@ -200,6 +201,61 @@ namespace Tests
 			Assert.Equal(final >= 0 && error == ConnectionError.None, retriever.timer.isTimerActive);
 			if (retriever.timer.isTimerActive) Assert.Equal(15f, retriever.timer.startTime);
 			Assert.Equal(error != ConnectionError.None, EtceteraAndroid.Pending != null);
+		}
+
+		/// <summary>A next-game reply to the launcher that lacks a number is an error as "NO" is: the alert and
+		/// the retry button, which asks again.</summary>
+		[Fact]
+		public void ALauncherNextGameReplyLackingANumberShowsTheRetryButton()
+		{
+			GameHost host = Play.Start();
+			string file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "fenlavia_next_game.php");
+			File.WriteAllText(file, "<next segundosHasta12=\"9\" idPrograma=\"20300506\" idTorneo=\"1\" versionSamsung=\"4\"/>");
+			GlobalData.Instance.ServerURL = Path.GetDirectoryName(file) + "/";
+			Assert.Contains("alert: Error: Ha ocurrido un error. Por favor, vuelva a intentarlo.", Play.Until(host, "\"REINTENTAR\""));
+			host.Execute("alert OK");
+			File.WriteAllText(file, "<next segundosHasta12=\"9\" inicio=\"9\" idPrograma=\"20300506\" idTorneo=\"1\" versionSamsung=\"4\" palabraTorneo=\"camino\"/>");
+			host.Execute("tap btn_desconectar.png");
+			Play.Until(host, "button btn_torneo.png");
+			Play.NoErrors();
+		}
+
+		/// <summary>A build whose version differs from the server's is flagged incompatible: by the launcher's
+		/// next game (versionSamsung) and by the retriever's (version).</summary>
+		[Fact]
+		public void ABuildOtherThanTheServersIsFlaggedIncompatible()
+		{
+			GameHost host = Play.Start(Play.Server(s => s.NoContest = true));
+			GlobalData.Instance.versionSamsung = 3;
+			Play.Until(host, "button btn_torneo.png");
+			Assert.True(GlobalData.Instance.versionIncompatible);
+			string dir = Directory.CreateTempSubdirectory().FullName;
+			File.WriteAllText(Path.Combine(dir, "fenlavia_next_game.php"), "<next segundosHasta12=\"9\" inicio=\"9\" idPrograma=\"20300506\" idTorneo=\"1\" version=\"5\"/>");
+			GlobalData.Instance.ServerURL = dir + "/";
+			GlobalData.Instance.version = 4;
+			CNextLevelInfoRetriever retriever = new GameObject("retriever").AddComponent<CNextLevelInfoRetriever>();
+			retriever.timer = retriever.gameObject.AddComponent<CTimer>();
+			Player.Post(retriever.Initialize);
+			Player.Run(0.5f);
+			Assert.Equal(ConnectionError.None, retriever.connectionError);
+			Assert.True(GlobalData.Instance.versionIncompatible);
+			Play.NoErrors();
+		}
+
+		/// <summary>The back key while a Letris round loads (the wait screen goes straight to the powers) is
+		/// ignored: the round opens.</summary>
+		[Fact]
+		public void BackWhileALetrisRoundLoadsLetsItOpen()
+		{
+			GameHost host = Start("1|4|3|10#60|2#3#solmarpan#camino");
+			host.Execute("tap btn_concurso.png");
+			Play.Until(host, "INTRODUCE TU NOMBRE");
+			host.Execute("type ANA");
+			host.Execute("tap btnSmallVerde.png");
+			Play.Until(host, "Cargando...");
+			host.Execute("key Escape");
+			Scene("Power_Selector");
+			Play.NoErrors();
 		}
 
 		/// <summary>When the contestant's time (concursante) is up, three beeps, then the round is lost with
