@@ -236,12 +236,12 @@ public class CEnemyHorse : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Longer words are consumed first and with a shorter wobble time; with nothing pending the
-	/// chain stops.
+	/// Longer words are consumed first and with a shorter wobble time; with nothing pending, or
+	/// once Destroy has removed the horse, the chain stops.
 	/// </summary>
 	private void DoNextSprint()
 	{
-		if(sprinting)
+		if(sprinting || caballo == null)
 			return;
 		
 		velocity = velocityBase * 2.5f;

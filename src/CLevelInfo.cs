@@ -192,6 +192,7 @@ public class CLevelInfo : MonoBehaviour
 	{
 		// usedWords is created in Start, so Initialize must run after Start.
 		usedWords.Clear();
+		longitud3 = longitud4 = longitud5 = longitud6 = 0;
 	}
 	
 }

@@ -93,6 +93,10 @@ public class CPlayerHorse : MonoBehaviour
 
     public void Destroy()
     {
+        // A burst still running would turn the horse after it is gone.
+        StopCoroutine("AnimateSprint");
+        this.sprinting = false;
+
         if (null != palo)
         {
             palo.destroy();
@@ -109,6 +113,7 @@ public class CPlayerHorse : MonoBehaviour
     public void Stop()
     {
         this.destinyReached = false;            
+        this.pararCaballo = true;
     }
 
 	// Update is called once per frame

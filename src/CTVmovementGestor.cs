@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Builds one timed movement per "movimiento" entry of the contestant data and applies each when
@@ -30,6 +31,7 @@ public class CTVmovementGestor : MonoBehaviour
     public void DoMovement(CTVPlayerMovement movement)
     {               
         TrainsTablero.Instance.Tablero.CheckTVPlayerWord(movement);
+        this.movements.Remove(movement);
         Destroy(movement.gameObject);
     }
 
@@ -52,9 +54,8 @@ public class CTVmovementGestor : MonoBehaviour
                 // rest of the read.
                 int idPlayer = int.Parse(idPlayerS);
                 string palabra = movement.GetAttribute("palabra");
-                // float.Parse uses the current culture, so the decimal separator in "segundo"
-                // depends on the device locale.
-                float tiempo = float.Parse(movement.GetAttribute("segundo"));
+                // "segundo" is written with a dot, whatever the device locale.
+                float tiempo = float.Parse(movement.GetAttribute("segundo"), CultureInfo.InvariantCulture);
                 mov.Initialize(idPlayer, palabra, tiempo, this);
 
                 this.movements.Add(mov);

@@ -333,7 +333,7 @@ public class CTrainsLevelCleared : MonoBehaviour
 		{
 			GoToCurrentGame();
 		}
-		else if (!(GlobalData.Instance.gameType != GameType.Concurso || infoRetriever.processingCall || !btnBack.hidden || !btnReintentar.hidden))
+		else if (btnBack != null && !(GlobalData.Instance.gameType != GameType.Concurso || infoRetriever.processingCall || !btnBack.hidden || !btnReintentar.hidden))
 		{
 			if (infoRetriever.connectionError == ConnectionError.None)
 			{
@@ -350,6 +350,7 @@ public class CTrainsLevelCleared : MonoBehaviour
 				sprPoderes.hidden = true;
 				base_progress.hidden = false;
 				progress.hidden = false;
+				StopCoroutine("changeProgress");
 				StartCoroutine("changeProgress");
 			}
 			else

@@ -211,13 +211,13 @@ public class UIIngameTrains : MonoBehaviour
             	palabrasLeftFont.alignment = TextAnchor.MiddleCenter;
             	palabrasLeftFont.fontStyle = FontStyle.Bold;
 	        }
-            if(false == TrainsTablero.Instance.playing && TrainsTablero.Instance.Tablero.allShowed && exitWindow.ventana == null && !GlobalData.Instance.IS_SINGLE_PLAYER)
+            if(undoButton != null && false == TrainsTablero.Instance.playing && TrainsTablero.Instance.Tablero.allShowed && exitWindow.ventana == null && !GlobalData.Instance.IS_SINGLE_PLAYER)
             {
             	ttf.fontSize = GlobalData.Instance.buttonFontSize;
             	ttf.normal.textColor = Color.white;
             	GUI.Label(new Rect((undoButton.position.x),-undoButton.position.y+undoButton.height*0.14f,undoButton.width,undoButton.height), "Toca aquí para continuar", ttf);
            	}
-           	else
+           	else if(undoButton != null)
            	{
 	            ttf.fontSize = GlobalData.Instance.buttonFontSize;
 	            ttf.normal.textColor = Color.white;

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
@@ -251,6 +254,76 @@ namespace Tests
 			Assert.Contains(finish ? "Label \"FELICIDADES\"" : "Label \"HAS PERDIDO LA CARRERA\"", screen);
 			Assert.Contains("Label \"PUNTOS: " + letters + "\"", screen);
 			Play.NoErrors();
+		}
+
+		[Fact]
+		public void EachRaceCountsTheUnfoundWordsOfEachLengthAfresh()
+		{
+			GameHost host = Training();
+			Win(host);
+			host.Execute("tap btn_undo.jpg");
+			host.Execute("tap btnPlay.png");
+			host.Execute("wait 2");
+			CLevelInfo info = TrainsTablero.Instance.Tablero.info;
+			Assert.Equal(new[] { 3, 4, 5, 6 }.Select(n => Words().Count(w => w.Length == n)), new[] { info.longitud3, info.longitud4, info.longitud5, info.longitud6 });
+			Play.NoErrors();
+		}
+
+		// ---- a live contest round (the server's board, TV contestants' moves) ----
+
+		const string Board = "mrasoa#aromas#ramas#ramos#aroma#amar#mora#masa#rosa#ramo#osa#ora#asa#mar#ama#amo";
+
+		/// <summary>TV contestant 0 reaches the finish (31 letters) about 23 s into the round.</summary>
+		const string TvWins = "<movimiento idJugador=\"0\" palabra=\"aromas\" segundo=\"5\"/><movimiento idJugador=\"0\" palabra=\"ramas\" segundo=\"8\"/><movimiento idJugador=\"0\" palabra=\"ramos\" segundo=\"11\"/>"
+			+ "<movimiento idJugador=\"0\" palabra=\"aroma\" segundo=\"14\"/><movimiento idJugador=\"0\" palabra=\"amar\" segundo=\"17\"/><movimiento idJugador=\"0\" palabra=\"mora\" segundo=\"20\"/><movimiento idJugador=\"0\" palabra=\"masa\" segundo=\"20\"/>";
+
+		/// <summary>Boots against the server stand-in with this Carrera round and an Entreno round after it,
+		/// enters the contest as a new user and waits in the race.</summary>
+		static GameHost Contest(string movimientos)
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllLines(file, new[] { "5|3|3|<Movimientos>" + movimientos + "</Movimientos>|" + Board, "6|0|3|60|tosgaol#gato, sol" });
+			Player.Reset();
+			DateTime t0 = new DateTime(2030, 5, 6, 20, 0, 0);
+			GameHost host = Play.Start(Play.Server(s => { s.RoundsFile = file; s.Now = () => t0.AddSeconds(Time.time); }));
+			Play.Until(host, "JUGAR EN DIRECTO");
+			host.Execute("tap btn_concurso.png");
+			Play.Until(host, "INTRODUCE TU NOMBRE");
+			host.Execute("type ANA");
+			host.Execute("tap btnSmallVerde.png");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Trains_Game", 25f));
+			host.Execute("wait 1.5");
+			return host;
+		}
+
+		/// <summary>The race ends as the first horse reaches the finish, whatever strides are still queued or
+		/// words come after it; the TV's seconds are read with a dot under any locale.</summary>
+		[Theory]
+		[InlineData("aromas ramas ramos aroma amar mora masa", "<movimiento idJugador=\"1\" palabra=\"osa\" segundo=\"4\"/>", null, "FELICIDADES")]
+		[InlineData("amo", TvWins + "<movimiento idJugador=\"1\" palabra=\"rosa\" segundo=\"25\"/>", null, "HAS PERDIDO LA CARRERA")]
+		[InlineData("amo", "<movimiento idJugador=\"0\" palabra=\"aromas\" segundo=\"1.5\"/><movimiento idJugador=\"0\" palabra=\"ramas\" segundo=\"2.5\"/><movimiento idJugador=\"0\" palabra=\"ramos\" segundo=\"3.5\"/>"
+			+ "<movimiento idJugador=\"0\" palabra=\"aroma\" segundo=\"4.5\"/><movimiento idJugador=\"0\" palabra=\"amar\" segundo=\"5.5\"/><movimiento idJugador=\"0\" palabra=\"mora\" segundo=\"6.5\"/><movimiento idJugador=\"0\" palabra=\"masa\" segundo=\"7.5\"/>", "es-ES", "HAS PERDIDO LA CARRERA")]
+		public void ContestRaceEndsWithTheFirstHorseHomeAndGoesOnToTheNextRound(string words, string movimientos, string culture, string result)
+		{
+			CultureInfo before = CultureInfo.CurrentCulture;
+			try
+			{
+				if (culture != null) CultureInfo.CurrentCulture = new CultureInfo(culture);
+				GameHost host = Contest(movimientos);
+				foreach (string w in words.Split(' '))
+				{
+					Assert.True(Play.Spell(host, w, "RackLetter(Clone)"));
+					host.Execute("tap btn_undo.jpg");
+					host.Execute("wait 0.6");
+				}
+				Assert.Contains("Label \"" + result + "\"", Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA", 25f));
+				Assert.True(Play.Until(() => Application.loadedLevelName == "WordWipe_Game", 10f));
+				Play.NoErrors();
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = before;
+			}
 		}
 	}
 }
