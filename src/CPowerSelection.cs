@@ -61,7 +61,7 @@ public class CPowerSelection : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKey(KeyCode.Escape))
+        if (btnBack != null && Input.GetKey(KeyCode.Escape))
         {
             btn_goback(btnBack);
         }
@@ -466,6 +466,7 @@ public class CPowerSelection : MonoBehaviour
         {
             botones[i] = null;
         }
+        btnBack = null;
 
 
     }

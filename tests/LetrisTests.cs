@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -79,6 +80,44 @@ namespace Tests
 			Assert.Contains("RONDA NO SUPERADA", screen);
 			Assert.Equal(0, PlayerPrefs.GetInt("tWin"));
 			Assert.Equal("", PlayerPrefs.GetString("tUltimasLetras"));
+			Play.NoErrors();
+		}
+
+		/// <summary>The back key held for two frames on the round's screen: one way back to the menu.</summary>
+		[Fact]
+		public void BackKeyHeldOnThePowersScreenLeavesForTheLauncherOnce()
+		{
+			GameHost host = Training();
+			LoseWithTheBar(host);
+			host.Execute("wait 2.5");
+			Assert.StartsWith("scene: Power_Selector", host.Execute("screen"));
+			host.Execute("key Escape");
+			host.Execute("key Escape");
+			host.Execute("wait 1.1");
+			Assert.Equal("Launcher_Main", Application.loadedLevelName);
+			Play.NoErrors();
+		}
+
+		/// <summary>The studio build: the operator loads Letris and starts it with a speed of 3.5 on a
+		/// device whose locale writes decimals with a comma.</summary>
+		[Fact]
+		public void StudioStartTakesADottedSpeedUnderACommaLocale()
+		{
+			GameServer.Server server = Play.Server(s => s.NoContest = true);
+			GameHost host = Play.Start(new Options { Single = true, Server = Play.Url(server) });
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Single_Game", 10f));
+			server.QueueCommand("loadgame", "camino" + new string('0', 30), "id=5 time=60");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Letris_Game", 3f));
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+				server.QueueCommand("startgame", "-", "letras=solmarluz velocidad=3.5 cantidad=2 longitud=3");
+				host.Execute("wait 3");
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
+			Assert.Equal(3.5f, PlayerPrefs.GetFloat("singleSpeed"));
+			Assert.Contains("FORMA 2 PALABRAS DE 3 LETRAS", host.Execute("screen"));
 			Play.NoErrors();
 		}
 
