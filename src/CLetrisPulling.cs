@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Polls studio orders for the single-player Letris scene and runs them; in other modes the object
@@ -46,6 +47,10 @@ public class CLetrisPulling : MonoBehaviour {
             ejecutando = true;
 
             float t = PlayerPrefs.GetFloat("loadtime", 0);
+            // A load time later than now was stored in an earlier session, whose clock is not this
+            // one.
+            if (t > Time.realtimeSinceStartup)
+                t = 0;
             float margen = 2f;
             if (GlobalData.Instance.IS_SINGLE_PLAYER && !GlobalData.Instance.IS_PUBLIC_GAME)
                 margen = 1f;
@@ -88,9 +93,8 @@ public class CLetrisPulling : MonoBehaviour {
             string[] ss4 = ss[3].ToString().Split(new string[1] { "=" }, System.StringSplitOptions.None);
 
             PlayerPrefs.SetString("singleLetters", ss1[1]);
-            // float.Parse uses the current culture, so a decimal comma or point in the speed
-            // depends on the device locale.
-            PlayerPrefs.SetFloat("singleSpeed", float.Parse(ss2[1]));
+            // The speed comes with a decimal point whatever the device locale.
+            PlayerPrefs.SetFloat("singleSpeed", float.Parse(ss2[1], CultureInfo.InvariantCulture));
             PlayerPrefs.SetInt("singleCantidad", int.Parse(ss3[1]));
             PlayerPrefs.SetInt("singleLongitud", int.Parse(ss4[1]));
 
