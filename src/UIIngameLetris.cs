@@ -366,9 +366,9 @@ public class UIIngameLetris : MonoBehaviour {
 	public void KillReloj(){
 		if(reloj != null)
 		{
-			// The coroutine is started before the sprite is destroyed and nulled; once its wait
-			// ends it uses reloj.
-			StartCoroutine("HideReloj");
+			// A HideReloj still waiting is stopped before the sprite is destroyed and nulled, as
+			// it would use reloj once its wait ends.
+			StopCoroutine("HideReloj");
 			reloj.destroy();
 			reloj = null;
 			// Clears both cameras so the destroyed sprite leaves no trace behind.
