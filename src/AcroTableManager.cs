@@ -208,9 +208,9 @@ public class AcroTableManager : MonoBehaviour, TableManagerInterface
 						arrayList.Add(letras[j, k]);
 						break;
 					}
-					// The falling letter is not in the grid yet, so it is offered as an extra
-					// candidate, and only once per word.
-					if (!flag2 && actualLetter != null && actualLetter.letra == p[i].ToString())
+					// The falling letter may not be in the grid yet, so it is offered as an extra
+					// candidate, only once per word and only if the grid has not given it already.
+					if (!flag2 && actualLetter != null && actualLetter.letra == p[i].ToString() && !isLetraInList(arrayList, actualLetter))
 					{
 						flag = true;
 						flag2 = true;
