@@ -70,6 +70,8 @@ public class CTimer : MonoBehaviour {
 			timeLeft = startTime - (Time.time - baseTime - 1);
 			timeLeft = Mathf.Max(0,timeLeft);
 		}
+		else
+			baseTime += Time.deltaTime;
 		
 		text = GetReadableTime();
 		

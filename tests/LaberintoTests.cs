@@ -160,6 +160,22 @@ namespace Tests
 			Play.NoErrors();
 		}
 
+		/// <summary>The clock stands while a cleared word's letters go (0.08 s each, then a second) and
+		/// goes on from where it stood.</summary>
+		[Fact]
+		public void TheClockStandsWhileAClearedWordGoesAndGoesOnFromWhereItStood()
+		{
+			GameHost host = Enter(28);
+			host.Execute("wait 2");
+			CTimer timer = PelvilinTablero.Instance.tablero.timer;
+			float left = timer.timeLeft, at = Time.time;
+			Drag(host, 2, 1, 2, -1);
+			host.Execute("wait 1");
+			Assert.Equal(3, Points);
+			Assert.InRange(Time.time - at - (left - timer.timeLeft), 1.24f, 1.5f);
+			Play.NoErrors();
+		}
+
 		[Fact]
 		public void TournamentRoundsScoreIntoTheLaberintoTotal()
 		{
