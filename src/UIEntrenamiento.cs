@@ -187,8 +187,8 @@ public class UIEntrenamiento : MonoBehaviour
 	void Update()
 	{
 		// GetKey is true on every frame the key is held, so this can fire more than once before
-		// the menu is deactivated.
-		if(Input.GetKey(KeyCode.Escape))
+		// the menu is deactivated. While loading the sprites are already destroyed.
+		if(Input.GetKey(KeyCode.Escape) && !loading)
 		{
 			btn_pressed(btn_volver);
 		}

@@ -49,7 +49,7 @@ public class UISettings : MonoBehaviour
 	
 	void Update()
 	{
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			btn_pressed(btnVolver);	
 		}	
@@ -365,7 +365,7 @@ public class UISettings : MonoBehaviour
 					Application.LoadLevel("User_Gestor");
 				}
 		}
-		else if(btn == btnVolver)
+		else if(btn == btnVolver && !processingCall)
 		{
 			if(modoPromocode)
 			{

@@ -138,6 +138,42 @@ namespace Tests
 			Play.NoErrors();
 		}
 
+		/// <summary>Back held for a few frames in the promocode leaves the promocode only; a new press closes the settings.</summary>
+		[Fact]
+		public void BackHeldInThePromocodeLeavesThePromocodeOnly()
+		{
+			GameHost host = Play.Start();
+			Play.Menu(host, "btn_ajustes.png", "logo_letris.png");
+			Play.Until(host, "PROMOCODE");
+			for (int i = 0; i < 3; i++) host.Execute("key Escape");
+			Assert.DoesNotContain("PROMOCODE", Play.Shows(host, "GUARDAR", Msg("disconnect").ToUpper()));
+			host.Execute("wait 0.1");
+			host.Execute("key Escape");
+			Assert.DoesNotContain("GUARDAR", Play.Until(host, "btn_ajustes.png"));
+			Play.NoErrors();
+		}
+
+		/// <summary>Back while GUARDAR waits for the server is not taken: the reply is handled, and the
+		/// settings open again as before.</summary>
+		[Fact]
+		public void BackWhileTheSettingsAreSavedWaitsForTheReply()
+		{
+			GameServer.Server server = Play.Server(s => s.NoContest = true);
+			GameHost host = Play.Start(server);
+			Register(host, "bea");
+			Play.Menu(host, "btn_ajustes.png");
+			Play.Until(host, "GUARDAR");
+			host.Execute("type 1 beatriz");
+			host.Execute("tap btnSmallVerde.png");
+			Assert.Contains("Conectando...", host.Execute("screen"));
+			host.Execute("key Escape");
+			Play.Until(host, "btn_ajustes.png");
+			Assert.Equal("BEATRIZ", PlayerPrefs.GetString("nickName"));
+			host.Execute("tap btn_ajustes.png");
+			Assert.DoesNotContain("Conectando", Play.Until(host, "GUARDAR"));
+			Play.NoErrors();
+		}
+
 		/// <summary>A wrong password offers recovery: to the user's mail, or "no" mail when there is none.</summary>
 		[Theory]
 		[InlineData("ana@correo.es", "msg_password_sent", "INTRODUCE TU CONTRASEÑA")]

@@ -68,6 +68,19 @@ namespace Tests
 			Play.NoErrors();
 		}
 
+		/// <summary>Back while the training menu loads the mode picked is not taken: the game opens.</summary>
+		[Fact]
+		public void BackWhileATrainingModeLoadsLeavesTheLoadingAlone()
+		{
+			GameHost host = Play.Start();
+			Play.Menu(host, "btn_entrenamiento.png", "BtnJuego1.png");
+			Assert.Contains("Cargando...", host.Execute("screen"));
+			host.Execute("key Escape");
+			Assert.Contains("Cargando...", host.Execute("screen"));
+			Assert.True(Play.Until(() => Application.loadedLevelName == "WordWipe_Game", 2f));
+			Play.NoErrors();
+		}
+
 		[Fact]
 		public void NextGameErrorShowsAnAlertAndRetryOpensTheMenu()
 		{

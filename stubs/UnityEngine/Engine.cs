@@ -73,12 +73,13 @@ namespace UnityEngine
 	{
 		static Vector3 mouse;
 		static bool held, wasHeld, down, up;
-		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysNext = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), keysNext = new HashSet<KeyCode>(), keysBefore = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get { return mouse; } }
 		public static bool GetMouseButton(int b) { return b == 0 && held; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && down; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && up; }
 		public static bool GetKey(KeyCode k) { return k == KeyCode.Mouse0 ? held : keys.Contains(k); }
+		public static bool GetKeyDown(KeyCode k) { return k == KeyCode.Mouse0 ? down : keys.Contains(k) && !keysBefore.Contains(k); }
 		public static bool GetKey(string name) { return name == "mouse 0" ? held : keys.Any(k => k.ToString().ToLowerInvariant() == name.ToLowerInvariant()); }
 
 		// ---- driven by the host ----
@@ -89,10 +90,11 @@ namespace UnityEngine
 		internal static void BeginFrame()
 		{
 			down = held && !wasHeld; up = !held && wasHeld;
+			keysBefore.Clear(); keysBefore.UnionWith(keys);
 			keys.Clear(); keys.UnionWith(keysNext); keysNext.Clear();
 		}
 		internal static void EndFrame() { wasHeld = held; }
-		internal static void Reset() { mouse = Vector3.zero; held = wasHeld = down = up = false; keys.Clear(); keysNext.Clear(); }
+		internal static void Reset() { mouse = Vector3.zero; held = wasHeld = down = up = false; keys.Clear(); keysNext.Clear(); keysBefore.Clear(); }
 	}
 
 	/// <summary>Kept in memory, and written to the file the host names on Save (a device keeps them).</summary>
