@@ -52,9 +52,9 @@ public class CChangeTexture : MonoBehaviour {
     /// <param name="scaleLetter">escala final de la letra a cambiar en z</param>
     public void ChangeScale(float scalePiece, float scaleLetter)
     {
-		// If no child is tagged "Letra", this new empty object is the one scaled. If several
-		// match, the last one wins.
-		GameObject letter = new GameObject();
+		// If no child is tagged "Letra", only the piece is scaled. If several match, the last one
+		// wins.
+		GameObject letter = null;
 		
 		// search the text gameObject
 		foreach(Transform t in gameObject.transform)
@@ -71,7 +71,8 @@ public class CChangeTexture : MonoBehaviour {
         	gameObject.transform.localScale = new Vector3(0.4f, scalePiece, 0.4f);
 		}
 		
-		letter.transform.localScale = new Vector3(0.09f, 0.09f, scaleLetter);
+		if(letter != null)
+			letter.transform.localScale = new Vector3(0.09f, 0.09f, scaleLetter);
     }
 
 }

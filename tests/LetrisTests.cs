@@ -173,6 +173,18 @@ namespace Tests
 			Assert.Equal(taken ? "" : word, TableSingleton.Instance.tablero.wordFromSelectedLetters());
 		}
 
+		/// <summary>The letters made and dropped leave no empty object behind in the scene.</summary>
+		[Fact]
+		public void LettersLeaveNoEmptyObjectsInTheScene()
+		{
+			GameHost host = Training();
+			host.Execute("tap down_arrow.png");
+			host.Execute("wait 1");
+			Assert.NotEmpty(Board());
+			Assert.DoesNotContain(Player.Objects(), g => g.name == "New Game Object");
+			Play.NoErrors();
+		}
+
 		[Fact]
 		public void LeftArrowRemovesTheLastLetter()
 		{
