@@ -82,7 +82,7 @@ public class AdsManager : MonoBehaviour {
     {
          WWW xmlData = new WWW("http://www.game-server.example/marketing_android.xml");
         yield return xmlData;
-        if (xmlData.error != "null")
+        if (xmlData.error == null)
             {
               
 				try
@@ -127,8 +127,11 @@ public class AdsManager : MonoBehaviour {
 				catch(XmlException e)
 				{
 					Debug.Log(e);
+					yield break;
 				}
             }
+			else
+				yield break;
 		
 		adInfoLoaded = true;
 	}
@@ -137,7 +140,7 @@ public class AdsManager : MonoBehaviour {
 	{
         WWW xmlData = new WWW("http://www.game-server.example/porcentaje_android.xml");
         yield return xmlData;
-        if (xmlData.error != "null")
+        if (xmlData.error == null)
             {
               
 				try

@@ -17,8 +17,8 @@ public class Game {
 		
 			string platform = "";
 			platform ="android";
-			// Both path arguments are built from category under a fixed android prefix.
-			Google.analytics.logEvent("/Ap_movil/"+platform+"/"+category,"/Ap_movil/"+platform+"/"+category, action,label,value);
+			// Both path arguments, page and category, are built under a fixed android prefix.
+			Google.analytics.logEvent("/Ap_movil/"+platform+"/"+page,"/Ap_movil/"+platform+"/"+category, action,label,value);
 		
 		
 	}	

@@ -545,6 +545,8 @@ public class UISettings : MonoBehaviour
 				{
 					if(UserInfo.Instance.password ==string.Empty)
 						ShowPrompt(GlobalData.Instance.GetInterfaceValue("msg_error_save_password"));
+					else
+						ShowPrompt(GlobalData.Instance.GetInterfaceValue("msg_no_connection"));
 				}
 			}
 			else if(data == "NO")

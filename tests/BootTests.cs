@@ -1,6 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -71,6 +75,53 @@ namespace Tests
 			Assert.Contains("servidor.\nComprueba", g.GetInterfaceValue("msg_no_connection"));
 			Assert.StartsWith("Misión: ", g.GetInterfaceValue("msg_level_letris"));
 			Assert.Equal("null", g.GetInterfaceValue("no_such_key"));
+		}
+
+		/// <summary>A server on this machine for the ad chain alone: the percentage, the installed games
+		/// ("5") and the ad file given; anything else is not found.</summary>
+		static HttpListener AdServer(string ad)
+		{
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Start();
+			Task.Run(() =>
+			{
+				while (listener.IsListening)
+				{
+					HttpListenerContext c;
+					try { c = listener.GetContext(); } catch (System.Exception) { return; }	// closed
+					string path = c.Request.Url.AbsolutePath;
+					string body = path.EndsWith("porcentaje_android.xml") ? "<porcentaje valor=\"40\"/>"
+						: path.EndsWith("ws/startsession.php") ? "5" : path.EndsWith("marketing_android.xml") ? ad : null;
+					c.Response.StatusCode = body == null ? 404 : 200;
+					byte[] b = Encoding.Latin1.GetBytes(body ?? "not found");
+					c.Response.OutputStream.Write(b, 0, b.Length);
+					c.Response.Close();
+				}
+			});
+			return listener;
+		}
+
+		/// <summary>The big ad is offered only when its file was read: a malformed one offers none.</summary>
+		[Theory]
+		[InlineData("<anuncios><anuncio id_anuncio=\"7\" idJuego=\"7\" tipo=\"grande\" show=\"1\" english=\"Prueba\"/></anuncios>", true)]
+		[InlineData("<anuncios><anuncio id_anuncio=\"7\" idJuego=", false)]
+		public void TheBigAdIsOfferedOnlyFromAnAdFileThatWasRead(string ad, bool offered)
+		{
+			HttpListener server = AdServer(ad);
+			try
+			{
+				Play.Start(new Options { Server = server.Prefixes.First() });
+				Play.Until(() => GlobalData.Instance.AllLoaded, 5f);
+				Assert.Contains(WWW.Requests, r => r.EndsWith("marketing_android.xml"));
+				Assert.Equal(40, GameObject.Find("AdsManager").GetComponent<AdsManager>().adsPercentage);
+				Assert.Equal(offered, GameObject.Find("AdsManager").GetComponent<AdsManager>().shouldIShowAd());
+			}
+			finally { server.Close(); }
 		}
 
 		[Theory]
