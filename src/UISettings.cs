@@ -49,7 +49,7 @@ public class UISettings : MonoBehaviour
 	
 	void Update()
 	{
-		if(Input.GetKey(KeyCode.Escape))
+		if(Input.GetKeyDown(KeyCode.Escape))
 		{
 			btn_pressed(btnVolver);	
 		}	
@@ -365,7 +365,7 @@ public class UISettings : MonoBehaviour
 					Application.LoadLevel("User_Gestor");
 				}
 		}
-		else if(btn == btnVolver)
+		else if(btn == btnVolver && !processingCall)
 		{
 			if(modoPromocode)
 			{
@@ -545,6 +545,8 @@ public class UISettings : MonoBehaviour
 				{
 					if(UserInfo.Instance.password ==string.Empty)
 						ShowPrompt(GlobalData.Instance.GetInterfaceValue("msg_error_save_password"));
+					else
+						ShowPrompt(GlobalData.Instance.GetInterfaceValue("msg_no_connection"));
 				}
 			}
 			else if(data == "NO")
