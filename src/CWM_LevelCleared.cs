@@ -360,7 +360,7 @@ public class CWM_LevelCleared : MonoBehaviour {
 			// Runs once the retriever call has finished while both btnBack and btnReintentar are
 			// hidden, which is the state Initialize and the retry button leave behind. Showing
 			// either button here stops this branch from running again on the next frame.
-			if (GlobalData.Instance.gameType == GameType.Concurso && !infoRetriever.processingCall && btnBack.hidden && btnReintentar.hidden) {
+			if (GlobalData.Instance.gameType == GameType.Concurso && !infoRetriever.processingCall && btnBack != null && btnBack.hidden && btnReintentar.hidden) {
 				if (infoRetriever.connectionError == ConnectionError.None) {
 					if (GlobalData.Instance.gameType == GameType.Concurso && DailyInfo.Instance.idJuego == Games.Letris) {
 						MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Power_Selector");
@@ -372,8 +372,9 @@ public class CWM_LevelCleared : MonoBehaviour {
 						base_progress.hidden = false;
 						progress.hidden = false;
 						// changeProgress is started by name, so StopCoroutine("changeProgress") on
-						// the error path can stop it. Initialize has already started one, so after
-						// a retry more than one copy may advance the bar.
+						// the error path can stop it. Initialize has already started one, so it is
+						// stopped first and only one copy advances the bar.
+						StopCoroutine("changeProgress");
 						StartCoroutine("changeProgress");
 					}
 				} else {
