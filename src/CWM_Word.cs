@@ -35,7 +35,7 @@ public class CWM_Word : MonoBehaviour
 	}
 
 	/// <summary>
-	/// esComprobacion true replays wmxLastWord, wmxNum&lt;i&gt;, wmxPrefab1/2/3 and
+	/// esComprobacion true replays wmxLastWord, wmxNum&lt;i&gt;, wmxPrefab&lt;i&gt; and
 	/// wmxOrder&lt;i&gt; from PlayerPrefs. False draws new values and saves them.
 	/// </summary>
 	public void Initialize(bool esComprobacion)
@@ -105,7 +105,7 @@ public class CWM_Word : MonoBehaviour
 			XmlNodeList wordPiecesElemList = wordElem.GetElementsByTagName("WordMatrixPiece");
 
 			foreach (XmlElement wordPieceElem in wordPiecesElemList){
-				GameObject piece = new GameObject();
+				GameObject piece = null;
 				string letters = wordPieceElem.GetAttribute("letters");
 
 				int index = int.Parse (wordPieceElem.GetAttribute("index"));
@@ -171,15 +171,15 @@ public class CWM_Word : MonoBehaviour
 	
 	void InstantiateWordPiece(string str, int pos, bool esComprobacion)
 	{
-		GameObject prefab = new GameObject();
+		GameObject prefab = null;
 		if (str.Length == 1)
 		{
 			int rnd = 0;
 			if (!esComprobacion) {
 				rnd = Random.Range(0,piecesx1.Length);
-				PlayerPrefs.SetInt("wmxPrefab1",rnd);
+				PlayerPrefs.SetInt("wmxPrefab" + pos,rnd);
 			} else {
-				rnd = PlayerPrefs.GetInt("wmxPrefab1");
+				rnd = PlayerPrefs.GetInt("wmxPrefab" + pos);
 			}
 			prefab = piecesx1[rnd];
 		}
@@ -188,9 +188,9 @@ public class CWM_Word : MonoBehaviour
 			int rnd = 0;
 			if (!esComprobacion) {
 				rnd = Random.Range(0,piecesx2.Length);
-				PlayerPrefs.SetInt("wmxPrefab2",rnd);
+				PlayerPrefs.SetInt("wmxPrefab" + pos,rnd);
 			} else {
-				rnd = PlayerPrefs.GetInt("wmxPrefab2");
+				rnd = PlayerPrefs.GetInt("wmxPrefab" + pos);
 			}
 			prefab = piecesx2[rnd];
 		}
@@ -199,9 +199,9 @@ public class CWM_Word : MonoBehaviour
 			int rnd = 0;
 			if (!esComprobacion) {
 				rnd = Random.Range(0,piecesx3.Length);
-				PlayerPrefs.SetInt("wmxPrefab3",rnd);
+				PlayerPrefs.SetInt("wmxPrefab" + pos,rnd);
 			} else {
-				rnd = PlayerPrefs.GetInt("wmxPrefab3");
+				rnd = PlayerPrefs.GetInt("wmxPrefab" + pos);
 			}
 			prefab = piecesx3[rnd];
 		}
@@ -385,7 +385,7 @@ public class CWM_Word : MonoBehaviour
 
 	void InstantiateWordPiece(WM_FENLAVIA_Word_Piece piece)
 	{
-		GameObject prefab = new GameObject();
+		GameObject prefab = null;
 		if (piece.letters.Length == 1)
 		{
 			prefab = piecesx1[piece.index];
