@@ -41,6 +41,10 @@ public class CWordWipePulling : MonoBehaviour {
         {
             ejecutando = true;
             float t = PlayerPrefs.GetFloat("loadtime", 0);
+            // A load time later than now was stored in an earlier session, whose clock is not this
+            // one.
+            if (t > Time.realtimeSinceStartup)
+                t = 0;
             float margen = 2f;
             if (GlobalData.Instance.IS_SINGLE_PLAYER && !GlobalData.Instance.IS_PUBLIC_GAME)
                 margen = 1f;

@@ -153,7 +153,9 @@ public class UIIngameWordWipe : MonoBehaviour {
 		// buttons
 		flechaBack.destroy();
 		flechaBack = null;
-		flechaUndo.destroy();
+		// A public game destroyed the undo arrow above.
+		if(flechaUndo != null)
+			flechaUndo.destroy();
 		flechaUndo = null;
 		
 		btnClose.destroy();

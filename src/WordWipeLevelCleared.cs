@@ -408,7 +408,7 @@ public class WordWipeLevelCleared : MonoBehaviour
 			GoToCurrentGame();
 		}
 		else
-		if(GlobalData.Instance.gameType == GameType.Concurso && !infoRetriever.processingCall && btnBack.hidden && btnReintentar.hidden)
+		if(GlobalData.Instance.gameType == GameType.Concurso && !infoRetriever.processingCall && btnBack != null && btnBack.hidden && btnReintentar.hidden)
 		{			
 			if(infoRetriever.connectionError == ConnectionError.None)
 			{
@@ -425,6 +425,7 @@ public class WordWipeLevelCleared : MonoBehaviour
 				sprPoderes.hidden = true;
 				base_progress.hidden = false;
 				progress.hidden = false;
+				StopCoroutine("changeProgress");
 				StartCoroutine("changeProgress");
 			}
 			else

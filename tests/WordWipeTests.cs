@@ -30,6 +30,25 @@ namespace Tests
 			return Enter(Play.Tournament("btn_torneo_juego1.png", "btnPlay.png"));
 		}
 
+		/// <summary>Boots against the server stand-in serving that live round ("idRonda|idJuego|segundos|concursante|tablero"),
+		/// its clock running with the game's; JUGAR EN DIRECTO, a new user's name, then the round's game.</summary>
+		static GameHost Contest(string round)
+		{
+			string file = System.IO.Path.GetTempFileName();
+			System.IO.File.WriteAllLines(file, new[] { round });
+			Player.Reset();
+			System.DateTime t0 = new System.DateTime(2030, 5, 6, 20, 0, 0);
+			GameHost host = Play.Start(Play.Server(s => { s.RoundsFile = file; s.Now = () => t0.AddSeconds(Time.time); }));
+			Play.Until(host, "JUGAR EN DIRECTO");
+			host.Execute("tap btn_concurso.png");
+			Play.Until(host, "INTRODUCE TU NOMBRE");
+			host.Execute("type ANA");
+			host.Execute("tap btnSmallVerde.png");
+			Assert.True(Play.Until(() => Application.loadedLevelName == "WordWipe_Game", 15f));
+			host.Execute("wait 1.5");
+			return host;
+		}
+
 		static string Id { get { return DailyInfo.Instance.idTorneo; } }
 
 		static AcroTableManager Table { get { return AcroTableSingleton.Instance.tablero; } }
@@ -234,6 +253,31 @@ namespace Tests
 			// What is left stands on the bottom row: the s fell into the a's place.
 			if (green && w.Length == 1) Assert.Single(board.Select(t => t.y).Distinct());
 			Assert.False(Table.isCorrect);
+		}
+
+		/// <summary>With --public (and no --single) the end of a round frees the in-game buttons, the undo arrow already freed by the public flag.</summary>
+		[Fact]
+		public void WithThePublicFlagAWonTrainingRoundShowsItsResult()
+		{
+			GameHost host = Play.Start(new Options { Public = true });
+			Play.Menu(host, "btn_entrenamiento.png", "BtnJuego1.png");
+			Enter(host);
+			Solve(host);
+			Play.Shows(host, "\"FELICIDADES\"", "\"JUGAR RONDA\"");
+			Play.NoErrors();
+		}
+
+		/// <summary>Close on the screen that waits for the next live round frees that screen's buttons while the launcher loads.</summary>
+		[Fact]
+		public void ALiveRoundWonWaitsForTheNextRoundAndCloseGoesBackToTheLauncher()
+		{
+			GameHost host = Contest("1|0|3|60|tosgaol#gato, sol");
+			Solve(host);
+			Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA");
+			host.Execute("tap boton_cerrar.png");
+			host.Execute("wait 2");
+			Assert.Equal("Launcher_Main", Application.loadedLevelName);
+			Play.NoErrors();
 		}
 
 		[Theory]
