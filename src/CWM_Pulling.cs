@@ -61,6 +61,10 @@ public class CWM_Pulling : MonoBehaviour
             // A missing key gives 0, so the wait ends at once once the app has run longer than
             // margen.
             float t = PlayerPrefs.GetFloat("loadtime", 0);
+            // A load time later than now was stored in an earlier session, whose clock is not this
+            // one.
+            if (t > Time.realtimeSinceStartup)
+                t = 0;
             float margen = 5f;
             if (GlobalData.Instance.IS_SINGLE_PLAYER && !GlobalData.Instance.IS_PUBLIC_GAME)
             {

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Host;
@@ -281,17 +279,7 @@ namespace Tests
 		/// enters the contest as a new user and waits in the race.</summary>
 		static GameHost Contest(string movimientos)
 		{
-			string file = Path.GetTempFileName();
-			File.WriteAllLines(file, new[] { "5|3|3|<Movimientos>" + movimientos + "</Movimientos>|" + Board, "6|0|3|60|tosgaol#gato, sol" });
-			Player.Reset();
-			DateTime t0 = new DateTime(2030, 5, 6, 20, 0, 0);
-			GameHost host = Play.Start(Play.Server(s => { s.RoundsFile = file; s.Now = () => t0.AddSeconds(Time.time); }));
-			Play.Until(host, "JUGAR EN DIRECTO");
-			host.Execute("tap btn_concurso.png");
-			Play.Until(host, "INTRODUCE TU NOMBRE");
-			host.Execute("type ANA");
-			host.Execute("tap btnSmallVerde.png");
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Trains_Game", 25f));
+			GameHost host = Play.Contest("Trains_Game", "5|3|3|<Movimientos>" + movimientos + "</Movimientos>|" + Board, "6|0|3|60|tosgaol#gato, sol");
 			host.Execute("wait 1.5");
 			return host;
 		}

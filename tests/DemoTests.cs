@@ -190,8 +190,10 @@ namespace Tests
 			Play.NoErrors();
 		}
 
-		[Fact]
-		public void LetrisMissionsRevealTheSecretWordsLettersAndTheSixthEndsInTheFinalWhichShowsTheWordOnAFail()
+		[Theory]
+		[InlineData("tap contenedor_palabras.jpg")]
+		[InlineData("key Escape")]
+		public void LetrisMissionsRevealTheSecretWordsLettersAndTheSixthEndsInTheFinalWhichShowsTheWordOnAFail(string leave)
 		{
 			GameHost host = Launcher();
 			Enter(host, "BtnJuego5.png", "Letris_Game");
@@ -220,15 +222,16 @@ namespace Tests
 			Assert.Equal(secret, PlayerPrefs.GetString("secretDemoWord"));
 			Assert.Equal(new[] { true, false, false, false, false, false }, table.secretLettersDemo);
 
-			// The final shows the won letter, the word on a fail, and leaves for the launcher.
+			// The final shows the won letter, the word on a fail, and leaves for the launcher by its
+			// exit button or the back key.
 			Play.Until(host, "RESPONDER");
 			Assert.Equal(new[] { secret.Substring(0, 1) }, Play.Tiles(host, "FinalLetter").Select(t => t[1]));
 			host.Execute("type zzzzzz");
 			host.Execute("tap btnPlay.png");
 			host.Execute("wait 0.5");
 			Play.Shows(host, "\"¡HAS PERDIDO!\"", "\"La palabra era " + secret.ToUpper() + "\"");
-			host.Execute("tap contenedor_palabras.jpg");
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Demo_Launcher", 3f));
+			host.Execute(leave);
+			Assert.True(Play.Until(() => Application.loadedLevelName == "Demo_Launcher", 3f), Application.loadedLevelName);
 			Play.NoErrors();
 		}
 

@@ -119,24 +119,6 @@ namespace Tests
 			Play.NoErrors();
 		}
 
-		/// <summary>The demo's final (its word left by the Letris missions, DemoTests): the back key on its result
-		/// screen leaves for the demo launcher, as its exit button does.</summary>
-		[Fact]
-		public void DemoFinalsBackKeyLeavesForTheDemoLauncher()
-		{
-			GameHost host = Play.Start(new Options { Demo = true });
-			Play.Until(host, "button BtnJuego5.png");
-			PlayerPrefs.SetString("secretDemoWord", "camino");
-			PlayerPrefs.SetString("secretDemoWordFormatted", "c?????");
-			MyScreenOrientation.Instance.Orientation.ChangeToPortrait("Final_Game");
-			Play.Until(host, "RESPONDER");
-			string screen = Answer(host, "zzzzzz");
-			Assert.Contains("\"La palabra era CAMINO\"", screen);
-			host.Execute("key Escape");
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Demo_Launcher", 3f), Application.loadedLevelName);
-			Play.NoErrors();
-		}
-
 		[Theory]
 		[InlineData(true, "PUNTUACION: 40", "puntos=40 ")]
 		[InlineData(false, "PUNTUACION: 55", "puntos=55 ")]

@@ -233,17 +233,7 @@ namespace Tests
 		[Fact]
 		public void ContestRoundsScreenLeavesForTheLauncher()
 		{
-			string file = Path.GetTempFileName();
-			File.WriteAllLines(file, new[] { "1|1|3|1|" + Concurso, "2|0|60|60|tosgaol#gato, sol" });
-			Player.Reset();
-			DateTime t0 = new DateTime(2030, 5, 6, 20, 0, 0);
-			GameHost host = Play.Start(Play.Server(s => { s.RoundsFile = file; s.Now = () => t0.AddSeconds(Time.time); }));
-			Play.Until(host, "JUGAR EN DIRECTO");
-			host.Execute("tap btn_concurso.png");
-			Play.Until(host, "INTRODUCE TU NOMBRE");
-			host.Execute("type ANA");
-			host.Execute("tap btnSmallVerde.png");
-			Assert.True(Play.Until(() => Application.loadedLevelName == "Pelvilin_Game", 15f));
+			GameHost host = Play.Contest("Pelvilin_Game", "1|1|3|1|" + Concurso, "2|0|60|60|tosgaol#gato, sol");
 			Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA", 15f);
 			Play.Until(host, "button boton_cerrar.png", 5f);
 			host.Execute("tap boton_cerrar.png");

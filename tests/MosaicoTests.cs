@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -201,17 +199,7 @@ namespace Tests
 		[Fact]
 		public void ContestRoundsScreenClosesBackToTheMenu()
 		{
-			string file = Path.GetTempFileName();
-			File.WriteAllLines(file, new[] { "1|2|3|1|<WordMatrixWord word=\"mariposa\"><WordMatrixPiece letters=\"po\" index=\"0\" x=\"0\" y=\"0\"/><WordMatrixPiece letters=\"mar\" index=\"0\" x=\"2\" y=\"0\"/><WordMatrixPiece letters=\"i\" index=\"0\" x=\"5\" y=\"0\"/><WordMatrixPiece letters=\"sa\" index=\"0\" x=\"0\" y=\"3\"/></WordMatrixWord>", "2|0|60|60|tosgaol#gato, sol" });
-			Player.Reset();
-			DateTime t0 = new DateTime(2030, 5, 6, 20, 0, 0);
-			GameHost host = Play.Start(Play.Server(s => { s.RoundsFile = file; s.Now = () => t0.AddSeconds(Time.time); }));
-			Play.Until(host, "JUGAR EN DIRECTO");
-			host.Execute("tap btn_concurso.png");
-			Play.Until(host, "INTRODUCE TU NOMBRE");
-			host.Execute("type ANA");
-			host.Execute("tap btnSmallVerde.png");
-			Assert.True(Play.Until(() => Application.loadedLevelName == "WM_Game", 15f));
+			GameHost host = Play.Contest("WM_Game", "1|2|3|1|<WordMatrixWord word=\"mariposa\"><WordMatrixPiece letters=\"po\" index=\"0\" x=\"0\" y=\"0\"/><WordMatrixPiece letters=\"mar\" index=\"0\" x=\"2\" y=\"0\"/><WordMatrixPiece letters=\"i\" index=\"0\" x=\"5\" y=\"0\"/><WordMatrixPiece letters=\"sa\" index=\"0\" x=\"0\" y=\"3\"/></WordMatrixWord>", "2|0|60|60|tosgaol#gato, sol");
 			Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA");
 			Play.Until(host, "button boton_cerrar.png");
 			Assert.StartsWith("tapped", host.Execute("tap boton_cerrar.png"));

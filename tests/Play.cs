@@ -87,6 +87,24 @@ namespace Tests
 			return host;
 		}
 
+		/// <summary>Boots against the server stand-in serving these live rounds ("idRonda|idJuego|segundos|concursante|tablero"),
+		/// its clock running with the game's; JUGAR EN DIRECTO, a new user's name, then runs until the round's scene.</summary>
+		public static GameHost Contest(string scene, params string[] rounds)
+		{
+			string file = Path.GetTempFileName();
+			File.WriteAllLines(file, rounds);
+			Player.Reset();
+			DateTime t0 = new DateTime(2030, 5, 6, 20, 0, 0);
+			GameHost host = Start(Server(s => { s.RoundsFile = file; s.Now = () => t0.AddSeconds(Time.time); }));
+			Until(host, "JUGAR EN DIRECTO");
+			host.Execute("tap btn_concurso.png");
+			Until(host, "INTRODUCE TU NOMBRE");
+			host.Execute("type ANA");
+			host.Execute("tap btnSmallVerde.png");
+			Assert.True(Until(() => Application.loadedLevelName == scene, 25f), Application.loadedLevelName);
+			return host;
+		}
+
 		/// <summary>The shown objects whose name has the filter that carry a letter (parked
 		/// Laberinto blocks left out): id and letter.</summary>
 		public static List<string[]> Tiles(GameHost host, string filter = "Letra(Clone)")

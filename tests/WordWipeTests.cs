@@ -30,25 +30,6 @@ namespace Tests
 			return Enter(Play.Tournament("btn_torneo_juego1.png", "btnPlay.png"));
 		}
 
-		/// <summary>Boots against the server stand-in serving that live round ("idRonda|idJuego|segundos|concursante|tablero"),
-		/// its clock running with the game's; JUGAR EN DIRECTO, a new user's name, then the round's game.</summary>
-		static GameHost Contest(string round)
-		{
-			string file = System.IO.Path.GetTempFileName();
-			System.IO.File.WriteAllLines(file, new[] { round });
-			Player.Reset();
-			System.DateTime t0 = new System.DateTime(2030, 5, 6, 20, 0, 0);
-			GameHost host = Play.Start(Play.Server(s => { s.RoundsFile = file; s.Now = () => t0.AddSeconds(Time.time); }));
-			Play.Until(host, "JUGAR EN DIRECTO");
-			host.Execute("tap btn_concurso.png");
-			Play.Until(host, "INTRODUCE TU NOMBRE");
-			host.Execute("type ANA");
-			host.Execute("tap btnSmallVerde.png");
-			Assert.True(Play.Until(() => Application.loadedLevelName == "WordWipe_Game", 15f));
-			host.Execute("wait 1.5");
-			return host;
-		}
-
 		static string Id { get { return DailyInfo.Instance.idTorneo; } }
 
 		static AcroTableManager Table { get { return AcroTableSingleton.Instance.tablero; } }
@@ -271,7 +252,8 @@ namespace Tests
 		[Fact]
 		public void ALiveRoundWonWaitsForTheNextRoundAndCloseGoesBackToTheLauncher()
 		{
-			GameHost host = Contest("1|0|3|60|tosgaol#gato, sol");
+			GameHost host = Play.Contest("WordWipe_Game", "1|0|3|60|tosgaol#gato, sol");
+			host.Execute("wait 1.5");
 			Solve(host);
 			Play.Until(host, "ESPERANDO INICIO DE LA SIGUIENTE RONDA");
 			host.Execute("tap boton_cerrar.png");
