@@ -35,8 +35,8 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object o) { Player.DestroyNow(o); }
 		public static void DontDestroyOnLoad(Object o)
 		{
-			GameObject go = o as GameObject ?? (o is Component ? ((Component)o).gameObject : null);
-			if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+			GameObject go = o as GameObject ?? (o is Component ? ((Component)o).go : null);
+			if (go != null) go.transform.root.go.keepOnLoad = true;
 		}
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Player.Clone(original, position, rotation); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Player.Clone(original, null, null); }
@@ -62,7 +62,7 @@ namespace UnityEngine
 
 		public Transform transform { get { return _transform; } }
 		public bool activeSelf { get { return activeSelfFlag; } }
-		public bool activeInHierarchy { get { return activeSelfFlag && (_transform.parent == null || _transform.parent.gameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return activeSelfFlag && (_transform.parent == null || _transform.parent.go.activeInHierarchy); } }
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 		public void SetActive(bool value) { Player.SetActive(this, value); }
 
@@ -76,7 +76,7 @@ namespace UnityEngine
 		{
 			List<T> r = new List<T>();
 			foreach (Transform t in transform.Descendants())
-				if (includeInactive || t.gameObject.activeInHierarchy) r.AddRange(t.gameObject.GetComponents<T>());
+				if (includeInactive || t.go.activeInHierarchy) r.AddRange(t.go.GetComponents<T>());
 			return r.ToArray();
 		}
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
@@ -92,7 +92,7 @@ namespace UnityEngine
 					if (go.name == parts[0] && go.transform.parent == null && go.activeInHierarchy)
 					{
 						Transform t = go.transform.Find(string.Join("/", parts.Skip(1)));
-						if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+						if (t != null && t.go.activeInHierarchy) return t.go;
 					}
 				return null;
 			}
@@ -103,11 +103,15 @@ namespace UnityEngine
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Player.Objects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 
+	public class MissingReferenceException : Exception { public MissingReferenceException(string m) : base(m) { } }
+
 	public class Component : Object
 	{
 		internal GameObject go;
-		public GameObject gameObject { get { return go; } }
-		public Transform transform { get { return go != null ? go.transform : null; } }
+		/// <summary>As in Unity, a destroyed component's object and transform can no longer be reached.</summary>
+		GameObject Alive { get { if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it."); return go; } }
+		public GameObject gameObject { get { return Alive; } }
+		public Transform transform { get { return Alive != null ? go.transform : null; } }
 		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public T GetComponent<T>() { return go.GetComponent<T>(); }

@@ -133,7 +133,7 @@ namespace UnityEngine
 				RaycastHit hit;
 				if (cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit))
 				{
-					mouseTarget = hit.collider.gameObject;
+					mouseTarget = hit.collider.go;
 					SendTo(mouseTarget, "OnMouseDown");
 				}
 			}
@@ -146,7 +146,7 @@ namespace UnityEngine
 				SendTo(t, "OnMouseUp");
 				RaycastHit hit;
 				Camera cam = Camera.main;
-				if (t && cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.gameObject == t)
+				if (t && cam != null && Physics.Raycast(cam.ScreenPointToRay(Input.mousePosition), out hit) && hit.collider.go == t)
 					SendTo(t, "OnMouseUpAsButton");
 			}
 		}
@@ -266,15 +266,15 @@ namespace UnityEngine
 			{
 				foreach (Transform t in go.transform.Descendants().Reverse().ToList())
 				{
-					foreach (Component c in t.gameObject.components.ToList()) DestroyComponent(c);
-					t.gameObject.destroyed = true;
+					foreach (Component c in t.go.components.ToList()) DestroyComponent(c);
+					t.go.destroyed = true;
 				}
 				go.transform.SetParentLocal(null);
 				return;
 			}
 			Component comp = o as Component;
-			if (comp is Transform) { DestroyNow(comp.gameObject); return; }
-			if (comp != null) { DestroyComponent(comp); comp.gameObject.components.Remove(comp); return; }
+			if (comp is Transform) { DestroyNow(comp.go); return; }
+			if (comp != null) { DestroyComponent(comp); comp.go.components.Remove(comp); return; }
 			o.destroyed = true;
 		}
 		static void DestroyComponent(Component c)
@@ -341,14 +341,14 @@ namespace UnityEngine
 
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
-			GameObject root = original as GameObject ?? ((Component)original).gameObject;
+			GameObject root = original as GameObject ?? ((Component)original).go;
 			Dictionary<object, object> map = new Dictionary<object, object>();
 			suspended++;
 			try
 			{
 				foreach (Transform t in root.transform.Descendants())
 				{
-					GameObject src = t.gameObject;
+					GameObject src = t.go;
 					GameObject dst = new GameObject(src == root ? src.name + "(Clone)" : src.name);
 					dst.tag = src.tag; dst.layer = src.layer; dst.activeSelfFlag = src == root || src.activeSelfFlag;
 					map[src] = dst; map[src.transform] = dst.transform;
